@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GameNetwork : MonoBehaviour 
+{
+	public void Connect()
+	{
+	}
+}
