@@ -58,7 +58,7 @@ public class GraphicsSettings : MonoBehaviour
         optionSoftParticles.onChangeValue += OnChangeSoftParticles;
 
         // A fresh instance is used so the menu never writes into a preset or default asset.
-        tempSettings = CreateInstance<GraphicsSettingsIndex>();
+        tempSettings = ScriptableObject.CreateInstance<GraphicsSettingsIndex>();
         tempSettings.LoadFromPrefs();
         UpdateUI();
     }
@@ -235,7 +235,7 @@ public class GraphicsSettings : MonoBehaviour
     public void LoadSettings()
     {
         if (tempSettings == null)
-            tempSettings = CreateInstance<GraphicsSettingsIndex>();
+            tempSettings = ScriptableObject.CreateInstance<GraphicsSettingsIndex>();
 
         tempSettings.LoadFromPrefs();
 

@@ -8,7 +8,7 @@ public class WeaponControl : WeaponComponent
     /// <summary>
     /// Chooses how Trigger dispatches input to the attack actions.
     /// </summary>
-    public enum Type { OneShot = 0, HoldAndRelease, Directional }
+    public enum Type { OneShot = 0, HoldAndRelease, Directional, Any }
 
     [SerializeField] private WeaponControl.Type _controlType;
 

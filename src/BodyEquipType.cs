@@ -1,0 +1,10 @@
+/// <summary>
+/// The body slot an EquippableBody fits; the equippables database sorts body parts by it.
+/// </summary>
+public enum BodyEquipType
+{
+	Head,
+	Torso,
+	Arms,
+	Legs
+}

@@ -1,0 +1,196 @@
+// Stand-in for UnityEngine.UI selectables (Selectable, Navigation, Button, Slider, InputField) (Unity UI): selection, navigation, click/submit and value events.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [Serializable]
+    public struct Navigation
+    {
+        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+        public Mode mode;
+        public Selectable selectOnUp, selectOnDown, selectOnLeft, selectOnRight;
+        public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
+    }
+
+    public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    {
+        [SerializeField] bool m_Interactable = true;
+        public Navigation navigation = Navigation.defaultNavigation;
+        public Graphic targetGraphic;
+
+        public bool interactable
+        {
+            get => m_Interactable;
+            set
+            {
+                m_Interactable = value;
+                var es = EventSystem.current;
+                if (!value && es != null && es.currentSelectedGameObject == gameObject) es.SetSelectedGameObject(null);
+            }
+        }
+
+        // False when this or an enabled CanvasGroup above it is not interactable.
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (var t = transform; t != null; t = t.parent)
+            {
+                var g = t.GetComponent<CanvasGroup>();
+                if (g != null && g.enabled && !g.interactable) return false;
+            }
+            return true;
+        }
+
+        public virtual void Select()
+        {
+            var es = EventSystem.current;
+            if (es == null || es.alreadySelecting) return;
+            es.SetSelectedGameObject(gameObject);
+        }
+
+        // Explicit targets, or else the nearest interactable Selectable in that direction (by world position).
+        public Selectable FindSelectableOnLeft() => Find(navigation.selectOnLeft, Vector3.left, Navigation.Mode.Horizontal);
+        public Selectable FindSelectableOnRight() => Find(navigation.selectOnRight, Vector3.right, Navigation.Mode.Horizontal);
+        public Selectable FindSelectableOnUp() => Find(navigation.selectOnUp, Vector3.up, Navigation.Mode.Vertical);
+        public Selectable FindSelectableOnDown() => Find(navigation.selectOnDown, Vector3.down, Navigation.Mode.Vertical);
+
+        Selectable Find(Selectable explicitTarget, Vector3 localDir, Navigation.Mode axis)
+        {
+            var mode = navigation.mode;
+            if (mode == Navigation.Mode.Explicit) return explicitTarget;
+            if (mode != Navigation.Mode.Automatic && mode != axis) return null;
+            Vector3 dir = transform.rotation * localDir, pos = transform.position;
+            Selectable best = null;
+            float bestScore = 0f;
+            foreach (var s in Object.AllLive<Selectable>())
+            {
+                if (s == this || !s.IsActive() || !s.IsInteractable() || s.navigation.mode == Navigation.Mode.None) continue;
+                Vector3 v = s.transform.position - pos;
+                float dot = Vector3.Dot(dir, v);
+                if (dot <= 0f) continue;
+                float score = dot / v.sqrMagnitude;
+                if (score > bestScore) { bestScore = score; best = s; }
+            }
+            return best;
+        }
+
+        public virtual void OnMove(AxisEventData eventData)
+        {
+            Selectable next = null;
+            switch (eventData.moveDir)
+            {
+                case MoveDirection.Left: next = FindSelectableOnLeft(); break;
+                case MoveDirection.Right: next = FindSelectableOnRight(); break;
+                case MoveDirection.Up: next = FindSelectableOnUp(); break;
+                case MoveDirection.Down: next = FindSelectableOnDown(); break;
+            }
+            if (next != null && next.IsActive()) eventData.selectedObject = next.gameObject;
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
+                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
+    }
+
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+
+        void Press() { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
+        public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Press(); }
+        public virtual void OnSubmit(BaseEventData eventData) => Press();
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
+        [SerializeField] bool m_WholeNumbers;
+        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
+        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+
+        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
+        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
+        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value); } }
+        public virtual float value { get => m_Value; set => Set(value); }
+        public float normalizedValue
+        {
+            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value);
+            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
+        }
+
+        // Clamps (and rounds if wholeNumbers); onValueChanged fires only when the stored value changes.
+        public void SetValueWithoutNotify(float input) => Set(input, false);
+        void Set(float input, bool sendCallback = true)
+        {
+            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (m_WholeNumbers) v = Mathf.Round(v);
+            if (m_Value == v) return;
+            m_Value = v;
+            if (sendCallback) m_OnValueChanged.Invoke(v);
+        }
+    }
+
+    public class InputField : Selectable, ISubmitHandler
+    {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [SerializeField] string m_Text = "";
+        [SerializeField] int m_CharacterLimit;
+        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
+        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        [field: NonSerialized] public bool isFocused { get; private set; }
+
+        public int characterLimit
+        {
+            get => m_CharacterLimit;
+            set { m_CharacterLimit = Math.Max(0, value); text = m_Text; }
+        }
+
+        // Cut to characterLimit (0 = no limit); onValueChanged fires when the text changes.
+        public string text
+        {
+            get => m_Text;
+            set
+            {
+                string v = value ?? "";
+                if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
+                if (v == m_Text) return;
+                m_Text = v;
+                m_OnValueChanged.Invoke(v);
+            }
+        }
+
+        public void ActivateInputField() { if (IsActive() && IsInteractable()) isFocused = true; }
+
+        // Ending an edit fires onEndEdit with the text.
+        public void DeactivateInputField()
+        {
+            if (!isFocused) return;
+            isFocused = false;
+            m_OnEndEdit.Invoke(m_Text);
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            if (isFocused) DeactivateInputField(); else ActivateInputField();
+        }
+
+        // Selecting focuses the field, deselecting ends the edit.
+        public override void OnSelect(BaseEventData eventData) => ActivateInputField();
+        public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();
+    }
+}
