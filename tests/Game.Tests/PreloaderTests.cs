@@ -12,7 +12,7 @@ namespace Game.Tests
 		[Fact]
 		public void LoadScene_FadesIn_LoadsAsync_FadesOut_AndFinishesOnce()
 		{
-			Host.GameHost.Boot();
+			TestGame.Boot();
 			var go = new GameObject("Preloader");
 			go.SetActive(false);
 			var p = go.AddComponent<Preloader>();

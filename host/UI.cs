@@ -1,0 +1,116 @@
+// Scene-building helpers for the host: plain objects and UI wired as the editor would, art as blank placeholders.
+using System;
+using Rewired.Integration.UnityUI;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static class UI
+	{
+		/// <summary>A new object under parent (or at the root).</summary>
+		public static GameObject Obj(string name, Transform parent = null, bool active = true)
+		{
+			var go = new GameObject(name);
+			if (parent != null) go.transform.SetParent(parent, false);
+			go.SetActive(active);
+			return go;
+		}
+
+		/// <summary>A UI object (with a RectTransform) under parent.</summary>
+		public static GameObject Rect(string name, Transform parent = null, bool active = true)
+		{
+			var go = new GameObject(name, typeof(RectTransform));
+			if (parent != null) go.transform.SetParent(parent, false);
+			go.SetActive(active);
+			return go;
+		}
+
+		/// <summary>Adds T to go with its inspector fields set by wire before its Awake runs; go keeps its active state.</summary>
+		public static T Add<T>(GameObject go, Action<T> wire = null) where T : Component
+		{
+			bool active = go.activeSelf;
+			go.SetActive(false);
+			T c = go.AddComponent<T>();
+			if (wire != null) wire(c);
+			go.SetActive(active);
+			return c;
+		}
+
+		/// <summary>A new object under parent holding T, wired before its Awake.</summary>
+		public static T New<T>(string name, Transform parent = null, Action<T> wire = null, bool active = true) where T : Component
+		{
+			GameObject go = typeof(Graphic).IsAssignableFrom(typeof(T)) || typeof(Selectable).IsAssignableFrom(typeof(T))
+				? Rect(name, parent, false) : Obj(name, parent, false);
+			T c = Add(go, wire);
+			go.SetActive(active);
+			return c;
+		}
+
+		public static Canvas Canvas(string name, Transform parent = null)
+		{
+			return New<Canvas>(name, parent, null, true);
+		}
+
+		public static Text Text(Transform parent, string name, string text = "")
+		{
+			return New<Text>(name, parent, t => t.text = text);
+		}
+
+		public static Image Image(Transform parent, string name, bool active = true)
+		{
+			return New<Image>(name, parent, i => i.sprite = BlankSprite(), active);
+		}
+
+		public static Button Button(Transform parent, string name, UnityAction onClick = null, string label = null)
+		{
+			Button b = New<Button>(name, parent);
+			b.targetGraphic = Image(b.transform, "Background");
+			if (label != null) Text(b.transform, "Label", label);
+			if (onClick != null) b.onClick.AddListener(onClick);
+			return b;
+		}
+
+		public static EventSystem EventSystem()
+		{
+			EventSystem es = New<EventSystem>("EventSystem");
+			es.gameObject.AddComponent<RewiredStandaloneInputModule>();
+			return es;
+		}
+
+		public static Sprite BlankSprite()
+		{
+			return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+		}
+
+		public static AudioClip BlankClip(string name, float seconds = 1f)
+		{
+			return AudioClip.Create(name, Mathf.Max(1, (int)(seconds * 44100)), 1, 44100, false);
+		}
+
+		public static Material BlankMaterial()
+		{
+			return new Material(Shader.Find("Standard"));
+		}
+
+		/// <summary>The persistent loading screen each scene holds; a later copy destroys itself.</summary>
+		public static Preloader Preloader()
+		{
+			Canvas canvas = Canvas("Preloader");
+			return Add<Preloader>(canvas.gameObject, p =>
+			{
+				p.canvasForeground = New<CanvasGroup>("Foreground", canvas.transform);
+				Transform fg = p.canvasForeground.transform;
+				p.progressBar = Image(fg, "ProgressBar");
+				p.subtitleText = Text(fg, "Subtitle", "LOADING");
+				p.tipsText = Text(fg, "Tip");
+				p.controlsOverlay = Rect("ControlsOverlay", fg, false);
+				p.titleOverlay = Rect("TitleOverlay", fg);
+				p.subtitles = new[] { "Systems check", "Calibrating boosters", "Loading arena" };
+				p.tips = new[] { "Tap boost to quick-boost, hold it to fly.", "Parry a melee attack to stagger the attacker.", "Heavier mechs hit harder but move slower." };
+			});
+		}
+	}
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using StandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Every test shares the engine's static state, so all run in this one collection.</summary>
+	[CollectionDefinition("engine", DisableParallelization = true)]
+	public class EngineCollection { }
+
+	/// <summary>Starts the game through the host as a player would, and steps it.</summary>
+	public static class TestGame
+	{
+		public static readonly List<string> Log = new List<string>();
+
+		/// <summary>Fresh engine, empty saved data, no session left from another test.</summary>
+		public static void Boot()
+		{
+			Log.Clear();
+			Host.GameHost.Boot(Log.Add, Path.Combine(Path.GetTempPath(), "mech-arena-test-prefs.txt"));
+			PlayerPrefs.DeleteAll();
+			GameSession.Instance = null;
+			GameArcadeSession.Instance = null;
+			foreach (Type t in new[] { typeof(Analytics), typeof(SceneTracker) })
+				t.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		}
+
+		/// <summary>Boots through the splash (which creates the profile and data) to the title, then loads scene through the Preloader.</summary>
+		public static void StartAt(string scene)
+		{
+			Boot();
+			SceneManager.LoadScene("SceneSplash");
+			WaitForScene("SceneTitle");
+			if (scene != "SceneTitle")
+			{
+				Preloader.Instance.LoadScene(scene);
+				WaitForScene(scene);
+			}
+		}
+
+		/// <summary>Steps until scene is the active one and the Preloader has finished its transition.</summary>
+		public static void WaitForScene(string scene, float maxSeconds = 30f)
+		{
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == scene
+				&& (Preloader.Instance == null || Preloader.Instance.onPreloaderFinished == null), maxSeconds),
+				"scene " + scene + " not reached; active: " + SceneManager.GetActiveScene().name);
+			EngineLoop.RunFor(1f);
+		}
+
+		public static void Frames(int n = 1)
+		{
+			for (int i = 0; i < n; i++) EngineLoop.Step(Host.GameHost.FrameTime);
+		}
+
+		public static void Seconds(float s) { EngineLoop.RunFor(s, Host.GameHost.FrameTime); }
+
+		public static bool Until(Func<bool> condition, float maxSeconds = 30f)
+		{
+			return EngineLoop.RunUntil(condition, maxSeconds, Host.GameHost.FrameTime);
+		}
+
+		/// <summary>Taps a key on the keyboard controller (Rewired) and the legacy Input: down one frame, then up.</summary>
+		public static void Tap(KeyCode key)
+		{
+			RewiredInput.Press(key);
+			InputState.Press(key);
+			Frames(2);
+			RewiredInput.Release(key);
+			InputState.Release(key);
+			Frames(2);
+		}
+
+		public static T Find<T>() where T : UnityEngine.Object
+		{
+			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+	}
+}
