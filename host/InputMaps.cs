@@ -1,15 +1,85 @@
 // The input editor's data: which key or pad element each Rewired action sits on, per controller, category and layout.
 using Rewired;
-using StandIn;
 using UnityEngine;
+using static StandIn.RewiredInput;
 
 namespace Host
 {
 	public static class InputMaps
 	{
+		/// <summary>Gamepad element ids: sticks and triggers are axes, the rest buttons.</summary>
+		public const int LeftX = 0, LeftY = 1, RightX = 2, RightY = 3, LT = 4, RT = 5,
+			A = 6, B = 7, X = 8, Y = 9, LB = 10, RB = 11, Back = 12, Start = 13, L3 = 14, R3 = 15, DUp = 16, DDown = 17, DLeft = 18, DRight = 19;
+		/// <summary>Mouse element ids.</summary>
+		public const int MouseX = 0, MouseY = 1, Wheel = 2, MouseLeft = 3, MouseRight = 4, MouseMiddle = 5;
+
+		static readonly string[] padNames = { "Left Stick X", "Left Stick Y", "Right Stick X", "Right Stick Y", "Left Trigger", "Right Trigger",
+			"A", "B", "X", "Y", "Left Shoulder", "Right Shoulder", "Back", "Start", "Left Stick Button", "Right Stick Button",
+			"D-Pad Up", "D-Pad Down", "D-Pad Left", "D-Pad Right" };
+
+		static System.Func<Controller, int, string> baseName;
+
 		public static void Define()
 		{
-			RewiredInput.ClearMaps();
+			ClearMaps();
+			if (baseName == null) baseName = ElementName;
+			ElementName = (c, id) => c.type == ControllerType.Joystick && id < padNames.Length ? padNames[id] : baseName(c, id);
+			foreach (string a in new[] { "MoveX", "MoveZ", "PanCameraX", "PanCameraY", "Boost", "UseWeaponLeft", "UseWeaponLeftSpecial",
+				"UseWeaponRight", "UseWeaponRightSpecial", "UseWeaponShoulder", "UseWeaponBack", "LockOn", "PrevTarget", "NextTarget", "OpenMenu" })
+				DefineAction(a);
+
+			// Gameplay: keyboard and mouse together form the "Keyboard" control layout.
+			DefineMap(ControllerType.Keyboard, "Default", "Default", true,
+				Bind("MoveX", KeyCode.D), Bind("MoveX", KeyCode.A, Pole.Negative), Bind("MoveZ", KeyCode.W), Bind("MoveZ", KeyCode.S, Pole.Negative),
+				Bind("Boost", KeyCode.Space), Bind("UseWeaponLeftSpecial", KeyCode.Q), Bind("UseWeaponRightSpecial", KeyCode.E),
+				Bind("UseWeaponShoulder", KeyCode.F), Bind("UseWeaponBack", KeyCode.R), Bind("LockOn", KeyCode.Tab),
+				Bind("PrevTarget", KeyCode.Z), Bind("NextTarget", KeyCode.C), Bind("OpenMenu", KeyCode.Escape));
+			DefineMap(ControllerType.Mouse, "Default", "Default", true,
+				Bind("PanCameraX", MouseX, AxisRange.Full), Bind("PanCameraY", MouseY, AxisRange.Full),
+				Bind("UseWeaponLeft", MouseLeft), Bind("UseWeaponRight", MouseRight), Bind("LockOn", MouseMiddle));
+			// Gamepad layouts: A fires from the triggers, B from the shoulders (specials on the triggers), C boosts on a trigger.
+			Pad("GamepadA", A, LT, RT, LB, RB, X, Y);
+			Pad("GamepadB", A, LB, RB, LT, RT, X, Y);
+			Pad("GamepadC", LT, X, RT, LB, RB, A, Y);
+
+			DefineMap(ControllerType.Keyboard, "Menu", "Default", true,
+				Bind("UISubmit", KeyCode.Return), Bind("UICancel", KeyCode.Escape), Bind("UIStart", KeyCode.Space),
+				Bind("UISelect", KeyCode.Backspace), Bind("UIMoreInfo", KeyCode.Tab), Bind("UIPageUp", KeyCode.Q), Bind("UIPageDown", KeyCode.E),
+				Bind("UIHorizontal", KeyCode.RightArrow), Bind("UIHorizontal", KeyCode.LeftArrow, Pole.Negative),
+				Bind("UIVertical", KeyCode.UpArrow), Bind("UIVertical", KeyCode.DownArrow, Pole.Negative));
+			DefineMap(ControllerType.Mouse, "Menu", "Default", true, Bind("UICameraEnable", MouseRight));
+			DefineMap(ControllerType.Joystick, "Menu", "Default", true,
+				Bind("UISubmit", A), Bind("UICancel", B), Bind("UIStart", Start), Bind("UISelect", Back), Bind("UIMoreInfo", Y),
+				Bind("UIPageUp", LB), Bind("UIPageDown", RB), Bind("UICameraEnable", R3),
+				Bind("UIHorizontal", LeftX, AxisRange.Full), Bind("UIHorizontal", DRight), Bind("UIHorizontal", DLeft, AxisRange.Positive, Pole.Negative),
+				Bind("UIVertical", LeftY, AxisRange.Full), Bind("UIVertical", DUp), Bind("UIVertical", DDown, AxisRange.Positive, Pole.Negative));
+
+			// The garage's camera: mouse while UICameraEnable is held, the right stick on every pad layout.
+			DefineMap(ControllerType.Mouse, "Garage", "Default", false, Bind("GarageCameraX", MouseX, AxisRange.Full));
+			foreach (string layout in new[] { "GamepadA", "GamepadB", "GamepadC" })
+				DefineMap(ControllerType.Joystick, "Garage", layout, false, Bind("GarageCameraX", RightX, AxisRange.Full));
+
+			DefineMap(ControllerType.Keyboard, "Spectator", "Default", false,
+				Bind("SpectatorTargetNext", KeyCode.E), Bind("SpectatorTargetPrev", KeyCode.Q),
+				Bind("SpectatorTarget1", KeyCode.Alpha1), Bind("SpectatorTarget2", KeyCode.Alpha2),
+				Bind("SpectatorTarget3", KeyCode.Alpha3), Bind("SpectatorTarget4", KeyCode.Alpha4),
+				Bind("SpectatorCameraNext", KeyCode.C), Bind("SpectatorCameraPrev", KeyCode.Z),
+				Bind("SpectatorCamera1", KeyCode.F1), Bind("SpectatorCamera2", KeyCode.F2), Bind("SpectatorCamera3", KeyCode.F3),
+				Bind("SpectatorHideUI", KeyCode.H), Bind("SpectatorPause", KeyCode.Escape));
+			DefineMap(ControllerType.Joystick, "Spectator", "Default", false,
+				Bind("SpectatorTargetNext", RB), Bind("SpectatorTargetPrev", LB), Bind("SpectatorCameraNext", DRight),
+				Bind("SpectatorCameraPrev", DLeft), Bind("SpectatorHideUI", Y), Bind("SpectatorPause", Start));
+		}
+
+		static void Pad(string layout, int boost, int left, int right, int leftSpecial, int rightSpecial, int shoulder, int back)
+		{
+			DefineMap(ControllerType.Joystick, "Default", layout, layout == "GamepadA",
+				Bind("MoveX", LeftX, AxisRange.Full), Bind("MoveZ", LeftY, AxisRange.Full),
+				Bind("PanCameraX", RightX, AxisRange.Full), Bind("PanCameraY", RightY, AxisRange.Full),
+				Bind("Boost", boost), Bind("UseWeaponLeft", left), Bind("UseWeaponRight", right),
+				Bind("UseWeaponLeftSpecial", leftSpecial), Bind("UseWeaponRightSpecial", rightSpecial),
+				Bind("UseWeaponShoulder", shoulder), Bind("UseWeaponBack", back), Bind("LockOn", R3),
+				Bind("PrevTarget", DLeft), Bind("NextTarget", DRight), Bind("OpenMenu", Start));
 		}
 	}
 }

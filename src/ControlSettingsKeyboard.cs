@@ -84,7 +84,8 @@ public class ControlSettingsKeyboard : MonoBehaviour
         keyboardMapper.Stop();
         mouseMapper.Stop();
 
-        SetMenuMapsEnabled(true);
+        // After this frame's input events, so the key just bound (Escape) is not also read as a menu command.
+        LeanTween.delayedCall(0F, () => SetMenuMapsEnabled(true));
         trigger.UpdateUI();
         popupPollForInput.Hide();
     }

@@ -42,9 +42,9 @@ public class GameInterface : MonoBehaviour
 	public void FinishGame()
 	{
 		GameMain.Players.SetLosePanelEnabled(false);
+		matchPanel.SetActive(true);
 		// The first Text under matchPanel shows the logic's end message.
 		matchPanel.GetComponentInChildren<Text>().text = GameMain.Logic.endGameMessage;
-		matchPanel.SetActive(true);
 	}
 
 	public void OnStartGame()

@@ -42,9 +42,9 @@ public class OptionsPopup : MonoBehaviour
     public void Show(int playerNumber)
     {
         this.playerNumber = playerNumber;
-        // During a session input follows that player's Rewired id; before it, the default setup is
-        // used.
-        if (GameSession.Started)
+        // During a session input follows that player's Rewired id; before it, or for a number with
+        // no device (focus loss pauses as player 0), the default setup is used.
+        if (GameSession.Started && GameSession.Instance.GetRewiredPlayer(playerNumber) != null)
             playerInput.ChangePlayer(GameSession.Instance.GetRewiredPlayer(playerNumber).id);
         else
             playerInput.Initialize();

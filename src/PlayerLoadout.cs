@@ -136,6 +136,7 @@ public class PlayerLoadout : MonoBehaviour {
         
         ApplyLoadout();
         ApplyStats();
+        ApplyPassives();
         ColorizeParts();
     }
 

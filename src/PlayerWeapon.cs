@@ -113,6 +113,17 @@ public class PlayerWeapon : MonoBehaviour
 		return GetActiveWeapon( GetActiveWeaponRoot() );
 	}
 
+	/// <summary>
+	/// The player's clip events arrive on the Animator's object; they go to the active weapon's
+	/// animation, which passes them on to its components (and a transformable's active mode).
+	/// </summary>
+	private void OnAnimationEvent ( string eventName )
+	{
+		WeaponBase weapon = GetActiveWeaponRoot();
+		if(weapon != null && weapon.Get<WeaponAnimation>() != null)
+			weapon.Get<WeaponAnimation>().OnAnimationEvent(eventName);
+	}
+
 	public WeaponBase GetActiveWeaponRoot ()
 	{
 		if(activeWeapon == ActiveWeapon.Left)

@@ -22,6 +22,8 @@ public class SceneTitle : MonoBehaviour {
 
   void Start() {
     MenuBGM.Play(MenuBGM.Instance.bgmDefault);
+    // The saved graphics and sound settings (defaults on the first run) are applied on reaching the title.
+    popupOptions.GetComponent<OptionsPopup>().ApplySettings();
     playerInput.Initialize(ReInput.players.GetPlayer(1));
     playerInput.SetEnabled(true);
     playerInput.onCancel += OnCancel;

@@ -102,7 +102,8 @@ public class UIGameWarning : MonoBehaviour
         GameObject warning = Instantiate(warningPrefab);
         warning.transform.SetParent(transform, false);
 
-        Text messageText = warning.GetComponentInChildren<Text>();
+        // Inactive objects are searched too: a computer player's hidden HUD still gets warnings.
+        Text messageText = warning.GetComponentInChildren<Text>(true);
         messageText.text = GetMessage(type);
         return warning;
     }

@@ -76,10 +76,16 @@ public class WeaponLogicGun : WeaponLogic {
 			cooldownTimer += Time.deltaTime;
 			progress = cooldownTimer / this.Get<WeaponProjectile>().shotCooldown;
 			UpdateCooldown(progress);
+			if (onCooldownTick != null) {
+				onCooldownTick(progress);
+			}
 		}
 		// Forces the gauge back to the default colour even when the last tick overshoots past 1.
 		UpdateCooldown(1f);
 		isOnCooldown = false;
+		if (onCooldownFinish != null) {
+			onCooldownFinish(this.Get<WeaponAmmunition>().Remaining);
+		}
 	}
 
 	public virtual void StopCooldown() {

@@ -32,7 +32,9 @@ namespace UnityEngine
         public bool CompareTag(string tag) => this.tag == tag;
 
         public bool activeSelf => activeSelf_;
-        public bool activeInHierarchy => activeSelf_ && !engDestroyed && !isPrefab && (transform_.parent_ == null || transform_.parent_.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !isPrefab && ActiveInTree && (transform_.parent_ == null || transform_.parent_.gameObject.activeInHierarchy);
+        // component queries see a prefab asset's active objects, as Unity's do; messages don't
+        bool ActiveInTree => activeSelf_ && !engDestroyed && (transform_.parent_ == null || transform_.parent_.gameObject.ActiveInTree);
 
         public void SetActive(bool value)
         {
@@ -117,7 +119,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            if (includeInactive || activeInHierarchy)
+            if (includeInactive || ActiveInTree)
             {
                 T t = GetComponent<T>();
                 if (t != null) return t;
@@ -139,7 +141,7 @@ namespace UnityEngine
         }
         void Collect<T>(List<T> r, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) return;
+            if (!includeInactive && !ActiveInTree) return;
             r.AddRange(GetComponents<T>());
             foreach (Transform ch in transform_.children) ch.gameObject.Collect(r, includeInactive);
         }
@@ -147,7 +149,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform_; t != null; t = t.parent_)
-                if (t.gameObject.activeInHierarchy)
+                if (t.gameObject.ActiveInTree)
                 {
                     T c = t.gameObject.GetComponent<T>();
                     if (c != null) return c;

@@ -1,0 +1,305 @@
+// The garage: pick a saved mech, build, paint and rename it, inspect it and test-drive it against a computer.
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using UnityStandardAssets.Utility;
+
+namespace Host
+{
+	public static class GarageScene
+	{
+		static readonly string[] parts = { "OVERALL", "HEAD", "TORSO", "ARMS", "LEGS", "LEFT ARM", "RIGHT ARM", "SHOULDER", "BACK", "INTERNALS" };
+
+		[Scene("SceneGarage")]
+		static void Build()
+		{
+			UI.Preloader();
+			UI.EventSystem();
+			// Everything wakes together once wired; components start in the order they are added, so SceneGarage comes last.
+			Transform root = UI.Obj("Garage", null, false).transform;
+			SceneGarage s = null;
+			var camera = UI.Obj("Camera", root).AddComponent<Camera>();
+			var garageCamera = camera.gameObject.AddComponent<GarageCamera>();
+			garageCamera.camera = camera;
+			garageCamera.sidePerspectiveOffset = new Vector2(0.3f, 0f);
+			var stand = UI.Obj("Stand", root).AddComponent<AutoMoveAndRotate>();
+			stand.rotateDegreesPerSecond = new Vector3(0f, 15f, 0f);
+
+			GameObject logic = UI.Obj("Logic", root);
+			var equip = logic.AddComponent<GarageMechEquipEvaluator>();
+			var preview = logic.AddComponent<GarageMechPreview>();
+			var colors = logic.AddComponent<GarageMechColorEvaluator>();
+			var input = logic.AddComponent<PlayerInputUI>();
+			var controller = logic.AddComponent<MechPreviewController>();
+			var loader = logic.AddComponent<SceneLoader>();
+			loader.playerInput = input;
+			preview.mechPreview = MechPreview.Create(stand.transform);
+			preview.equipEvaluator = equip;
+
+			Transform canvas = UI.Canvas("Canvas", root).transform;
+			controller.playerInput = input;
+			controller.targetTransform = stand.transform;
+			controller.rotator = stand;
+			controller.garageCamera = garageCamera;
+			controller.garageCanvas = canvas.gameObject;
+			var names = preview.nameDisplay = logic.AddComponent<GarageMechNameDisplay>();
+			names.nameDisplay = new[] { UI.Text(canvas, "MechName") };
+			names.nameInputs = new InputField[0];
+			var summary = preview.statsDisplay = Labels(Panel<GarageMechStatsSummary>("Summary", canvas));
+			summary.mechPreview = preview;
+			var controls = Panel<GarageControlDisplay>("Controls", canvas);
+			GameObject[] Hint(string text) { return new[] { UI.Text(controls.transform, text, text).gameObject }; }
+			controls.controlsMechSelect = Hint("ENTER CUSTOMIZE  ESC BACK");
+			controls.controlsCustomize = Hint("Q/E MECH  ENTER SELECT  ESC BACK");
+			controls.controlsCustomizeWeapon = controls.controlsCustomizeBodyPart = Hint("Q/E SLOT  TAB STATS  ESC BACK");
+			controls.controlsColorBasic = Hint("TAB CUSTOM  ESC BACK");
+			controls.controlsColorAdvance = Hint("Q/E PART  TAB PRESETS  ESC BACK");
+
+			// Mech select: one button per saved slot; the preview follows the highlight.
+			GameObject select = UI.Rect("MechSelect", canvas);
+			var slots = new GarageMechSelectButton[Profile.MechSlots];
+			var slotNames = new Text[slots.Length];
+			for (int i = 0; i < slots.Length; i++)
+			{
+				Button b = UI.Button(select.transform, "Mech" + i, () => s.ShowMenuMechCustomize());
+				slotNames[i] = UI.Text(b.transform, "Label");
+				slots[i] = b.gameObject.AddComponent<GarageMechSelectButton>();
+				slots[i].mechToHighlight = i;
+			}
+			Button selectBack = UI.Button(select.transform, "Back", loader.GarageBackButton, "BACK");
+
+			GameObject customize = UI.Rect("Customize", canvas, false);
+			Transform c = customize.transform;
+			UI.Button(c, "Armaments", () => s.ShowMenuArmaments(), "ARMAMENTS");
+			UI.Button(c, "BodyParts", () => s.ShowMenuBodyParts(), "BODY");
+			UI.Button(c, "Paint", () => s.ShowMenuColor(), "PAINT");
+			UI.Button(c, "Rename", () => s.ShowMenuRename(), "RENAME");
+			Button prev = UI.Button(c, "PrevMech", preview.Prev), next = UI.Button(c, "NextMech", preview.Next);
+			Button customizeBack = UI.Button(c, "Back", () => s.ShowMenuMechSelect(), "BACK");
+			var test = Labels(UI.New<Selectable>("TestDrive", c).gameObject.AddComponent<GarageMechTestPanel>());
+			test.playerInput = input;
+			test.buttonSelect = UI.Button(test.transform, "Go", test.Select, "TEST");
+			test.buttonPrev = UI.Button(test.transform, "Prev", test.Prev, "<");
+			test.buttonNext = UI.Button(test.transform, "Next", test.Next, ">");
+			test.startingIndex = 1;
+			test.buttonTexts = new[] { "EASY", "NORMAL", "HARD" };
+
+			// Part and build stats shown while equipping.
+			var stats = Panel<GarageMechStatsDisplay>("PartStats", canvas);
+			var weaponStats = Labels(Panel<GarageMechStatsWeapon>("Weapon", stats.transform));
+			var bodyStats = Labels(Panel<GarageMechStatsBodyPart>("BodyPart", stats.transform));
+			var simple = Labels(Panel<GarageMechStatsSimple>("Build", stats.transform));
+			var detailed = Labels(Panel<GarageMechStatsDetailed>("Detailed", stats.transform));
+			stats.weaponStats = weaponStats.gameObject;
+			stats.bodyPartStats = bodyStats.gameObject;
+			stats.buildStats = simple.gameObject;
+			stats.detailedStats = detailed.gameObject;
+			simple.equipEvaluator = detailed.equipEvaluator = equip;
+			simple.gradeStats = Content.LoadGrades[0];
+			simple.gradeWeight = Content.LoadGrades[1];
+
+			// The equip menu starts active so its Start builds the first list before SceneGarage hides it.
+			var equipMenu = Labels(Panel<GarageMechEquipMenu>("EquipMenu", canvas));
+			Transform em = equipMenu.transform;
+			equipMenu.controlDisplay = controls;
+			equipMenu.equipEvaluator = equip;
+			equipMenu.statsDisplay = stats;
+			equipMenu.statsWeapon = weaponStats;
+			equipMenu.statsBodyPart = bodyStats;
+			equipMenu.statsSimple = simple;
+			equipMenu.statsDetailed = detailed;
+			equipMenu.previewController = controller;
+			equipMenu.playerInput = input;
+			equipMenu.scrollView = UI.New<ScrollRect>("Scroll", em);
+			equipMenu.listRoot = equipMenu.scrollView.content = (RectTransform)UI.Rect("List", equipMenu.scrollView.transform).transform;
+			var itemContent = equipMenu.listRoot.gameObject.AddComponent<ScrollRectSelectableContent>();
+			Button item = Template(em, "Item");
+			var itemButton = item.gameObject.AddComponent<GarageItemButton>();
+			itemButton.mechPreview = preview;
+			itemButton.equipEvaluator = equip;
+			itemButton.equipMenu = equipMenu;
+			itemButton.itemIcon = UI.Image(item.transform, "Icon");
+			itemButton.itemIconBrand = UI.Image(item.transform, "Brand", false);
+			itemButton.itemName = UI.Text(item.transform, "Name");
+			itemButton.equipIcon = UI.Image(item.transform, "Equipped", false).gameObject;
+			itemButton.scrollRectContent = itemContent;
+			equipMenu.itemPrefab = item.gameObject;
+			equipMenu.buttonBack = UI.Button(em, "Back", () => s.ShowMenuMechCustomize(), "BACK");
+			equipMenu.headerTitles = new string[9];
+			System.Array.Copy(parts, 1, equipMenu.headerTitles, 0, 9);
+			equipMenu.tabBodyParts = UI.Rect("BodyTabs", em);
+			equipMenu.tabWeapons = UI.Rect("WeaponTabs", em, false);
+			equipMenu.tabs = new NavigationTab[9];
+			for (int i = 0; i < 9; i++)
+			{
+				int type = i;
+				equipMenu.tabs[i] = Tab((i < 4 ? equipMenu.tabBodyParts : equipMenu.tabWeapons).transform, parts[i + 1], () => equipMenu.LoadList(type));
+			}
+			equipMenu.internalDots = new Image[Content.Data.maxEquippableInternal];
+			for (int i = 0; i < equipMenu.internalDots.Length; i++) equipMenu.internalDots[i] = UI.Image(em, "InternalDot" + i);
+			equipMenu.internalDotOn = UI.BlankSprite();
+			equipMenu.internalDotOff = UI.BlankSprite();
+
+			// Paint: the preset list, and the custom menu with part and channel tabs, RGB sliders and swatches.
+			var colorMenu = Labels(Panel<GarageMechColorMenu>("ColorMenu", canvas));
+			Transform cm = colorMenu.transform;
+			colorMenu.equipEvaluator = equip;
+			colorMenu.colorEvaluator = colors;
+			colorMenu.controlDisplay = controls;
+			colorMenu.previewController = controller;
+			colorMenu.playerInput = input;
+			colorMenu.colorPresetList = Content.ColorPresets;
+			colorMenu.colorMenuBasic = UI.Rect("Basic", cm);
+			colorMenu.colorMenuAdvance = UI.Rect("Advanced", cm, false);
+			Transform basic = colorMenu.colorMenuBasic.transform, advanced = colorMenu.colorMenuAdvance.transform;
+			colorMenu.buttonBack = UI.Button(cm, "Back", () => s.ShowMenuMechCustomize(), "BACK");
+			colorMenu.buttonToAdvance = UI.Button(basic, "ToAdvanced", colorMenu.ShowMenuAdvance, "CUSTOM");
+			colorMenu.buttonToBasic = UI.Button(advanced, "ToBasic", colorMenu.ShowMenuBasic, "PRESETS");
+			colorMenu.listRoot = UI.Rect("Presets", basic).transform;
+			var presetContent = colorMenu.listRoot.gameObject.AddComponent<ScrollRectSelectableContent>();
+			Button preset = Template(cm, "Preset");
+			var presetButton = preset.gameObject.AddComponent<BasicColorButton>();
+			presetButton.colorEvaluator = colors;
+			presetButton.scrollRectContent = presetContent;
+			presetButton.colorBlock1 = UI.Image(preset.transform, "Primary");
+			presetButton.colorBlock2 = UI.Image(preset.transform, "Secondary");
+			presetButton.colorBlock3 = UI.Image(preset.transform, "Tertiary");
+			presetButton.colorBlock4 = UI.Image(preset.transform, "Accent");
+			presetButton.colorBlock5 = UI.Image(preset.transform, "Glow");
+			presetButton.colorName = UI.Text(preset.transform, "Name");
+			var click = preset.gameObject.AddComponent<PersistentClick>();
+			click.target = presetButton;
+			click.method = "Click";
+			colorMenu.listItemPrefab = preset.gameObject;
+			colorMenu.titleColorType = new string[9];
+			System.Array.Copy(parts, colorMenu.titleColorType, 9);
+			colorMenu.titleChannelType = new[] { "PRIMARY", "SECONDARY", "TERTIARY", "ACCENT", "GLOW" };
+			colorMenu.partTabs = new NavigationTab[9];
+			for (int i = 0; i < 9; i++) { int t = i; colorMenu.partTabs[i] = Tab(advanced, parts[i], () => colorMenu.SetColorType(t)); }
+			colorMenu.channelTabs = new NavigationTab[5];
+			for (int i = 0; i < 5; i++) { int t = i; colorMenu.channelTabs[i] = Tab(advanced, colorMenu.titleChannelType[i], () => colorMenu.SetChannelType(t)); }
+			Slider RGB(ColorSlider.ChannelRGB channel)
+			{
+				Slider slider = UI.New<Slider>(channel.ToString(), advanced);
+				var cs = slider.gameObject.AddComponent<ColorSlider>();
+				cs.textValue = UI.Text(slider.transform, "Value");
+				cs.colorMenu = colorMenu;
+				cs.channelRgb = channel;
+				slider.onValueChanged.AddListener(cs.OnValueChanged);
+				return slider;
+			}
+			colorMenu.sliderR = RGB(ColorSlider.ChannelRGB.Red);
+			colorMenu.sliderG = RGB(ColorSlider.ChannelRGB.Green);
+			colorMenu.sliderB = RGB(ColorSlider.ChannelRGB.Blue);
+			colorMenu.colorPrimaryPreview = UI.Image(advanced, "PrimaryPreview");
+			colorMenu.colorSecondaryPreview = UI.Image(advanced, "SecondaryPreview");
+			colorMenu.colorTertiaryPreview = UI.Image(advanced, "TertiaryPreview");
+			colorMenu.colorAccentPreview = UI.Image(advanced, "AccentPreview");
+			colorMenu.colorGlowPreview = UI.Image(advanced, "GlowPreview");
+			var picker = colorMenu.presetPicker = Panel<PresetPicker>("Swatches", advanced);
+			var rows = new ColorSwatchRow[2];
+			Color[,] gradients = { { Color.black, Color.white }, { Color.red, Color.blue } };
+			for (int r = 0; r < rows.Length; r++)
+			{
+				rows[r] = Panel<ColorSwatchRow>("Row" + r, picker.transform);
+				var swatches = new ColorSwatch[4];
+				for (int i = 0; i < swatches.Length; i++)
+				{
+					Image image = UI.Image(rows[r].transform, "Swatch" + i);
+					image.gameObject.AddComponent<Button>().targetGraphic = image;
+					swatches[i] = image.gameObject.AddComponent<ColorSwatch>();
+					swatches[i].colorMenu = colorMenu;
+					swatches[i].presetPicker = picker;
+					Set(swatches[i], "selectedIndicator", UI.Image(image.transform, "Selected", false).gameObject);
+				}
+				Set(rows[r], "colorA", gradients[r, 0]);
+				Set(rows[r], "colorB", gradients[r, 1]);
+				Set(rows[r], "subSwatches", swatches);
+			}
+			Set(picker, "presetRows", rows);
+
+			// Rename: typed into the field, or on the on-screen keyboard when a gamepad was used last.
+			var rename = UI.New<GarageMechRenameMenu>("RenameMenu", canvas, null, false);
+			Transform rm = rename.transform;
+			rename.mechPreview = preview;
+			rename.playerInput = input;
+			rename.nameInput = UI.New<InputField>("NameInput", rm, f => f.characterLimit = 12);
+			rename.panelKeyboard = UI.Rect("Keyboard", rm);
+			rename.panelButtons = UI.Rect("Buttons", rm);
+			rename.buttonAccept = UI.Button(rename.panelButtons.transform, "Accept", () => { s.ApplyName(); s.ShowMenuMechCustomize(); }, "OK");
+			rename.buttonCancel = UI.Button(rename.panelButtons.transform, "Cancel", () => s.ShowMenuMechCustomize(), "CANCEL");
+			foreach (char ch in "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789 ")
+			{
+				string key = ch.ToString();
+				Button k = UI.Button(rename.panelKeyboard.transform, "Key" + key, () => rename.AddCharacter(key), key);
+				if (rename.firstSelected == null) rename.firstSelected = k.gameObject;
+			}
+			UI.Button(rename.panelKeyboard.transform, "KeyDelete", rename.RemoveCharacter, "DEL");
+			UI.Button(rename.panelKeyboard.transform, "KeyEnd", rename.buttonAccept.onClick.Invoke, "END");
+			rename.audioSource = rename.gameObject.AddComponent<AudioSource>();
+			rename.sfxDeleteChar = UI.BlankClip("delete", 0.1f);
+			controller.renamePopup = rename.gameObject;
+
+			s = UI.Obj("SceneGarage", root).AddComponent<SceneGarage>();
+			foreach (GarageMechSelectButton b in slots) b.sceneGarage = s;
+			test.sceneGarage = s;
+			s.garageCamera = garageCamera;
+			s.garageMechPreview = preview;
+			s.garageMechNameDisplay = names;
+			s.garageMechEquipMenu = equipMenu;
+			s.garageMechColorMenu = colorMenu;
+			s.garageMechRenameMenu = rename;
+			s.garageMechEquipEvaluator = equip;
+			s.garageControlDisplay = controls;
+			s.mechPreviewController = controller;
+			s.menuMechSelect = select;
+			s.menuMechCustomize = customize;
+			s.inputRename = rename.nameInput;
+			s.statsDisplay = summary.gameObject;
+			s.buttonMechSelectBack = selectBack;
+			s.buttonCustomizeBack = customizeBack;
+			s.buttonPreviewPrev = prev;
+			s.buttonPreviewNext = next;
+			s.mechButtonText = slotNames;
+			s.playerInput = input;
+			root.gameObject.SetActive(true);
+		}
+
+		static T Panel<T>(string name, Transform parent) where T : Component
+		{
+			return UI.Rect(name, parent).AddComponent<T>();
+		}
+
+		/// <summary>Gives each unset Text field of c a label of its own.</summary>
+		static T Labels<T>(T c) where T : Component
+		{
+			foreach (FieldInfo f in typeof(T).GetFields())
+				if (f.FieldType == typeof(Text) && f.GetValue(c) == null) f.SetValue(c, UI.Text(c.transform, f.Name));
+			return c;
+		}
+
+		/// <summary>An inactive button in the scene that the game copies for each list entry.</summary>
+		static Button Template(Transform parent, string name)
+		{
+			Button b = UI.Button(parent, name + "Template");
+			b.gameObject.SetActive(false);
+			return b;
+		}
+
+		/// <summary>A tab button whose pointer shows the chosen tab.</summary>
+		static NavigationTab Tab(Transform parent, string label, UnityAction onClick)
+		{
+			Button b = UI.Button(parent, label, onClick, label);
+			var tab = b.gameObject.AddComponent<NavigationTab>();
+			tab.pointerIndicator = UI.Image(b.transform, "Pointer", false).gameObject;
+			return tab;
+		}
+
+		/// <summary>Sets a private [SerializeField] as the inspector would.</summary>
+		static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+		}
+	}
+}

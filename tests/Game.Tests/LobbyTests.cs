@@ -1,0 +1,147 @@
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+namespace Game.Tests
+{
+	[Collection("engine")]
+	public class LobbyTests
+	{
+		/// <summary>Loads scene straight after a fresh boot (no profile needed); its scripts start on the next frame.</summary>
+		static T Load<T>(string scene) where T : Object
+		{
+			TestGame.Boot();
+			SceneManager.LoadScene(scene);
+			TestGame.Frames(1);
+			return TestGame.Find<T>();
+		}
+
+		static void Click(string name)
+		{
+			UIInput.Click(GameObject.Find(name));
+			TestGame.Frames(2);
+		}
+
+		[Fact]
+		public void Connect_FailsThenRetries_ListsRoomsWithPing_QuickMatchJoinsOpenRoom()
+		{
+			var lobby = Load<MultiplayerRoomList>("SceneMultiplayerLobby");
+			lobby.ipAddress = "192.0.2.1";
+			TestGame.Frames(3);
+			Assert.True(lobby.popupFailedToConnect.activeSelf);
+			Assert.False(lobby.popupConnecting.activeSelf);
+			lobby.ipAddress = Host.LobbyScenes.Address;
+			PhotonServer.AddRoom("r1", 4, new Hashtable { { "name", "ALPHA" }, { "mode", "ELIMINATION" }, { "map", "DOJO" } }, 3);
+			PhotonServer.RoundTripTime = 42;
+			Click("Retry");
+			Assert.False(lobby.popupConnecting.activeSelf);
+			Click("Find");
+			RoomListItem item = lobby.roomList.GetComponentInChildren<RoomListItem>();
+			Assert.Equal(new[] { "ALPHA", "ELIMINATION", "DOJO", "3 / 4" },
+				new[] { item.textGameName, item.textGameMode, item.textMapName, item.textPlayerCount }.Select(t => t.text));
+			Assert.False(lobby.roomListEmptyItemPrefab.activeSelf);
+			Assert.Equal("42ms", TestGame.Find<UINetworkDetails>().displayPing.text);
+			Click("QuickMatch");
+			Assert.Equal("r1", PhotonNetwork.room.Name);
+			Assert.Equal(4, PhotonNetwork.room.PlayerCount);
+			Assert.False(lobby.popupConnecting.activeSelf);
+		}
+
+		[Fact]
+		public void QuickMatchWithNoOpenRoom_ShowsFailure_CreateRoomPublishesItsChoices()
+		{
+			var lobby = Load<MultiplayerRoomList>("SceneMultiplayerLobby");
+			TestGame.Frames(3);
+			Assert.True(lobby.roomListEmptyItemPrefab.activeSelf);
+			Click("QuickMatch");
+			Assert.True(lobby.popupFailedQuickMatch.activeSelf);
+			Click("Ok");
+			Click("Create");
+			var popup = TestGame.Find<CreateLobbyPopup>();
+			UIInput.Type(popup.textGameName, "MY ROOM");
+			foreach (string[] pick in new[] { new[] { "ChooseMode", "TEAM ELIMINATION" }, new[] { "ChooseMap", "DOJO" }, new[] { "ChoosePlayers", "4" } })
+			{
+				Click(pick[0]);
+				Click(pick[1]);
+				Assert.False(popup.dropDownRoot.activeSelf);
+			}
+			Assert.Equal("TEAM ELIMINATION DOJO 4", popup.textGameMode.text + " " + popup.textMapName.text + " " + popup.textMaxPlayers.text);
+			Click("CreateRoom");
+			Assert.False(lobby.popupCreateLobby.activeSelf);
+			Assert.False(lobby.popupConnecting.activeSelf);
+			Room room = PhotonNetwork.room;
+			Assert.True(PhotonNetwork.isMasterClient);
+			Assert.Equal(4, room.MaxPlayers);
+			Assert.Equal("MY ROOM", room.CustomProperties["name"]);
+			Assert.Equal("DOJO", room.CustomProperties["map"]);
+		}
+
+		[Fact]
+		public void DemoLobby_SavedAddressFails_PanelSavesNewOne_SecondPlayerStartsTheArena()
+		{
+			TestGame.Boot();
+			PlayerPrefs.SetString("demoIpAddress", "192.0.2.1");
+			PlayerPrefs.SetInt("demoPort", 5056);
+			SceneManager.LoadScene("SceneDemoLobby");
+			TestGame.Frames(3);
+			var demo = TestGame.Find<DemoLobby>();
+			Assert.Equal("192.0.2.1:5056", demo.inputIp.text + ":" + demo.inputPort.text);
+			Assert.StartsWith("Failed to connect", demo.textMessage.text);
+			TestGame.Tap(KeyCode.P);
+			Assert.True(demo.panelIp.activeSelf);
+			UIInput.Type(demo.inputIp, Host.LobbyScenes.Address);
+			UIInput.Type(demo.inputPort, "5055");
+			Click("Save");
+			Assert.False(demo.panelIp.activeSelf);
+			Assert.Equal(Host.LobbyScenes.Address, PlayerPrefs.GetString("demoIpAddress"));
+			Assert.Equal(5055, PlayerPrefs.GetInt("demoPort"));
+			TestGame.Frames(3);
+			Assert.Equal("Waiting for other player...", demo.textMessage.text);
+			Assert.Equal(2, PhotonNetwork.room.MaxPlayers);
+			PhotonServer.JoinOtherPlayer();
+			TestGame.WaitForScene("Arena1", 5f);
+		}
+
+		[Fact]
+		public void DemoLobby_JoinsAnOpenRoom_WaitsForTheMasterToStart()
+		{
+			TestGame.Boot();
+			PhotonServer.AddRoom("other", 2);
+			SceneManager.LoadScene("SceneDemoLobby");
+			TestGame.Frames(3);
+			Assert.False(PhotonNetwork.isMasterClient);
+			Assert.Equal("other", PhotonNetwork.room.Name);
+			TestGame.Seconds(2.5f);
+			Assert.Equal("Starting game...", TestGame.Find<DemoLobby>().textMessage.text);
+			Assert.Equal("SceneDemoLobby", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void DemoMenu_TabsPage_WipeSceneAndResetClearSavedData_ShowSceneLoadsTheLobby()
+		{
+			TestGame.StartAt("SceneDemoTitle");
+			DemoMenu menu = TestGame.Find<DemoMenu>();
+			Click("DataTab");
+			Assert.False(menu.menuObjects[0].activeSelf);
+			Assert.True(menu.menuObjects[1].activeSelf);
+			Assert.Equal(new[] { true, false }, menu.menuButtons.Select(b => b.interactable));
+			PlayerPrefs.SetInt("Settings.indexVsync", 1);
+			Click("Wipe");
+			TestGame.WaitForScene("SceneDeletePlayerPrefs");
+			Assert.False(PlayerPrefs.HasKey("Settings.indexVsync"));
+			Click("Back");
+			TestGame.WaitForScene("SceneDemoTitle");
+			PlayerPrefs.SetString("demoIpAddress", "10.0.0.9");
+			Click("DataTab");
+			Click("Reset");
+			Assert.False(PlayerPrefs.HasKey("demoIpAddress"));
+			Assert.True(TestGame.Until(() => TestGame.Find<DemoMenu>() != menu && TestGame.Find<DemoMenu>() != null));
+			Assert.True(TestGame.Find<DemoMenu>().menuObjects[0].activeSelf);
+			Click("OnlineLobby");
+			TestGame.WaitForScene("SceneMultiplayerLobby");
+		}
+	}
+}

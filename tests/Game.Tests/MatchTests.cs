@@ -1,0 +1,233 @@
+using System.Collections.Generic;
+using System.Linq;
+using Game;
+using Rewired;
+using StandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("engine")]
+	public class MatchTests
+	{
+		/// <summary>A keyboard human (player 1, team 1) against an easy computer (player 2, team 2), set up as the custom
+		/// game's StartGame does, then the map loaded through the Preloader.</summary>
+		static void CustomGame(float timeLimit = 0f, bool skipIntro = true, float gravity = -9.81f)
+		{
+			TestGame.StartAt("SceneTitle");
+			PlayerPrefs.SetInt("Settings.indexSkipIntros", skipIntro ? 1 : 0);
+			Session(timeLimit);
+			GameSession.Instance.mapData = Object.Instantiate(GameSession.Instance.mapData);
+			GameSession.Instance.mapData.gravity = new Vector3(0, gravity, 0);
+			Preloader.Instance.LoadScene(GameSession.Instance.mapScene);
+			TestGame.WaitForScene(GameSession.Instance.mapScene);
+		}
+
+		static void Session(float timeLimit = 0f)
+		{
+			GameSession.New();
+			GameSession s = GameSession.Instance;
+			s.SetControlLayout(1, "Keyboard");
+			s.SetComputerLevel(1, ComputerLevel.None);
+			s.SetRewiredPlayer(1, ReInput.players.GetSystemPlayer());
+			s.SetMechProfile(1, Profile.Instance.mechProfiles[0]);
+			s.SetTeamNumber(1, 1);
+			s.SetRewiredPlayer(2, null);
+			s.SetComputerLevel(2, ComputerLevel.Easy);
+			s.SetMechProfile(2, Data.Instance.MechPresets.data[1].ToMechProfile());
+			s.SetTeamNumber(2, 2);
+			s.mapData = Data.Instance.Maps.data[0];
+			s.humanPlayers = 1;
+			s.computerPlayers = 1;
+			s.mpType = MultiplayerType.MultiplayerSplitScreen;
+			s.gameMode = GameMode.Elimination;
+			s.gameType = GameType.CustomGame;
+			s.timeLimit = timeLimit;
+			s.SetSessionStarted();
+		}
+
+		static void StartMatch(float timeLimit = 0f)
+		{
+			CustomGame(timeLimit);
+			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 6f));
+		}
+
+		static GameObject Player(int n) { return GameMain.Players.GetPlayer(n).gameObject; }
+
+		static void Click(string button)
+		{
+			UIInput.Click(Object.FindObjectsOfType<Button>().First(b => b.name == button).gameObject);
+			TestGame.Frames(2);
+		}
+
+		static void Hit(int target, float damage)
+		{
+			Player(1).GetComponent<PlayerNetwork>().Engine.OnMeleeAttackConnect(Player(target), damage, 0f, 0f);
+		}
+
+		[Fact]
+		public void Intro_SkipsOnEscape_CountsDown_ThenStartsControlsAndComputers()
+		{
+			CustomGame(skipIntro: false, gravity: -3f);
+			Assert.Equal(GameMain.GameState.Overview, GameMain.State);
+			Assert.Equal(new Vector3(0, -3f, 0), Physics.gravity);
+			GameObject human = Player(1), bot = Player(2);
+			GameObject view = human.GetComponent<PlayerCamera>().playerGameCamera.gameObject;
+			Assert.False(view.activeSelf);
+
+			TestGame.Tap(KeyCode.Escape);
+			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.PreGame, 2f));
+			Assert.True(GameMain.Interface.countdownPanel.activeSelf);
+			Assert.True(view.activeSelf);
+			float z = human.transform.position.z;
+			RewiredInput.Press(KeyCode.W);
+			TestGame.Seconds(1);
+			Assert.Equal(z, human.transform.position.z, 2);
+			Assert.Null(bot.GetComponent<BaseAI>());
+
+			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 3f));
+			Assert.False(GameMain.Interface.countdownPanel.activeSelf);
+			Assert.NotNull(bot.GetComponent<BaseAI>());
+			TestGame.Seconds(1);
+			RewiredInput.Release(KeyCode.W);
+			Assert.True(human.transform.position.z > z + 0.5f);
+		}
+
+		[Fact]
+		public void Arcade_SpawnsEachMechFromItsProfile_AtItsTeamsSpawn_Registered()
+		{
+			TestGame.StartAt("SceneTitle");
+			MechProfile mine = Profile.Instance.mechProfiles[0];
+			GameArcadeSession.New(Host.Content.ArcadeLadders[0], ComputerLevel.Easy);
+			GameArcadeSession.Instance.StartLadder(mine);
+			Preloader.Instance.LoadScene(GameSession.Instance.mapScene);
+			TestGame.WaitForScene(GameSession.Instance.mapScene);
+
+			Assert.Equal(new[] { 1, 2 }, GameMain.Players.GetAllPlayers().Select(p => p.id));
+			GameObject human = Player(1);
+			Assert.Equal("Player1", human.name);
+			Assert.Equal(new Vector2(0, -30), new Vector2(human.transform.position.x, human.transform.position.z));
+			Assert.Equal(30f, Player(2).transform.position.z, 1);
+			Assert.Equal(2, Player(2).GetComponent<PlayerNetwork>().teamNumber);
+
+			var body = human.GetComponent<PlayerBodyParts>();
+			Assert.Equal(4, body.bodyPartsRoot.childCount);
+			Assert.Equal(mine.body.torsoColor.asArray, body.colorTorso.colorScheme);
+			PlayerWeapon weapons = human.GetComponent<PlayerWeapon>();
+			Assert.StartsWith(mine.weapons.left.equippablePrefab.name, weapons.weaponLeft.gameObject.name);
+			Assert.Equal(mine.weapons.leftColor.asArray, weapons.weaponLeft.Get<WeaponColor>().colorScheme);
+			// armour: the parts' health plus the internal armour plate's passive bonus
+			float parts = mine.body.head.baseHealth + mine.body.torso.baseHealth + mine.body.arms.baseHealth + mine.body.legs.baseHealth;
+			var plate = mine.weapons.internals[0].equippablePrefab.GetComponent<WeaponPassive>();
+			Assert.Equal(WeaponPassive.Type.Health, plate.type);
+			PlayerHealth health = human.GetComponent<PlayerHealth>();
+			Assert.Equal(Mathf.Floor(parts + plate.absoluteBonus), health.maxValue);
+			Assert.Equal(health.maxValue, health.Current);
+		}
+
+		[Fact]
+		public void Elimination_LastTeamStandingWins_SlowMotion_ResultPanel_PostGame()
+		{
+			StartMatch();
+			Hit(2, float.PositiveInfinity);
+			Assert.Equal(0.25f, Time.timeScale);
+			Assert.Equal(new[] { 1 }, GameSession.Instance.endGame.winners);
+			Assert.Equal("PLAYER 1 WINS", GameSession.Instance.endGame.winMessage);
+			Assert.True(TestGame.Until(() => GameMain.Interface.matchPanel.activeSelf, 4f));
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal("MATCH", GameMain.Interface.matchPanel.GetComponentInChildren<Text>().text);
+			Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "ScenePostGame", 6f));
+			Assert.Contains(TestGame.Log, l => l.Contains("Match: completed=True") && l.Contains("PLAYER 1 WINS"));
+		}
+
+		[Fact]
+		public void TimeUp_TheTeamWithTheHighestHealthShareWins()
+		{
+			StartMatch(timeLimit: 3f);
+			Hit(2, Player(2).GetComponent<PlayerHealth>().maxValue * 0.8f);
+			Assert.True(TestGame.Until(() => GameMain.Interface.timeUpPanel.activeSelf, 5f));
+			Assert.Equal("PLAYER 1 WINS", GameSession.Instance.endGame.winMessage);
+			Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "ScenePostGame", 3f));
+		}
+
+		[Fact]
+		public void PauseMenu_ResumesOnClick_PausesOnFocusLoss_OpensOptions_Rematches()
+		{
+			StartMatch();
+			TestGame.Tap(KeyCode.Escape);
+			Assert.Equal(GameMain.GameState.Paused, GameMain.State);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.NotNull(TestGame.Find<UIPausePopup>());
+			Click("Resume");
+			TestGame.Seconds(0.2f);
+			Assert.Equal(GameMain.GameState.InGame, GameMain.State);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Null(TestGame.Find<UIPausePopup>());
+			Assert.True(ReInput.players.GetSystemPlayer().controllers.maps.GetMap(ControllerType.Keyboard, 0, "Default", "Default").enabled);
+
+			GameMain.Interface.SendMessage("OnApplicationFocus", false);
+			Assert.Equal(GameMain.GameState.Paused, GameMain.State);
+			Click("Options");
+			Assert.True(TestGame.Find<OptionsPopup>().gameObject.activeSelf);
+			Assert.False(TestGame.Find<UIPausePopup>().panelMenu.activeSelf);
+			Click("Back");
+			Assert.True(TestGame.Find<UIPausePopup>().panelMenu.activeSelf);
+
+			GameMain first = GameMain.Instance;
+			Click("Rematch");
+			Assert.True(TestGame.Until(() => GameMain.Instance != null && GameMain.Instance != first, 10f));
+			Assert.Equal(GameMain.GameState.Overview, GameMain.State);
+			Assert.Equal(1f, Time.timeScale);
+		}
+
+		[Theory]
+		[InlineData(GameType.CustomGame, "SceneCustomGame")]
+		[InlineData(GameType.Arcade, "SceneArcade")]
+		[InlineData(GameType.TestRun, "SceneGarage")]
+		public void PauseMenu_Quit_GoesBackByGameType(GameType type, string scene)
+		{
+			StartMatch();
+			GameSession.Instance.gameType = type;
+			TestGame.Tap(KeyCode.Escape);
+			Click("Quit");
+			Click("Yes");
+			Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == scene, 5f));
+			Assert.Contains(TestGame.Log, l => l.Contains("Match: completed=False"));
+		}
+
+		[Fact]
+		public void PostGame_ShowsTheWinnerOnItsPad_StartRematches()
+		{
+			StartMatch();
+			Hit(2, float.PositiveInfinity);
+			TestGame.WaitForScene("ScenePostGame");
+			var scene = TestGame.Find<ScenePostGame>();
+			Assert.Equal("PLAYER 1 WINS", scene.headerText.text);
+			Assert.True(scene.mechPreviews[0].gameObject.activeSelf);
+			Assert.False(scene.mechPreviews[1].gameObject.activeSelf);
+			Assert.Equal(scene.previewPos[0].GetChild(0).position, scene.mechPreviews[0].transform.position);
+			TestGame.Tap(KeyCode.Space);
+			TestGame.WaitForScene(GameSession.Instance.mapScene);
+			Assert.NotNull(GameMain.Instance);
+			Assert.Empty(GameSession.Instance.endGame.winners);
+		}
+
+		[Theory]
+		[InlineData(GameType.CustomGame, "SceneCustomGame")]
+		[InlineData(GameType.TestRun, "SceneGarage")]
+		public void PostGame_LobbyGoesBackToTheCustomGame_OrTheGarageAfterATestRun(GameType type, string scene)
+		{
+			TestGame.StartAt("SceneTitle");
+			Session();
+			GameSession.Instance.gameType = type;
+			GameSession.Instance.SetTeamWinner(new List<int> { 1 });
+			Preloader.Instance.LoadScene("ScenePostGame");
+			TestGame.WaitForScene("ScenePostGame");
+			TestGame.Tap(KeyCode.Escape);
+			Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == scene, 5f));
+		}
+	}
+}

@@ -1,0 +1,240 @@
+using System;
+using System.Linq;
+using Rewired;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("engine")]
+	public class OptionsTests : IDisposable
+	{
+		/// <summary>The screen size outlives the engine reset.</summary>
+		public void Dispose() { Screen.SetResolution(1920, 1080, true); }
+
+		static OptionsPopup popup;
+
+		/// <summary>Opens the options from the title, then the panel of the given menu button.</summary>
+		static GameObject Open(Func<OptionsPopup, GameObject> panelButton)
+		{
+			TestGame.StartAt("SceneTitle");
+			Click(GameObject.Find("OPTIONS"));
+			popup = TestGame.Find<OptionsPopup>();
+			return Click(panelButton(popup));
+		}
+
+		static GameObject Click(GameObject go)
+		{
+			UIInput.Click(go);
+			TestGame.Frames(2);
+			return go;
+		}
+
+		static void Move(MoveDirection direction, int times = 1)
+		{
+			for (int i = 0; i < times; i++) UIInput.Move(direction);
+		}
+
+		/// <summary>Closes the panel (Cancel) and opens it again, which loads its saved values.</summary>
+		static void Reopen(GameObject panelButton)
+		{
+			TestGame.Tap(KeyCode.Escape);
+			Click(panelButton);
+		}
+
+		[Fact]
+		public void Graphics_FirstRunDefaultsNative_ManualChangeIsCustom_StartAppliesAndSaves()
+		{
+			Open(p => p.buttonGraphics);
+			var g = popup.panelGraphics.GetComponent<GraphicsSettings>();
+			Assert.Equal("1920 X 1080", g.optionResolution.text.text);
+			Assert.Equal("HIGH", g.optionPreset.text.text);
+			Assert.Equal(4, QualitySettings.antiAliasing);
+			Assert.Equal(2, PlayerPrefs.GetInt("Settings.indexResolution"));
+			TestGame.Tap(KeyCode.RightArrow);
+			Assert.Equal("2560 X 1440", g.optionResolution.text.text);
+			Assert.Equal("CUSTOM", g.optionPreset.text.text);
+			TestGame.Tap(KeyCode.Space);
+			Assert.True(g.panelSaveChanges.activeSelf);
+			TestGame.Seconds(0.6f);
+			Assert.False(g.panelSaveChanges.activeSelf);
+			Assert.Equal(2560, Screen.width);
+			Assert.Equal(new[] { 3, 5 }, new[] { PlayerPrefs.GetInt("Settings.indexResolution"), PlayerPrefs.GetInt("Settings.indexPreset") });
+			Screen.SetResolution(1920, 1080, true);
+			Preloader.Instance.LoadScene("SceneTitle");
+			TestGame.WaitForScene("SceneTitle");
+			Assert.Equal(2560, Screen.width);
+			Click(GameObject.Find("OPTIONS"));
+			Click(TestGame.Find<OptionsPopup>().buttonGraphics);
+			g = TestGame.Find<GraphicsSettings>();
+			Assert.Equal("2560 X 1440 CUSTOM", g.optionResolution.text.text + " " + g.optionPreset.text.text);
+		}
+
+		[Fact]
+		public void Graphics_PresetChangeNeedsRestart_SavedButNotApplied()
+		{
+			Open(p => p.buttonGraphics);
+			var g = popup.panelGraphics.GetComponent<GraphicsSettings>();
+			Move(MoveDirection.Up);
+			TestGame.Tap(KeyCode.LeftArrow);
+			Assert.Equal("MEDIUM", g.optionPreset.text.text);
+			Assert.Equal("2X", g.optionAntiAliasing.text.text);
+			TestGame.Tap(KeyCode.Space);
+			TestGame.Seconds(0.6f);
+			Assert.True(g.panelNeedsRestart.activeSelf);
+			Assert.Equal(4, QualitySettings.antiAliasing);
+			Assert.Equal(new[] { 2, 1 }, new[] { PlayerPrefs.GetInt("Settings.indexPreset"), PlayerPrefs.GetInt("Settings.indexAntiAliasing") });
+			Click(g.panelNeedsRestart.GetComponentInChildren<Button>().gameObject);
+			Assert.True(EngineLoop.QuitRequested);
+		}
+
+		[Fact]
+		public void Gameplay_OnlyTheSelectedRowChanges_SavedAndReadBySettings()
+		{
+			var button = Open(p => p.buttonGameplay);
+			var g = popup.panelGameplay.GetComponent<GameplaySettings>();
+			Move(MoveDirection.Down);
+			TestGame.Tap(KeyCode.RightArrow);
+			Move(MoveDirection.Down, 2);
+			TestGame.Tap(KeyCode.RightArrow);
+			Assert.Equal("OFF ON ON ON", string.Join(" ", new[] { g.optionSubtitles, g.optionSkipIntros, g.optionAutoLockOnStart, g.optionAlternateCameraOffset }.Select(t => t.text.text)));
+			Assert.True(Settings.SkipIntros && Settings.AlternateCameraOffset && Settings.AutoLockOnStart);
+			Reopen(button);
+			Assert.Equal("ON", g.optionSkipIntros.text.text);
+			Assert.Equal(1, PlayerPrefs.GetInt("Settings.indexAlternateCameraOffset"));
+		}
+
+		[Fact]
+		public void Sound_SliderAndTypedValue_SavedInProfile_AppliedToSources()
+		{
+			var button = Open(p => p.buttonSounds);
+			var s = popup.panelSounds.GetComponent<SoundSettings>();
+			AudioSource sfx = popup.GetComponentInChildren<AudioSourceControlled>().audioSource;
+			Assert.Equal(0.8f, sfx.volume, 3);
+			TestGame.Tap(KeyCode.RightArrow);
+			UIInput.Type(s.sliderEffects.inputField, "50");
+			Assert.Equal(0.45f, sfx.volume, 3);
+			Assert.Equal(0.9f, Profile.Instance.audio.masterVolume, 3);
+			Assert.Equal(0.5f, PlayerPrefs.GetFloat("Settings.sfxVolume"), 3);
+			Profile.Instance.audio.masterVolume = 1f;
+			Reopen(button);
+			Assert.Equal("90 50", s.sliderMaster.inputField.text + " " + s.sliderEffects.inputField.text);
+			Assert.Equal(0.45f, sfx.volume, 3);
+		}
+
+		[Fact]
+		public void Controls_GamepadLayoutAndMouseSensitivity_SavedAndReadBySettings()
+		{
+			var button = Open(p => p.buttonControls);
+			var c = popup.panelControls.GetComponent<ControlSettings>();
+			Assert.Equal("A 5", c.optionGamepadLayout.text.text + " " + c.optionMouseSensitivity.text.text);
+			TestGame.Tap(KeyCode.RightArrow);
+			Move(MoveDirection.Down);
+			TestGame.Tap(KeyCode.LeftArrow);
+			Assert.Equal("GamepadB", Settings.GamepadControlName);
+			Assert.Equal(8f, Settings.MouseSensitivity);
+			Reopen(button);
+			Assert.Equal("B 4", c.optionGamepadLayout.text.text + " " + c.optionMouseSensitivity.text.text);
+		}
+
+		[Fact]
+		public void Controls_RebindWaitsForAKeyWithCountdown_TheGameReadsTheNewKey()
+		{
+			Open(p => p.buttonControls);
+			var poll = popup.GetComponentInChildren<PopupPollForInput>(true);
+			OptionsTriggerKeyboard boost = popup.GetComponentsInChildren<OptionsTriggerKeyboard>().First(k => k.textLabel.text == "BOOST");
+			Assert.Equal("SPACE", boost.textValue.text);
+			Click(boost.gameObject);
+			Assert.Equal("PRESS A KEY OR MOUSE BUTTON FOR BOOST", poll.textMessage.text);
+			TestGame.Seconds(1f);
+			Assert.InRange(poll.timer.localScale.x, 0.7f, 0.85f);
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.Seconds(0.2f);
+			Assert.False(poll.gameObject.activeSelf);
+			Assert.True(popup.panelControls.activeSelf);
+			Assert.Equal("ESCAPE", boost.textValue.text);
+			Player keyboard = ReInput.players.GetSystemPlayer();
+			RewiredInput.Press(KeyCode.Escape);
+			TestGame.Frames(1);
+			Assert.True(keyboard.GetButton("Boost"));
+			RewiredInput.Release(KeyCode.Escape);
+			RewiredInput.Press(KeyCode.Space);
+			TestGame.Frames(1);
+			Assert.False(keyboard.GetButton("Boost"));
+		}
+
+		[Fact]
+		public void Popup_CancelStepsBackOneLevel_StartAppliesOnlyOnGraphics()
+		{
+			Open(p => p.buttonSounds);
+			Assert.True(popup.panelSounds.activeSelf);
+			TestGame.Tap(KeyCode.Space);
+			Assert.False(popup.panelGraphics.GetComponent<GraphicsSettings>().panelSaveChanges.activeSelf);
+			TestGame.Tap(KeyCode.Escape);
+			Assert.False(popup.panelSounds.activeSelf);
+			Assert.Same(popup.buttonSounds, EventSystem.current.currentSelectedGameObject);
+			Assert.True(popup.gameObject.activeSelf);
+			TestGame.Tap(KeyCode.Escape);
+			Assert.False(popup.gameObject.activeSelf);
+			Assert.False(TestGame.Find<SceneTitle>().popupQuit.activeSelf);
+		}
+
+		[Fact]
+		public void TabbedOptions_PagesWrapBothWays_CancelClosesAndRestores_ClosedIgnoresPaging()
+		{
+			TestGame.StartAt("SceneDemoTitle");
+			Click(GameObject.Find("OptionsTab"));
+			OptionsManager m = TestGame.Find<OptionsManager>();
+			GameObject gameplay = m.transform.Find("Gameplay").gameObject, controls = m.transform.Find("Controls").gameObject;
+			Assert.Null(GameObject.Find("Tabs"));
+			TestGame.Tap(KeyCode.Q);
+			Assert.True(controls.activeSelf);
+			Assert.False(gameplay.activeSelf);
+			Assert.True(m.transform.Find("ControlsTab").GetComponent<Button>().interactable);
+			Assert.False(m.transform.Find("GameplayTab").GetComponent<Button>().interactable);
+			TestGame.Tap(KeyCode.E);
+			Assert.True(gameplay.activeSelf);
+			TestGame.Tap(KeyCode.Escape);
+			Assert.False(m.gameObject.activeSelf);
+			Assert.NotNull(GameObject.Find("Tabs"));
+			TestGame.Tap(KeyCode.E);
+			Assert.True(gameplay.activeSelf);
+		}
+
+		[Fact]
+		public void FromPauseMenu_MusicVolume_ReachesTheMatchMusic()
+		{
+			TestGame.StartAt("SceneTitle");
+			PlayerPrefs.SetInt("Settings.indexSkipIntros", 1);
+			GameSession.New();
+			GameSession s = GameSession.Instance;
+			s.SetControlLayout(1, "Keyboard");
+			s.SetRewiredPlayer(1, ReInput.players.GetSystemPlayer());
+			s.SetMechProfile(1, Profile.Instance.mechProfiles[0]);
+			s.SetTeamNumber(1, 1);
+			s.SetRewiredPlayer(2, null);
+			s.SetComputerLevel(2, ComputerLevel.Easy);
+			s.SetMechProfile(2, Profile.Instance.mechProfiles[1]);
+			s.SetTeamNumber(2, 2);
+			s.mapData = Data.Instance.Maps.data[0];
+			s.humanPlayers = s.computerPlayers = 1;
+			s.mpType = MultiplayerType.MultiplayerSplitScreen;
+			s.gameMode = GameMode.Elimination;
+			s.gameType = GameType.CustomGame;
+			s.SetSessionStarted();
+			Preloader.Instance.LoadScene(s.mapScene);
+			TestGame.WaitForScene(s.mapScene);
+			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 6f));
+			TestGame.Tap(KeyCode.Escape);
+			Click(UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == "Options").gameObject);
+			popup = TestGame.Find<OptionsPopup>();
+			Click(popup.buttonSounds);
+			UIInput.Type(popup.panelSounds.GetComponent<SoundSettings>().sliderMusic.inputField, "50");
+			Assert.Equal(0.4f, GameMain.Instance.bgmSource.volume, 3);
+			Assert.Equal(0.5f, PlayerPrefs.GetFloat("Settings.bgmVolume"), 3);
+		}
+	}
+}

@@ -1,0 +1,193 @@
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("engine")]
+	public class StartTests
+	{
+		static SceneLogos StartLogos()
+		{
+			TestGame.Boot();
+			SceneManager.LoadScene(Host.GameHost.FirstScene);
+			TestGame.Frames(2);
+			return TestGame.Find<SceneLogos>();
+		}
+
+		static string[] SceneLoads()
+		{
+			return TestGame.Log.Where(l => l.StartsWith("scene loaded: ")).Select(l => l.Substring(14)).ToArray();
+		}
+
+		static GameObject Button(string label)
+		{
+			return Object.FindObjectsOfType<Button>().First(b => b.name == label).gameObject;
+		}
+
+		[Fact]
+		public void Intro_LogoFades_MoviePlays_ThenSplashAndTitle()
+		{
+			SceneLogos logos = StartLogos();
+			TestGame.Seconds(3f);
+			Assert.InRange(logos.splashIndigoGaming.color.a, 0.1f, 0.9f);
+			TestGame.Seconds(1.5f);
+			Assert.False(logos.splashIndigoGaming.gameObject.activeSelf);
+			Assert.True(logos.splashIndigoEnt.gameObject.activeSelf);
+			Assert.Equal("SceneLogos", SceneManager.GetActiveScene().name);
+			TestGame.WaitForScene("SceneTitle");
+			Assert.Equal(new[] { "SceneLogos", "SceneSplash", "SceneTitle" }, SceneLoads());
+			Assert.Equal(Profile.MechSlots, Profile.Instance.mechProfiles.Count);
+			Assert.True(PlayerPrefs.HasKey("mechInitialized3"));
+		}
+
+		[Fact]
+		public void Intro_Escape_HidesBothSplashes_StopsTheMovie_AndMovesOn()
+		{
+			SceneLogos logos = StartLogos();
+			MoviePlayer movie = logos.splashIndigoEnt;
+			int ended = 0;
+			movie.onMovieEnded += () => ended++;
+			TestGame.Tap(KeyCode.Escape);
+			Assert.False(logos.splashIndigoGaming.gameObject.activeSelf);
+			Assert.False(movie.gameObject.activeSelf);
+			Assert.Equal(1, ended);
+			TestGame.WaitForScene("SceneTitle", 6f);
+			Assert.Equal(1, ended);
+			Assert.Equal(new[] { "SceneLogos", "SceneSplash", "SceneTitle" }, SceneLoads());
+		}
+
+		[Fact]
+		public void Title_ShowsASavedMech_CancelTogglesQuit_QuitQuits()
+		{
+			TestGame.StartAt("SceneTitle");
+			SceneTitle title = TestGame.Find<SceneTitle>();
+			PlayerBodyParts body = title.mechPreview.GetComponent<PlayerBodyParts>();
+			Assert.Contains(Profile.Instance.mechProfiles, m => m.body.head.name == body.colorHead.name && m.body.torso.name == body.colorTorso.name
+				&& m.body.arms.name == body.colorArms.name && m.body.legs.name == body.colorLegs.name);
+			UIInput.Move(MoveDirection.Down);
+			GameObject selected = EventSystem.current.currentSelectedGameObject;
+			Assert.Equal("GARAGE", selected.name);
+
+			TestGame.Tap(KeyCode.Escape);
+			Assert.True(title.popupQuit.activeSelf);
+			Assert.Equal("NO", EventSystem.current.currentSelectedGameObject.name);
+			TestGame.Tap(KeyCode.Escape);
+			Assert.False(title.popupQuit.activeSelf);
+			Assert.Same(selected, EventSystem.current.currentSelectedGameObject);
+			// While the options are open, Cancel is theirs: it closes them and opens no quit popup.
+			UIInput.Click(Button("OPTIONS"));
+			Assert.True(title.popupOptions.activeSelf);
+			TestGame.Tap(KeyCode.Escape);
+			Assert.False(title.popupOptions.activeSelf);
+			Assert.False(title.popupQuit.activeSelf);
+
+			UIInput.Click(Button("QUIT"));
+			Assert.True(title.popupQuit.activeSelf);
+			Assert.False(EngineLoop.QuitRequested);
+			UIInput.Click(Button("YES"));
+			Assert.True(EngineLoop.QuitRequested);
+		}
+
+		[Fact]
+		public void Title_Credits_StartsASessionWithAPresetMech()
+		{
+			TestGame.StartAt("SceneTitle");
+			UIInput.Click(Button("CREDITS"));
+			TestGame.WaitForScene("SceneCredits");
+			Assert.Contains(Data.Instance.MechPresets.data, p => p.displayName == GameSession.Instance.GetMechProfile(1).name);
+		}
+
+		[Fact]
+		public void SceneLoader_LoadsBehindTheLoadingScreen_AndTracksTheSceneLeft()
+		{
+			TestGame.StartAt("SceneTitle");
+			Preloader p = Preloader.Instance;
+			SceneTitle title = TestGame.Find<SceneTitle>();
+			int finished = 0;
+			p.onPreloaderFinished += () => finished++;
+			UIInput.Click(Button("ARCADE"));
+			Assert.True(p.isActive);
+			Assert.Null(EventSystem.current);
+			Assert.Equal("SceneTitle", SceneTracker.Instance.lastLoadedLevel);
+			Assert.Equal("Analytics Screen: SceneArcade", TestGame.Log.Last());
+			Assert.Contains(p.subtitleText.text, p.subtitles.Select(s => s.ToUpper()));
+			Assert.Contains(p.tipsText.text, p.tips);
+			TestGame.Seconds(0.25f);
+			Assert.InRange(p.canvasForeground.alpha, 0.1f, 0.9f);
+			// The title's input is no longer heard: Cancel opens no quit popup while the screen loads.
+			TestGame.Tap(KeyCode.Escape);
+			Assert.Equal("SceneTitle", SceneManager.GetActiveScene().name);
+			Assert.False(title.popupQuit.activeSelf);
+			TestGame.WaitForScene("SceneArcade");
+			Assert.Equal(1, finished);
+			Assert.Equal(1f, p.progressBar.fillAmount);
+			Assert.False(p.isActive);
+			Assert.NotNull(EventSystem.current);
+		}
+	
+		[Fact]
+		public void Menus_PromptsFollowTheDevice_SelectionStaysInView_CancelGoesBack()
+		{
+			TestGame.StartAt("SceneTitle");
+			UIInput.Click(Button("CREDITS"));
+			TestGame.WaitForScene("SceneCredits");
+			ControlDisplay prompts = TestGame.Find<ControlDisplay>();
+			Assert.True(prompts.displayKeyboard[0].activeSelf);
+			RewiredInput.Press(RewiredInput.AddJoystick(), Host.InputMaps.Y);
+			TestGame.Frames(2);
+			Assert.True(prompts.displayGamepad[0].activeSelf);
+			Assert.False(prompts.displayKeyboard[0].activeSelf);
+			Assert.False(Cursor.visible);
+			TestGame.Tap(KeyCode.DownArrow);
+			Assert.True(prompts.displayKeyboard[0].activeSelf);
+			Assert.True(Cursor.visible);
+
+			ScrollRect scroll = TestGame.Find<ScrollRect>();
+			GameObject first = EventSystem.current.currentSelectedGameObject;
+			Color selected = first.GetComponent<SelectableHighlight>().colorSelected;
+			Assert.Equal(selected, first.GetComponent<Button>().targetGraphic.color);
+			Assert.Equal(1f, scroll.verticalNormalizedPosition, 3);
+			for (int i = 0; i < 5; i++) UIInput.Move(MoveDirection.Down);
+			GameObject sixth = EventSystem.current.currentSelectedGameObject;
+			Assert.Equal("ANIMATION", sixth.name);
+			Assert.Same(sixth, ButtonOnSelect.LastSelectedGameObject);
+			Assert.Equal(selected, sixth.GetComponent<Button>().targetGraphic.color);
+			Assert.NotEqual(selected, first.GetComponent<Button>().targetGraphic.color);
+			Assert.InRange(scroll.verticalNormalizedPosition, 0.01f, 0.99f);
+			// A click snaps the entry to just below the view's centre (SnapScrollView).
+			Transform last = GameObject.Find("THANK YOU FOR PLAYING").transform;
+			UIInput.Click(last.gameObject);
+			Assert.Equal(-70f, scroll.transform.InverseTransformPoint(last.position).y, 2);
+
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.WaitForScene("SceneTitle");
+			// Start reaches the accept button: the end of the ladder's TITLE.
+			Preloader.Instance.LoadScene("SceneEndGame");
+			TestGame.WaitForScene("SceneEndGame");
+			TestGame.Tap(KeyCode.Space);
+			TestGame.WaitForScene("SceneTitle");
+		}
+
+		[Theory]
+		[InlineData(true, "SceneArcade")]
+		[InlineData(false, "SceneTitle")]
+		public void GarageBack_GoesToTheArcade_OnlyWhenTheArcadeWasLast(bool viaArcade, string expected)
+		{
+			TestGame.StartAt("SceneTitle");
+			UIInput.Click(Button(viaArcade ? "ARCADE" : "GARAGE"));
+			if (viaArcade)
+			{
+				TestGame.WaitForScene("SceneArcade");
+				TestGame.Find<SceneLoader>().LoadScene("SceneGarage");
+			}
+			TestGame.WaitForScene("SceneGarage");
+			UIInput.Click(GameObject.Find("MechSelect").transform.Find("Back").gameObject);
+			TestGame.WaitForScene(expected);
+		}
+}
+}
