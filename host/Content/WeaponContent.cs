@@ -274,7 +274,7 @@ namespace Host
 
 		static T Hitbox<T>(GameObject go) where T : WeaponCollider
 		{
-			BoxCollider box = Box(go, new Vector3(0, 0, 1.5f), new Vector3(3, 3, 3));
+			BoxCollider box = Box(go, new Vector3(0, 0, 2), new Vector3(3, 3, 4));
 			var c = go.AddComponent<T>();
 			c.collider = box;
 			c.particleHit = c.particleBlock = c.particleParry = fx;

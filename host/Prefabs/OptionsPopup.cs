@@ -115,7 +115,9 @@ namespace Host
 			gs.optionVsync = Trigger(g, "VSYNC", input, OffOn, ZeroOne);
 			gs.optionSoftParticles = Trigger(g, "SOFT PARTICLES", input, OffOn, ZeroOne);
 			gs.buttonApply = UI.Rect("Apply", root, false);
-			gs.selectableApply = PersistentClick.Add(gs.buttonApply.transform, "Apply", gs, "ApplySettings").gameObject;
+			Button apply = PersistentClick.Add(gs.buttonApply.transform, "Apply", gs, "ApplySettings");
+			gs.selectableApply = apply.gameObject;
+			UI.Add<OptionsTriggerButton>(apply.gameObject, b => { b.button = apply; b.playerInputUI = input; });
 			gs.panelSaveChanges = UI.Rect("SavingChanges", root, false);
 			UI.Text(gs.panelSaveChanges.transform, "Message", "SAVING CHANGES...");
 			gs.panelNeedsRestart = UI.Rect("NeedsRestart", root, false);
@@ -161,6 +163,7 @@ namespace Host
 				PersistentClick pc = row.gameObject.AddComponent<PersistentClick>();
 				pc.target = k;
 				pc.method = "PollForInput";
+				UI.Add<OptionsTriggerButton>(row.gameObject, b => { b.button = row; b.playerInputUI = input; });
 			}
 			return new[] { t.gameObject, g.gameObject, s.gameObject, c.gameObject };
 		}

@@ -147,7 +147,8 @@ namespace Game.Tests
 			var poll = popup.GetComponentInChildren<PopupPollForInput>(true);
 			OptionsTriggerKeyboard boost = popup.GetComponentsInChildren<OptionsTriggerKeyboard>().First(k => k.textLabel.text == "BOOST");
 			Assert.Equal("SPACE", boost.textValue.text);
-			Click(boost.gameObject);
+			Move(MoveDirection.Down, 6);
+			TestGame.Tap(KeyCode.Return);
 			Assert.Equal("PRESS A KEY OR MOUSE BUTTON FOR BOOST", poll.textMessage.text);
 			TestGame.Seconds(1f);
 			Assert.InRange(poll.timer.localScale.x, 0.7f, 0.85f);
