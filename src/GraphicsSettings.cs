@@ -220,7 +220,7 @@ public class GraphicsSettings : MonoBehaviour
             }
 
             // Selection is restored after a frame so the UI has settled before focus moves.
-            if (isActiveAndEnabled) StartCoroutine(OnSelectButton(selectableApply));
+            StartCoroutine(OnSelectButton(selectableApply));
         }
     }
 

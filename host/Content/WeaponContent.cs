@@ -33,15 +33,22 @@ namespace Host
 
 			list.armWeapons.AddRange(new[]
 			{
-				Item(201, "BROADSWORD", 120, Sword()), Item(202, "RIFLE", 100, Finish(Rifle())), Item(203, "GATLING", 180, Gatling()),
-				Item(204, "SHOTGUN", 130, Shotgun()), Item(205, "BEAM CANNON", 160, Beam()), Item(206, "RAILGUN", 220, Railgun()),
-				Item(207, "DOMINUS", 150, Dominus()), Item(208, "AEGIS", 150, Shield<WeaponLogicDefault>("AEGIS", WT.Parrying)),
-				Item(209, "RAM SHIELD", 170, Shield<WeaponLogicShieldBash>("RAM SHIELD", WT.Bash)),
-				Item(210, "CHARGER", 170, Shield<WeaponLogicShieldDash>("CHARGER", WT.Bash)),
-				Item(211, "SWITCHBLADE", 140, Switchblade()), Item(212, "OVERDRIVE", 150, Overdrive()),
-				Item(213, "GLAIVE", 130, Glaive()), Item(214, "PILEBUNKER", 190, Pilebunker()),
+				Item(201, "BROADSWORD", 120, Sword(), "A heavy blade: a three-swing combo, a forward lunge."),
+				Item(202, "RIFLE", 100, Finish(Rifle()), "One precise shot at a time."),
+				Item(203, "GATLING", 180, Gatling(), "Fires for as long as the trigger is held."),
+				Item(204, "SHOTGUN", 130, Shotgun(), "A spread of pellets, deadly up close."),
+				Item(205, "BEAM CANNON", 160, Beam(), "Hold with a lock: a beam that weakens with distance."),
+				Item(206, "RAILGUN", 220, Railgun(), "Charges on a lock, then one piercing shot."),
+				Item(207, "DOMINUS", 150, Dominus(), "Hits charge it; the special spends the charge on a shot."),
+				Item(208, "AEGIS", 150, Shield<WeaponLogicDefault>("AEGIS", WT.Parrying), "Hold to block; the special parries."),
+				Item(209, "RAM SHIELD", 170, Shield<WeaponLogicShieldBash>("RAM SHIELD", WT.Bash), "Hold to block; the special bashes."),
+				Item(210, "CHARGER", 170, Shield<WeaponLogicShieldDash>("CHARGER", WT.Bash), "Hold to block; the special dashes in."),
+				Item(211, "SWITCHBLADE", 140, Switchblade(), "Blade or gun; turning to the gun reloads it."),
+				Item(212, "OVERDRIVE", 150, Overdrive(), "A full gauge unlocks a stronger edge for a while."),
+				Item(213, "GLAIVE", 130, Glaive(), "The special throws it; it comes back."),
+				Item(214, "PILEBUNKER", 190, Pilebunker(), "Load the pile, then drive it home."),
 			});
-			EquippableWeapon hornet = Item(301, "HORNET", 200, Launcher("HORNET", 10, 1.5f, missile, true));
+			EquippableWeapon hornet = Item(301, "HORNET", 200, Launcher("HORNET", 10, 1.5f, missile, true), "Twin pods of homing missiles.");
 			hornet.shoulderObjectLeft = hornet.shoulderObjectRight = Pod();
 			list.shoulderWeapons.Add(hornet);
 			GameObject nova = Launcher("NOVA", 3, 3f, Missile("NovaShell", Nova()), false);
@@ -50,12 +57,19 @@ namespace Host
 			shell.missileIsBlast = true;
 			shell.missileBlastRadius = 5;
 			shell.missileBlastHealthDamage = shell.missileBlastStabilityDamage = 30;
-			list.backWeapons.AddRange(new[] { Item(401, "SWARM", 250, Swarm(missile)), Item(402, "MEGA LASER", 260, MegaLaser()), Item(403, "NOVA", 280, nova) });
+			list.backWeapons.AddRange(new[]
+			{
+				Item(401, "SWARM", 250, Swarm(missile), "Missiles stream out while held."),
+				Item(402, "MEGA LASER", 260, MegaLaser(), "A beam that overheats if held too long."),
+				Item(403, "NOVA", 280, nova, "A shell whose blast keeps burning."),
+			});
 			list.internals.AddRange(new[]
 			{
-				Item(501, "ARMOR PLATE", 60, Internal("ARMOR PLATE", WeaponPassive.Type.Health, 300, 0)),
-				Item(502, "AMMO CACHE", 40, Internal("AMMO CACHE", WeaponPassive.Type.Ammo, 0, 0.5f)),
-				Item(503, "BOOST CELL", 40, Internal("BOOST CELL", WeaponPassive.Type.Boost, 20, 0)),
+				Item(501, "ARMOR PLATE", 60, Internal("ARMOR PLATE", WeaponPassive.Type.Health, 300, 0), "More health."),
+				Item(502, "AMMO CACHE", 40, Internal("AMMO CACHE", WeaponPassive.Type.Ammo, 0, 0.5f), "Half again as much ammunition."),
+				Item(503, "BOOST CELL", 40, Internal("BOOST CELL", WeaponPassive.Type.Boost, 20, 0), "More boost."),
+				Item(504, "GYRO", 50, Internal("GYRO", WeaponPassive.Type.Stability, 30, 0), "Harder to stagger."),
+				Item(505, "THRUSTER", 40, Internal("THRUSTER", WeaponPassive.Type.QuickBoostStrength, 0, 0.2f), "Stronger quick boosts."),
 			});
 			defaultLeftHand = list.armWeapons[0];
 			defaultRightHand = list.armWeapons[1];
@@ -132,10 +146,11 @@ namespace Host
 			return c;
 		}
 
-		static EquippableWeapon Item(int id, string name, float weight, GameObject prefab)
+		static EquippableWeapon Item(int id, string name, float weight, GameObject prefab, string flavor)
 		{
 			var w = ScriptableObject.CreateInstance<EquippableWeapon>();
 			w.name = w.displayName = name;
+			w.flavorText = flavor;
 			w.id = id;
 			w.weight = weight;
 			w.equippablePrefab = prefab;

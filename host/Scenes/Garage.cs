@@ -115,13 +115,10 @@ namespace Host
 			equipMenu.listRoot = equipMenu.scrollView.content = (RectTransform)UI.Rect("List", equipMenu.scrollView.transform).transform;
 			var itemContent = equipMenu.listRoot.gameObject.AddComponent<ScrollRectSelectableContent>();
 			Button item = Template(em, "Item");
-			var itemButton = item.gameObject.AddComponent<GarageItemButton>();
+			var itemButton = Labels(item.gameObject.AddComponent<GarageItemButton>());
 			itemButton.mechPreview = preview;
 			itemButton.equipEvaluator = equip;
 			itemButton.equipMenu = equipMenu;
-			itemButton.itemIcon = UI.Image(item.transform, "Icon");
-			itemButton.itemIconBrand = UI.Image(item.transform, "Brand", false);
-			itemButton.itemName = UI.Text(item.transform, "Name");
 			itemButton.equipIcon = UI.Image(item.transform, "Equipped", false).gameObject;
 			itemButton.scrollRectContent = itemContent;
 			equipMenu.itemPrefab = item.gameObject;
@@ -159,15 +156,9 @@ namespace Host
 			colorMenu.listRoot = UI.Rect("Presets", basic).transform;
 			var presetContent = colorMenu.listRoot.gameObject.AddComponent<ScrollRectSelectableContent>();
 			Button preset = Template(cm, "Preset");
-			var presetButton = preset.gameObject.AddComponent<BasicColorButton>();
+			var presetButton = Labels(preset.gameObject.AddComponent<BasicColorButton>());
 			presetButton.colorEvaluator = colors;
 			presetButton.scrollRectContent = presetContent;
-			presetButton.colorBlock1 = UI.Image(preset.transform, "Primary");
-			presetButton.colorBlock2 = UI.Image(preset.transform, "Secondary");
-			presetButton.colorBlock3 = UI.Image(preset.transform, "Tertiary");
-			presetButton.colorBlock4 = UI.Image(preset.transform, "Accent");
-			presetButton.colorBlock5 = UI.Image(preset.transform, "Glow");
-			presetButton.colorName = UI.Text(preset.transform, "Name");
 			var click = preset.gameObject.AddComponent<PersistentClick>();
 			click.target = presetButton;
 			click.method = "Click";
@@ -192,11 +183,6 @@ namespace Host
 			colorMenu.sliderR = RGB(ColorSlider.ChannelRGB.Red);
 			colorMenu.sliderG = RGB(ColorSlider.ChannelRGB.Green);
 			colorMenu.sliderB = RGB(ColorSlider.ChannelRGB.Blue);
-			colorMenu.colorPrimaryPreview = UI.Image(advanced, "PrimaryPreview");
-			colorMenu.colorSecondaryPreview = UI.Image(advanced, "SecondaryPreview");
-			colorMenu.colorTertiaryPreview = UI.Image(advanced, "TertiaryPreview");
-			colorMenu.colorAccentPreview = UI.Image(advanced, "AccentPreview");
-			colorMenu.colorGlowPreview = UI.Image(advanced, "GlowPreview");
 			var picker = colorMenu.presetPicker = Panel<PresetPicker>("Swatches", advanced);
 			var rows = new ColorSwatchRow[2];
 			Color[,] gradients = { { Color.black, Color.white }, { Color.red, Color.blue } };
@@ -271,11 +257,12 @@ namespace Host
 			return UI.Rect(name, parent).AddComponent<T>();
 		}
 
-		/// <summary>Gives each unset Text field of c a label of its own.</summary>
+		/// <summary>Gives each unset Text and Image field of c a child of its own.</summary>
 		static T Labels<T>(T c) where T : Component
 		{
 			foreach (FieldInfo f in typeof(T).GetFields())
-				if (f.FieldType == typeof(Text) && f.GetValue(c) == null) f.SetValue(c, UI.Text(c.transform, f.Name));
+				if (f.GetValue(c) == null && (f.FieldType == typeof(Text) || f.FieldType == typeof(Image)))
+					f.SetValue(c, f.FieldType == typeof(Text) ? UI.Text(c.transform, f.Name) : UI.Image(c.transform, f.Name));
 			return c;
 		}
 

@@ -26,6 +26,8 @@ namespace Game.Tests
 			PlayerPrefs.DeleteAll();
 			GameSession.Instance = null;
 			GameArcadeSession.Instance = null;
+			SceneGarage.WasTestingMech = false;
+			SceneGarage.TestMechIndex = -1;
 			foreach (Type t in new[] { typeof(Analytics), typeof(SceneTracker) })
 				t.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}

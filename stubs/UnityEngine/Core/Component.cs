@@ -84,7 +84,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             var m = Messages.Find(GetType(), methodName, 0);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be engStarted!"); return null; }
+            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Coroutines.Start(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.routine == routine);

@@ -15,7 +15,7 @@ namespace StandIn
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!mb.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be engStarted because the game object '" + mb.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
             var c = new Coroutine { owner = mb, routine = routine, methodName = methodName };

@@ -51,15 +51,21 @@ namespace StandIn
             Coroutines.Run(false);
             PostUpdate?.Invoke();
             Each<MonoBehaviour>(true, m => Messages.Send(m, "LateUpdate"));
+            // as in Unity, objects are destroyed after the update loop, before the end-of-frame coroutines
+            ApplyDestroys();
             Coroutines.Run(true);
+            ApplyDestroys();
+            SceneManager.ApplyPending();
+        }
 
+        static void ApplyDestroys()
+        {
             while (pendingDestroy.Count > 0)
             {
                 Object[] list = pendingDestroy.ToArray();
                 pendingDestroy.Clear();
                 foreach (Object o in list) Object.DestroyNow(o);
             }
-            SceneManager.ApplyPending();
         }
 
         static List<T> Snapshot<T>()
