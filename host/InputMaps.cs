@@ -17,6 +17,7 @@ namespace Host
 			"A", "B", "X", "Y", "Left Shoulder", "Right Shoulder", "Back", "Start", "Left Stick Button", "Right Stick Button",
 			"D-Pad Up", "D-Pad Down", "D-Pad Left", "D-Pad Right" };
 
+		static readonly int[] KeyboardPlayers = { 1, SystemPlayerId }, PadPlayers = { 0, 2, 3 };
 		static System.Func<Controller, int, string> baseName;
 
 		public static void Define()
@@ -28,26 +29,33 @@ namespace Host
 				"UseWeaponRight", "UseWeaponRightSpecial", "UseWeaponShoulder", "UseWeaponBack", "LockOn", "PrevTarget", "NextTarget", "OpenMenu" })
 				DefineAction(a);
 
-			// Gameplay: keyboard and mouse together form the "Keyboard" control layout.
-			DefineMap(ControllerType.Keyboard, "Default", "Default", true,
+			// Gameplay: keyboard and mouse together form the "Keyboard" control layout. Every player holds them, as the
+			// game switches each human's maps by layout; they start enabled for player 1 and the system player only.
+			Binding[] keys = {
 				Bind("MoveX", KeyCode.D), Bind("MoveX", KeyCode.A, Pole.Negative), Bind("MoveZ", KeyCode.W), Bind("MoveZ", KeyCode.S, Pole.Negative),
 				Bind("Boost", KeyCode.Space), Bind("UseWeaponLeftSpecial", KeyCode.Q), Bind("UseWeaponRightSpecial", KeyCode.E),
 				Bind("UseWeaponShoulder", KeyCode.F), Bind("UseWeaponBack", KeyCode.R), Bind("LockOn", KeyCode.Tab),
-				Bind("PrevTarget", KeyCode.Z), Bind("NextTarget", KeyCode.C), Bind("OpenMenu", KeyCode.Escape));
-			DefineMap(ControllerType.Mouse, "Default", "Default", true,
+				Bind("PrevTarget", KeyCode.Z), Bind("NextTarget", KeyCode.C), Bind("OpenMenu", KeyCode.Escape) };
+			Binding[] mouse = {
 				Bind("PanCameraX", MouseX, AxisRange.Full), Bind("PanCameraY", MouseY, AxisRange.Full),
-				Bind("UseWeaponLeft", MouseLeft), Bind("UseWeaponRight", MouseRight), Bind("LockOn", MouseMiddle));
+				Bind("UseWeaponLeft", MouseLeft), Bind("UseWeaponRight", MouseRight), Bind("LockOn", MouseMiddle) };
+			foreach (bool keyboardPlayer in new[] { true, false })
+			{
+				DefineMapFor(keyboardPlayer ? KeyboardPlayers : PadPlayers, ControllerType.Keyboard, "Default", "Default", keyboardPlayer, keys);
+				DefineMapFor(keyboardPlayer ? KeyboardPlayers : PadPlayers, ControllerType.Mouse, "Default", "Default", keyboardPlayer, mouse);
+			}
+
 			// Gamepad layouts: A fires from the triggers, B from the shoulders (specials on the triggers), C boosts on a trigger.
 			Pad("GamepadA", A, LT, RT, LB, RB, X, Y);
 			Pad("GamepadB", A, LB, RB, LT, RT, X, Y);
 			Pad("GamepadC", LT, X, RT, LB, RB, A, Y);
 
-			DefineMap(ControllerType.Keyboard, "Menu", "Default", true,
+			DefineMapFor(KeyboardPlayers, ControllerType.Keyboard, "Menu", "Default", true,
 				Bind("UISubmit", KeyCode.Return), Bind("UICancel", KeyCode.Escape), Bind("UIStart", KeyCode.Space),
 				Bind("UISelect", KeyCode.Backspace), Bind("UIMoreInfo", KeyCode.Tab), Bind("UIPageUp", KeyCode.Q), Bind("UIPageDown", KeyCode.E),
 				Bind("UIHorizontal", KeyCode.RightArrow), Bind("UIHorizontal", KeyCode.LeftArrow, Pole.Negative),
 				Bind("UIVertical", KeyCode.UpArrow), Bind("UIVertical", KeyCode.DownArrow, Pole.Negative));
-			DefineMap(ControllerType.Mouse, "Menu", "Default", true, Bind("UICameraEnable", MouseRight));
+			DefineMapFor(KeyboardPlayers, ControllerType.Mouse, "Menu", "Default", true, Bind("UICameraEnable", MouseRight));
 			DefineMap(ControllerType.Joystick, "Menu", "Default", true,
 				Bind("UISubmit", A), Bind("UICancel", B), Bind("UIStart", Start), Bind("UISelect", Back), Bind("UIMoreInfo", Y),
 				Bind("UIPageUp", LB), Bind("UIPageDown", RB), Bind("UICameraEnable", R3),
@@ -55,11 +63,11 @@ namespace Host
 				Bind("UIVertical", LeftY, AxisRange.Full), Bind("UIVertical", DUp), Bind("UIVertical", DDown, AxisRange.Positive, Pole.Negative));
 
 			// The garage's camera: mouse while UICameraEnable is held, the right stick on every pad layout.
-			DefineMap(ControllerType.Mouse, "Garage", "Default", false, Bind("GarageCameraX", MouseX, AxisRange.Full));
+			DefineMapFor(KeyboardPlayers, ControllerType.Mouse, "Garage", "Default", false, Bind("GarageCameraX", MouseX, AxisRange.Full));
 			foreach (string layout in new[] { "GamepadA", "GamepadB", "GamepadC" })
 				DefineMap(ControllerType.Joystick, "Garage", layout, false, Bind("GarageCameraX", RightX, AxisRange.Full));
 
-			DefineMap(ControllerType.Keyboard, "Spectator", "Default", false,
+			DefineMapFor(KeyboardPlayers, ControllerType.Keyboard, "Spectator", "Default", false,
 				Bind("SpectatorTargetNext", KeyCode.E), Bind("SpectatorTargetPrev", KeyCode.Q),
 				Bind("SpectatorTarget1", KeyCode.Alpha1), Bind("SpectatorTarget2", KeyCode.Alpha2),
 				Bind("SpectatorTarget3", KeyCode.Alpha3), Bind("SpectatorTarget4", KeyCode.Alpha4),

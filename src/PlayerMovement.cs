@@ -346,6 +346,12 @@ public class PlayerMovement : MonoBehaviour
         lockTarget = target;
         playerGameCanvas.reticuleDisplay.Target = lockTarget;
         LockOn();
+
+        // The locked player is warned on its own HUD.
+        if (lockTarget != null)
+        {
+            lockTarget.GetComponent<PlayerNetwork>().playerGameCanvas.warningDisplay.ShowWarning(UIGameWarning.WarningType.ENEMYLOCK);
+        }
     }
 
     public void ActivateBoost()

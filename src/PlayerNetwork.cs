@@ -36,6 +36,7 @@ public class PlayerNetwork : MonoBehaviour
     PlayerBoost playerBoost;
     PlayerBodyParts playerBodyParts;
     PlayerWeapon playerWeapon;
+    PlayerRadar playerRadar;
 
     //
     // Unity
@@ -50,6 +51,7 @@ public class PlayerNetwork : MonoBehaviour
         playerBoost = Utility.GetComponent<PlayerBoost>(gameObject);
         playerBodyParts = Utility.GetComponent<PlayerBodyParts>(gameObject);
         playerWeapon = Utility.GetComponent<PlayerWeapon>(gameObject);
+        playerRadar = Utility.GetComponent<PlayerRadar>(gameObject);
 
         InitializeEngine();
         InitializePlayer();
@@ -78,6 +80,7 @@ public class PlayerNetwork : MonoBehaviour
         playerWeapon.Initialize();
         playerMovement.Initialize();
         playerCamera.Initialize();
+        playerRadar.Initialize();
 
         InitializeUI();
 

@@ -13,8 +13,25 @@ public class PlayerRadar : MonoBehaviour
 	public Image enemyRadarObjectPrefab;
 	public Action OnDetectProjectile;
 
+	/// <summary>
+	/// A human is the radar's centre; every other mech shows on it as an enemy.
+	/// </summary>
 	public void Initialize ()
 	{
+		if (GetComponent<PlayerNetwork>().isHuman)
+		{
+			Radar.RegisterPlayer(gameObject, radarObjectPrefab);
+		}
+		else
+		{
+			Radar.RegisterRadarObject(gameObject, enemyRadarObjectPrefab);
+		}
+	}
+
+	private void OnDestroy ()
+	{
+		// The radar's list is static, so a mech leaving with its scene must leave the list too.
+		Radar.RemoveRadarObject(gameObject);
 	}
 
 	private void LateUpdate ()

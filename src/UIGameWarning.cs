@@ -43,6 +43,7 @@ public class UIGameWarning : MonoBehaviour
         {            
             playerBoost = playerObj.GetComponent<PlayerBoost>();
             playerBoost.OnValueChanged += OnBoostChanged;
+            playerObj.GetComponent<PlayerRadar>().OnDetectProjectile += OnDetectProjectile;
         }
     }
 
@@ -138,6 +139,11 @@ public class UIGameWarning : MonoBehaviour
         {
             ShowWarning(WarningType.OVERLOADED);
         }
+    }
+
+    private void OnDetectProjectile()
+    {
+        ShowWarning(WarningType.MISSILE);
     }
     #endregion
 }

@@ -53,6 +53,14 @@ namespace Host
 			return p;
 		}
 
+		/// <summary>A radar icon asset: Radar.Register* shows a copy of it on every HUD's radar.</summary>
+		static Image Blip(string name)
+		{
+			GameObject go = EngineLoop.NewPrefab(name);
+			go.AddComponent<RectTransform>();
+			return go.AddComponent<Image>();
+		}
+
 		static GameObject Build()
 		{
 			GameObject root = EngineLoop.NewPrefab("Player");
@@ -84,7 +92,10 @@ namespace Host
 			root.AddComponent<PlayerWeapon>();
 			var camera = root.AddComponent<PlayerCamera>();
 			var anim = root.AddComponent<PlayerAnimation>();
-			root.AddComponent<PlayerRadar>().radius = 30f;
+			var radar = root.AddComponent<PlayerRadar>();
+			radar.radius = 30f;
+			radar.radarObjectPrefab = Blip("RadarPlayer");
+			radar.enemyRadarObjectPrefab = Blip("RadarEnemy");
 			var boosters = root.AddComponent<BoosterParticle>();
 
 			// rig: bones named with the suffix the body parts' skins are matched by
@@ -267,6 +278,8 @@ namespace Host
 			warn.warningPrefab = EngineLoop.NewPrefab("Warning");
 			warn.warningPrefab.AddComponent<RectTransform>();
 			UI.Text(warn.warningPrefab.transform, "Text");
+
+			UI.Rect("Radar", t).AddComponent<Radar>();
 
 			var overlay = UI.Rect("WarningOverlay", t).AddComponent<UIGameWarningOverlay>();
 			overlay.root = UI.Rect("Root", overlay.transform, false);

@@ -51,7 +51,7 @@ namespace Host
 			EquippableWeapon hornet = Item(301, "HORNET", 200, Launcher("HORNET", 10, 1.5f, missile, true), "Twin pods of homing missiles.");
 			hornet.shoulderObjectLeft = hornet.shoulderObjectRight = Pod();
 			list.shoulderWeapons.Add(hornet);
-			GameObject nova = Launcher("NOVA", 3, 3f, Missile("NovaShell", Nova()), false);
+			GameObject nova = Launcher("NOVA", 3, 3f, Missile("NovaMissile", Nova()), false);
 			var shell = nova.GetComponent<WeaponProjectileBurstMissile>();
 			shell.burstsPerShot = 1;
 			shell.missileIsBlast = true;
@@ -206,6 +206,10 @@ namespace Host
 			var m = go.AddComponent<Missile>();
 			m.missileExplosion = explosion;
 			m.missileParticle = UI.Obj("Flame", go.transform, false);
+			// a trigger radars and the AI's danger sense see, on "Ignore Raycast" so shots pass it
+			var sense = go.AddComponent<SphereCollider>();
+			sense.isTrigger = true;
+			go.layer = 2;
 			Paint(go.AddComponent<WeaponColor>());
 			return go;
 		}
@@ -473,9 +477,9 @@ namespace Host
 			p.projectileForce = 1500;
 			p.missileAccelRate = 40;
 			p.missileLifeTime = 5;
-			p.missileTrackingStrength = 5;
+			p.missileTrackingStrength = 10;
 			p.missileTrackingTime = 4;
-			p.missileMaxDistance = 3;
+			p.missileMaxDistance = 1;
 			p.alternateBetweenOrigins = true;
 			if (shoulder) go.AddComponent<WeaponShoulderMount>().mountedObjects = new List<GameObject>();
 			Gun<WeaponLogicMissileLauncher>(go, ammo, "missileFire");
@@ -515,9 +519,9 @@ namespace Host
 			p.projectileForce = 1500;
 			p.missileAccelRate = 35;
 			p.missileLifeTime = 5;
-			p.missileTrackingStrength = 4;
+			p.missileTrackingStrength = 10;
 			p.missileTrackingTime = 4;
-			p.missileMaxDistance = 3;
+			p.missileMaxDistance = 1;
 			WeaponClips(go);
 			AutoMissileClips(Gun<WeaponLogicAutoMissile>(go, 20, "aim", "stow"));
 			return Finish(go);

@@ -69,7 +69,6 @@ namespace Host
 			p.teamNames = new[] { "NO TEAM", "TEAM 1", "TEAM 2", "TEAM 3", "TEAM 4" };
 			p.teamColors = new[] { Color.white, Color.red, Color.blue, Color.green, Color.yellow };
 			p.controlNames = new[] { "PLAYER", "CPU EASY", "CPU NORMAL", "CPU HARD" };
-			p.difficultyNames = new[] { "EASY", "NORMAL", "HARD" };
 			p.startGamePanel = UI.Rect("StartGame", pp, false);
 			p.startTimerLabel = UI.Text(p.startGamePanel.transform, "Timer");
 			p.timeToStart = 3f;
@@ -148,7 +147,7 @@ namespace Host
 			mp.worldRoot = UI.Obj("PreviewWorld" + (i + 1)).transform;
 			mp.worldRoot.position = new Vector3(100f * (i + 1), -100f, 0f);
 			DummyMechPreview preview = MechPreview.Create(mp.worldRoot);
-			if (preview.GetComponentInChildren<Camera>() == null) UI.New<Camera>("Camera", preview.transform);
+			UI.New<Camera>("Camera", preview.transform);
 			mp.previewObject = preview.gameObject;
 			return slot;
 		}

@@ -38,7 +38,7 @@ namespace Host
 		[ModuleInitializer]
 		internal static void Register()
 		{
-			GameHost.FallbackBuilder = name => Array.Exists(Content.Maps, m => m.sceneName == name && name != MapDataList.RandomSceneName) && Build();
+			GameHost.FallbackBuilder = name => Array.Exists(Content.Maps, m => m.sceneName == name && name != MapDataList.RandomSceneName) && Build(name);
 		}
 
 		static Transform[] Team(string name, Vector3 center, Transform parent)
@@ -72,7 +72,7 @@ namespace Host
 			return p;
 		}
 
-		static bool Build()
+		static bool Build(string name)
 		{
 			UI.Preloader();
 			UI.EventSystem();
@@ -169,7 +169,28 @@ namespace Host
 				m.bgmSource = bgm;
 			});
 			main.SetActive(true);
+			if (name == "MapDojo") Dojo(floor);
 			return true;
+		}
+
+		/// <summary>The dojo: its tint (DojoMapEffect on the light, floor, particles and sky) and a burning pit in a corner.</summary>
+		static void Dojo(BoxCollider floor)
+		{
+			var pit = UI.Obj("Pit").AddComponent<BoxCollider>();
+			pit.isTrigger = true;
+			pit.center = new Vector3(-54, 1, -50);
+			pit.size = new Vector3(8, 2, 16);
+			pit.gameObject.AddComponent<MapHazardCollider>();
+			var glow = floor.gameObject.AddComponent<MeshRenderer>();
+			glow.material = UI.BlankMaterial();
+			UI.New<DojoMapEffect>("MapEffect", null, e =>
+			{
+				PlayerPrefab.Set(e, "possibleColors", new[] { Color.red, Color.cyan, new Color(1f, 0.6f, 0f) });
+				PlayerPrefab.Set(e, "directionalLight", UI.Obj("Sun").AddComponent<Light>());
+				PlayerPrefab.Set(e, "dojoFloor", glow);
+				PlayerPrefab.Set(e, "particles", new[] { UI.Obj("Petals").AddComponent<ParticleSystem>() });
+				PlayerPrefab.Set(e, "skybox", RenderSettings.skybox);
+			});
 		}
 
 		/// <summary>The pause menu: resume, rematch, options and quit (with a confirmation), steered by the pausing player.</summary>

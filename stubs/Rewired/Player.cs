@@ -209,7 +209,7 @@ namespace Rewired
                 {
                     list.RemoveAll(m => m.controller == c);
                     foreach (var d in StandIn.RewiredInput.definitions)
-                        if (d.type == c.type) list.Add(new ControllerMap(player, c, d));
+                        if (d.type == c.type && d.For(player)) list.Add(new ControllerMap(player, c, d));
                 }
             }
         }

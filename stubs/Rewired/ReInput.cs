@@ -44,7 +44,7 @@ namespace Rewired
         public static ControllerHelper controllers { get; } = new ControllerHelper();
         public static MappingHelper mapping { get; } = new MappingHelper();
 
-        // Fresh players 0..3 and the system player; keyboard and mouse go to player 1 and the system player.
+        // Fresh players 0..3 and the system player; keyboard and mouse go to every player (the maps say who reads them).
         internal static void Init()
         {
             listening.Clear();
@@ -58,7 +58,7 @@ namespace Rewired
             var mouse = new Mouse();
             allControllers.Add(kb);
             allControllers.Add(mouse);
-            foreach (var p in new[] { players.GetPlayer(1), players.GetSystemPlayer() })
+            foreach (var p in allPlayers)
             {
                 p.controllers.AddController(kb, false);
                 p.controllers.AddController(mouse, false);

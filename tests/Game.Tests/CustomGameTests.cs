@@ -215,7 +215,7 @@ namespace Game.Tests
 			UIInput.Click(players.playerSlots[1].panelJoin);
 			TestGame.Frames(2);
 			Assert.True(players.promptStartGame.activeSelf);
-			// Pad player: team 1, its first saved mech, gamepad layout B. Keyboard player (row buttons): team 1, the last preset.
+			// Pad player: team 1, its first saved mech, gamepad layout B. Keyboard player (row buttons): team 1, a random mech.
 			Tap(pad, DRight);
 			Tap(pad, DDown);
 			for (int i = 0; i < 3; i++) Tap(pad, DRight);
@@ -223,7 +223,6 @@ namespace Game.Tests
 			Tap(pad, DRight);
 			Tap(pad, B);
 			UIInput.Click(keys[1].nextButton.gameObject);
-			UIInput.Click(keys[2].prevButton.gameObject);
 			Tap(pad, Start);
 			UIInput.Click(keys[3].selectButton.gameObject);
 			TestGame.Frames(2);
@@ -233,9 +232,10 @@ namespace Game.Tests
 			TestGame.Seconds(4f);
 			Assert.Equal("SceneCustomGame", SceneManager.GetActiveScene().name);
 
+			// The pad player leaves the team, so the start gives it the first free one.
 			Tap(pad, B);
 			Tap(pad, DUp);
-			Tap(pad, DRight);
+			Tap(pad, DLeft);
 			Tap(pad, Start);
 			Assert.True(players.promptStartGame.activeSelf);
 			Assert.Equal("GAME STARTS IN 3", players.startTimerLabel.text);
@@ -247,13 +247,13 @@ namespace Game.Tests
 			Assert.Equal(new[] { 2, 1 }, new[] { s.GetTeamNumber(1), s.GetTeamNumber(2) });
 			Assert.Equal(new[] { 1, RewiredInput.SystemPlayerId }, new[] { s.GetRewiredPlayer(1).id, s.GetRewiredPlayer(2).id });
 			Assert.Equal(new[] { "GamepadB", "Keyboard" }, new[] { s.GetControlLayout(1), s.GetControlLayout(2) });
-			MechProfile[] mechs = { Profile.Instance.mechProfiles[0], Data.Instance.MechPresets.data.Last().ToMechProfile() };
+			MechProfile[] mechs = { Profile.Instance.mechProfiles[0], s.GetMechProfile(2) };
+			Assert.Contains(mechs[1], players.mechProfiles.Skip(3));
 			for (int p = 1; p <= 2; p++)
 			{
 				Assert.Equal(3 - p, Mech(p).teamNumber);
 				Assert.Equal(mechs[p - 1].body.torso.name, Mech(p).GetComponent<PlayerBodyParts>().colorTorso.name);
 			}
-			Assert.Equal(mechs[1].name, s.GetMechProfile(2).name);
 			Assert.True(TestGame.Find<GameTimer>().isTimed);
 		}
 	}

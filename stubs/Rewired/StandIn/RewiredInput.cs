@@ -23,6 +23,8 @@ namespace StandIn
             public string category, layout;
             public bool enabled;
             public Binding[] bindings;
+            public int[] players; // null: every player holding such a controller
+            internal bool For(Player p) => players == null || Array.IndexOf(players, p.id) >= 0;
         }
 
         // Kept across EngineLoop.Reset, as the input editor's data would be.
@@ -54,13 +56,17 @@ namespace StandIn
             Bind(action, (int)key, AxisRange.Positive, contribution);
 
         // Defines a map for every controller of the type; players holding such a controller get a copy now and on assignment.
-        public static void DefineMap(ControllerType type, string category, string layout, bool enabled, params Binding[] bindings)
+        public static void DefineMap(ControllerType type, string category, string layout, bool enabled, params Binding[] bindings) =>
+            DefineMapFor(null, type, category, layout, enabled, bindings);
+
+        // The same for the given player ids only (as the input editor assigns maps per player).
+        public static void DefineMapFor(int[] players, ControllerType type, string category, string layout, bool enabled, params Binding[] bindings)
         {
-            var d = new MapDefinition { type = type, category = category, layout = layout, enabled = enabled, bindings = bindings };
+            var d = new MapDefinition { type = type, category = category, layout = layout, enabled = enabled, bindings = bindings, players = players };
             definitions.Add(d);
             foreach (var p in ReInput.allPlayers)
                 foreach (var c in p.controllers.list)
-                    if (c.type == type) p.controllers.maps.list.Add(new ControllerMap(p, c, d));
+                    if (c.type == type && d.For(p)) p.controllers.maps.list.Add(new ControllerMap(p, c, d));
         }
 
         public static void ClearMaps()
