@@ -27,8 +27,7 @@ namespace Host
 			display = Display();
 			fx = Fx("HitFX");
 			bullet = Shot<Projectile>("Bullet");
-			string fire = WeaponLogicRailgun.OnRailgunFire;
-			weaponClips = new[] { Clip("idle", 0.1f), Clip("open", 0.4f), Clip("loop", 0.5f, true, (0.02f, fire)), Clip("close", 0.3f) };
+			weaponClips = new[] { Clip("idle", 0.1f), Clip("open", 0.4f), Clip("loop", 0.5f, true, (0.02f, WeaponLogicRailgun.OnRailgunFire)), Clip("close", 0.3f) };
 			GameObject missile = Missile("Missile", fx);
 
 			list.armWeapons.AddRange(new[]
@@ -48,10 +47,10 @@ namespace Host
 				Item(213, "GLAIVE", 130, Glaive(), "The special throws it; it comes back."),
 				Item(214, "PILEBUNKER", 190, Pilebunker(), "Load the pile, then drive it home."),
 			});
-			EquippableWeapon hornet = Item(301, "HORNET", 200, Launcher("HORNET", 10, 1.5f, missile, true), "Twin pods of homing missiles.");
+			EquippableWeapon hornet = Item(301, "HORNET", 200, Launcher("HORNET", 10, missile, true), "Twin pods of homing missiles.");
 			hornet.shoulderObjectLeft = hornet.shoulderObjectRight = Pod();
 			list.shoulderWeapons.Add(hornet);
-			GameObject nova = Launcher("NOVA", 3, 3f, Missile("NovaMissile", Nova()), false);
+			GameObject nova = Launcher("NOVA", 3, Missile("NovaMissile", Nova()), false);
 			var shell = nova.GetComponent<WeaponProjectileBurstMissile>();
 			shell.burstsPerShot = 1;
 			shell.missileIsBlast = true;
@@ -464,16 +463,15 @@ namespace Host
 			return Finish(go);
 		}
 
-		/// <summary>Missiles while held with a lock, from its ports (a shoulder weapon's come from its mounted pods).</summary>
-		static GameObject Launcher(string name, int ammo, float cooldown, GameObject missile, bool shoulder)
+		/// <summary>The missile part: one ammo a shot, homing missiles from the ports (its own muzzle, or a shoulder weapon's pods).</summary>
+		static WeaponProjectileBurstMissile Missiles(GameObject go, float damage, int bursts, WeaponProjectileBurstMissile.MissileType type, GameObject missile, bool muzzle)
 		{
-			GameObject go = Weapon(name, WT.Missile, WT.Null, CT.HoldAndRelease);
-			var p = Projectile<WeaponProjectileBurstMissile>(go, 60, cooldown, 1, missile, !shoulder);
-			p.burstsPerShot = 2;
+			var p = Projectile<WeaponProjectileBurstMissile>(go, damage, 1.5f, 1, missile, muzzle);
+			p.burstsPerShot = bursts;
 			p.burstInterval = 0.25f;
 			p.spread = 0.05f;
 			p.triggerAnim = "missileFire";
-			p.missileType = WeaponProjectileBurstMissile.MissileType.Linear;
+			p.missileType = type;
 			p.projectileForce = 1500;
 			p.missileAccelRate = 40;
 			p.missileLifeTime = 5;
@@ -481,6 +479,14 @@ namespace Host
 			p.missileTrackingTime = 4;
 			p.missileMaxDistance = 1;
 			p.alternateBetweenOrigins = true;
+			return p;
+		}
+
+		/// <summary>Missiles while held with a lock.</summary>
+		static GameObject Launcher(string name, int ammo, GameObject missile, bool shoulder)
+		{
+			GameObject go = Weapon(name, WT.Missile, WT.Null, CT.HoldAndRelease);
+			Missiles(go, 60, 2, WeaponProjectileBurstMissile.MissileType.Linear, missile, !shoulder);
 			if (shoulder) go.AddComponent<WeaponShoulderMount>().mountedObjects = new List<GameObject>();
 			Gun<WeaponLogicMissileLauncher>(go, ammo, "missileFire");
 			return Finish(go);
@@ -512,16 +518,7 @@ namespace Host
 		static GameObject Swarm(GameObject missile)
 		{
 			GameObject go = Weapon("SWARM", WT.Missile, WT.Null, CT.HoldAndRelease);
-			var p = Projectile<WeaponProjectileBurstMissile>(go, 40, 0, 1, missile);
-			p.burstsPerShot = 1;
-			p.triggerAnim = "missileFire";
-			p.missileType = WeaponProjectileBurstMissile.MissileType.Hybrid;
-			p.projectileForce = 1500;
-			p.missileAccelRate = 35;
-			p.missileLifeTime = 5;
-			p.missileTrackingStrength = 10;
-			p.missileTrackingTime = 4;
-			p.missileMaxDistance = 1;
+			Missiles(go, 40, 1, WeaponProjectileBurstMissile.MissileType.Hybrid, missile, true);
 			WeaponClips(go);
 			AutoMissileClips(Gun<WeaponLogicAutoMissile>(go, 20, "aim", "stow"));
 			return Finish(go);

@@ -53,6 +53,7 @@ namespace Game.Tests
 			{
 				var h = Player(p).GetComponent<PlayerHealth>(); float last = h.Current; int pp = p;
 				h.OnValueChanged += v => { var st = new System.Diagnostics.StackTrace(); string k = "P" + pp + " " + string.Join("<", st.GetFrames().Skip(1).Select(f => f.GetMethod().DeclaringType?.Name).Where(n => n.StartsWith("Weapon") || n.StartsWith("Proj") || n.StartsWith("Missile") || n.StartsWith("GameMap") || n.StartsWith("Slow")).Take(1));
+					if (k.Contains("GameMap")) k += " at " + Player(pp).transform.position;
 					src.TryGetValue(k, out float d); src[k] = d + last - v; last = v; };
 			}
 			float t0 = Time.time;
@@ -62,13 +63,11 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("BROADSWORD,RIFLE,SWARM,HORNET", "RIFLE,GATLING,MEGA LASER,HORNET", 1f, 2)]
-		[InlineData("BROADSWORD,SHOTGUN,SWARM,HORNET", "BROADSWORD,SHOTGUN,SWARM,HORNET", 1f, 2)]
 		[InlineData("BROADSWORD,SHOTGUN,SWARM,HORNET", "BROADSWORD,SHOTGUN,SWARM,HORNET", 0.5f, 2)]
 		[InlineData("BROADSWORD,RAILGUN,NOVA,HORNET", "PILEBUNKER,RIFLE,SWARM,HORNET", 0.5f, 2)]
 		public void Explore(string a, string b, float hp, int lvl)
 		{
-			for (int seed = 1; seed <= 6; seed++)
+			for (int seed = 1; seed <= 10; seed++)
 				output.WriteLine(Run(seed, a.Split(','), b.Split(','), hp, (ComputerLevel)lvl));
 		}
 	}

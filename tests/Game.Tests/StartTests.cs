@@ -156,6 +156,8 @@ namespace Game.Tests
 			GameObject sixth = EventSystem.current.currentSelectedGameObject;
 			Assert.Equal("ANIMATION", sixth.name);
 			Assert.Same(sixth, ButtonOnSelect.LastSelectedGameObject);
+			ButtonSounds sounds = sixth.GetComponent<ButtonSounds>();
+			Assert.Same(sounds.sfxOnSelect, sounds.audioSource.lastOneShot);
 			Assert.Equal(selected, sixth.GetComponent<Button>().targetGraphic.color);
 			Assert.NotEqual(selected, first.GetComponent<Button>().targetGraphic.color);
 			Assert.InRange(scroll.verticalNormalizedPosition, 0.01f, 0.99f);

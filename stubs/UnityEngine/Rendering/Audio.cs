@@ -28,7 +28,9 @@ namespace UnityEngine
         public void Stop() { playing = paused = false; time = 0; }
         public void Pause() => paused = playing;
         public void UnPause() => paused = false;
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { lastOneShot = clip; }
+        /// <summary>The stand-in's own (not Unity's): the clip PlayOneShot played last.</summary>
+        public AudioClip lastOneShot { get; private set; }
 
         internal override void EngineOnEnable() { if (playOnAwake) Play(); }
         internal override void EngineOnDisable() => Stop();
