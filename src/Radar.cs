@@ -99,6 +99,12 @@ public class Radar : MonoBehaviour
 
     void Update()
     {
+        // No human to centre on (a spectated match): nothing to draw.
+        if (playerPos == null)
+        {
+            return;
+        }
+
         DrawRadarDots();
     }
 }
