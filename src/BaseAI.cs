@@ -141,6 +141,8 @@ public class BaseAI : MonoBehaviour
         // Create a child gameobject
         GameObject go = new GameObject("DangerCollider");
         go.transform.SetParent(this.gameObject.transform, false);
+        // Ignore Raycast, so shots and beams aimed at the mech are not stopped by the sphere.
+        go.layer = 2;
 
         Rigidbody rb = go.AddComponent<Rigidbody>();
         rb.isKinematic = true;
@@ -857,8 +859,9 @@ public class BaseAI : MonoBehaviour
         // reacts.
         if (Random.value > reactionChance) return; // act based on chance
 
-        // Direction from the danger point to this mech, so the dodge moves away from it.
-        ForceEscapeDodge(Vector3.Normalize(transform.position - point));
+        // Direction from the danger point to this mech, so the dodge moves away from it; in the
+        // mech's own axes, which the quickboost reads.
+        ForceEscapeDodge(transform.InverseTransformDirection(Vector3.Normalize(transform.position - point)));
 
         internalTimer = delayBeforeActions;
     }

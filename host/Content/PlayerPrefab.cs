@@ -74,7 +74,7 @@ namespace Host
 			var capsule = root.AddComponent<CapsuleCollider>();
 			capsule.radius = 1f;
 			capsule.height = 4f;
-			capsule.center = new Vector3(0, 2, 0);
+			capsule.center = Vector3.zero;  // the root is the body's centre: the lock-on aims at it
 			var animator = root.AddComponent<Animator>();
 			animator.runtimeAnimatorController = Controller(states);
 			animator.runtimeAnimatorController.animationClips = animator.runtimeAnimatorController.animationClips.Concat(WeaponContent.PlayerClips()).ToArray();
@@ -100,6 +100,7 @@ namespace Host
 
 			// rig: bones named with the suffix the body parts' skins are matched by
 			Transform mech = UI.Obj("Mech", root.transform).transform;
+			mech.localPosition = new Vector3(0, -2, 0);  // the rig stands at the feet
 			Transform hips = UI.Obj("Root_bone", mech).transform;
 			Transform spine = UI.Obj("Spine_bone", hips).transform;
 			spine.localPosition = new Vector3(0, 2, 0);
@@ -149,7 +150,7 @@ namespace Host
 			var feet = UI.Obj("GroundCollider", root.transform).AddComponent<SphereCollider>();
 			feet.isTrigger = true;
 			feet.radius = 0.5f;
-			feet.center = new Vector3(0, 0.2f, 0);
+			feet.center = new Vector3(0, -1.8f, 0);
 			var ground = feet.gameObject.AddComponent<GroundCollider>();
 			ground.playerPhysics = physics;
 			movement.groundCollider = physics.groundCollider = ground;
@@ -197,10 +198,10 @@ namespace Host
 			follow.followRate = 10f;
 			follow.lookRate = 8f;
 			follow.lockLookRate = 8f;
-			follow.offsetFree = new Vector3(0, 4, -12);
-			follow.offsetLockedNear = new Vector3(2, 3, -10);
-			follow.offsetLockedNear2 = new Vector3(-2, 3, -10);
-			follow.offsetLockedFar = new Vector3(3, 5, -16);
+			follow.offsetFree = new Vector3(0, 2, -12);
+			follow.offsetLockedNear = new Vector3(2, 1, -10);
+			follow.offsetLockedNear2 = new Vector3(-2, 1, -10);
+			follow.offsetLockedFar = new Vector3(3, 3, -16);
 			follow.lockDistanceMin = 5f;
 			follow.lockDistanceMax = 80f;
 			var lines = UI.Obj("SpeedLines", gameCamera.transform).AddComponent<UIGameSpeedLines>();

@@ -643,7 +643,7 @@ namespace Host
 			p.boomerangReturnSFX = sfx;
 			var t = go.AddComponent<WeaponThrowing>();
 			t.triggerAnim = "throw";
-			t.anchorOffset = new Vector3(0, 2, 20);
+			t.anchorOffset = new Vector3(0, 0, 20);
 			t.anchorPrefab = EngineLoop.NewPrefab("GlaiveAnchor");
 			t.anchorPrefab.AddComponent<SphereCollider>().isTrigger = true;
 			GameObject thrown = Weapon("Thrown", WT.Null, WT.Null, CT.Directional, go.transform);

@@ -47,7 +47,7 @@ namespace Host
 			for (int i = 0; i < 2; i++)
 			{
 				slots[i] = UI.Obj(name + i, parent).transform;
-				slots[i].position = center + Vector3.Cross(center.normalized, Vector3.up) * (8 * i);
+				slots[i].position = center + Vector3.Cross(center.normalized, Vector3.up) * (8 * i) + Vector3.up * 2;  // the mech's root is 2 above its feet
 				slots[i].rotation = Quaternion.LookRotation(-center);
 			}
 			return slots;
@@ -143,7 +143,7 @@ namespace Host
 			{
 				spectatorPrefab = EngineLoop.NewPrefab("SpectatorCamera");
 				spectatorPrefab.AddComponent<Camera>();
-				spectatorPrefab.AddComponent<SpectatorCamera>();
+				spectatorPrefab.AddComponent<SpectatorCamera>().lookHeight = 1f;  // a little above the mech's centre
 				spectatorPrefab.AddComponent<PlayerInputSpectator>();
 			}
 			var spectator = UI.New<GameSpectator>("GameSpectator", null, s =>

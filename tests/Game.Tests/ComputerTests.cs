@@ -3,72 +3,186 @@ using Game;
 using Rewired;
 using StandIn;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
+using static Host.InputMaps;
 
 namespace Game.Tests
 {
+	/// <summary>Computer players (BaseAI) in a match loaded through the Preloader: against an idle human, and spectated among themselves.</summary>
 	[Collection("engine")]
 	public class ComputerTests
 	{
-		readonly ITestOutputHelper output;
-		public ComputerTests(ITestOutputHelper o) { output = o; }
-
-		static GameObject Player(int n) { return GameMain.Players.GetPlayer(n).gameObject; }
-
-		static EquippableWeapon W(string n) { return n == null ? null : Data.Instance.Equippables.armWeapons.Concat(Data.Instance.Equippables.backWeapons).Concat(Data.Instance.Equippables.shoulderWeapons).First(w => w.displayName == n); }
-
-		string Run(int seed, string[] l1, string[] l2, float hp, ComputerLevel lvl)
+		static EquippableWeapon W(string name)
 		{
-			UnityEngine.Random.InitState(seed);
+			EquippableList l = Data.Instance.Equippables;
+			return name == "" ? null : l.armWeapons.Concat(l.shoulderWeapons).Concat(l.backWeapons).First(w => w.displayName == name);
+		}
+
+		/// <summary>The first preset's body with the weapons "left,right,shoulder,back" (missing ones empty).</summary>
+		static MechProfile Mech(string weapons)
+		{
+			string[] w = (weapons + ",,,").Split(',');
+			MechProfile m = Data.Instance.MechPresets.data[0].ToMechProfile();
+			m.weapons.left = W(w[0]);
+			m.weapons.right = W(w[1]);
+			m.weapons.shoulder = W(w[2]);
+			m.weapons.back = W(w[3]);
+			return m;
+		}
+
+		/// <summary>The session as SceneCustomGame.StartGame sets it (a keyboard human with its weapons first, unless null,
+		/// then Hard computers), the map loaded through the Preloader.</summary>
+		static void LoadMatch(string human, float timeLimit, float health, params string[] computers)
+		{
 			TestGame.StartAt("SceneTitle");
 			PlayerPrefs.SetInt("Settings.indexSkipIntros", 1);
 			GameSession.New();
 			GameSession s = GameSession.Instance;
-			for (int p = 1; p <= 2; p++)
+			int n = 1;
+			if (human != null)
 			{
-				s.SetRewiredPlayer(p, null);
-				s.SetComputerLevel(p, lvl);
-				var m = Data.Instance.MechPresets.data[p - 1].ToMechProfile();
-				var l = p == 1 ? l1 : l2;
-				m.weapons.left = W(l[0]); m.weapons.right = W(l[1]); m.weapons.back = W(l[2]); m.weapons.shoulder = W(l[3]);
-				s.SetMechProfile(p, m);
-				s.SetTeamNumber(p, p);
-				s.GetAdvancedSetting(p).healthMultiplier = hp;
+				s.SetControlLayout(n, "Keyboard");
+				s.SetComputerLevel(n, ComputerLevel.None);
+				s.SetRewiredPlayer(n, ReInput.players.GetSystemPlayer());
+				s.SetMechProfile(n, Mech(human));
+				s.SetTeamNumber(n, n++);
+			}
+			foreach (string mech in computers)
+			{
+				s.SetRewiredPlayer(n, null);
+				s.SetComputerLevel(n, ComputerLevel.Hard);
+				s.SetMechProfile(n, Mech(mech));
+				s.GetAdvancedSetting(n).healthMultiplier = health;
+				s.SetTeamNumber(n, n++);
 			}
 			s.mapData = Data.Instance.Maps.data[0];
-			s.computerPlayers = 2;
+			s.humanPlayers = n - 1 - computers.Length;
+			s.computerPlayers = computers.Length;
 			s.mpType = MultiplayerType.MultiplayerSplitScreen;
 			s.gameMode = GameMode.Elimination;
-			s.gameType = GameType.Spectator;
-			s.timeLimit = 60;
+			s.gameType = s.humanPlayers == 0 ? GameType.Spectator : GameType.CustomGame;
+			s.timeLimit = timeLimit;
 			s.SetSessionStarted();
 			Preloader.Instance.LoadScene(s.mapScene);
 			TestGame.WaitForScene(s.mapScene);
-			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 6f));
-			var sw = System.Diagnostics.Stopwatch.StartNew();
-			var src = new System.Collections.Generic.Dictionary<string, float>();
-			for (int p = 1; p <= 2; p++)
-			{
-				var h = Player(p).GetComponent<PlayerHealth>(); float last = h.Current; int pp = p;
-				h.OnValueChanged += v => { var st = new System.Diagnostics.StackTrace(); string k = "P" + pp + " " + string.Join("<", st.GetFrames().Skip(1).Select(f => f.GetMethod().DeclaringType?.Name).Where(n => n.StartsWith("Weapon") || n.StartsWith("Proj") || n.StartsWith("Missile") || n.StartsWith("GameMap") || n.StartsWith("Slow")).Take(1));
-					if (k.Contains("GameMap")) k += " at " + Player(pp).transform.position;
-					src.TryGetValue(k, out float d); src[k] = d + last - v; last = v; };
-			}
-			float t0 = Time.time;
-			TestGame.Until(() => GameMain.State != GameMain.GameState.InGame, 70);
-			string hpS = string.Join(" ", new[] { 1, 2 }.Select(p => $"P{p}={Player(p).GetComponent<PlayerHealth>().Current:F0}/{Player(p).GetComponent<PlayerHealth>().maxValue:F0}"));
-			return $"seed {seed} game {Time.time - t0:F0}s wall {sw.Elapsed.TotalSeconds:F1}s {hpS} winner {string.Join(",", s.endGame.winners)} | " + string.Join("; ", src.Select(kv => $"{kv.Key}:{kv.Value:F0}"));
 		}
 
-		[Theory]
-		[InlineData("BROADSWORD,SHOTGUN,SWARM,HORNET", "BROADSWORD,SHOTGUN,SWARM,HORNET", 0.5f, 2)]
-		[InlineData("BROADSWORD,RAILGUN,NOVA,HORNET", "PILEBUNKER,RIFLE,SWARM,HORNET", 0.5f, 2)]
-		public void Explore(string a, string b, float hp, int lvl)
+		static void Fight() { Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 6f)); }
+
+		static GameObject Player(int n) { return GameMain.Players.GetPlayer(n).gameObject; }
+		static PlayerHealth Health(int n) { return Player(n).GetComponent<PlayerHealth>(); }
+
+		static void Click(int mouseButton)
 		{
-			for (int seed = 1; seed <= 10; seed++)
-				output.WriteLine(Run(seed, a.Split(','), b.Split(','), hp, (ComputerLevel)lvl));
+			RewiredInput.Press(RewiredInput.Mouse, mouseButton);
+			TestGame.Frames(2);
+			RewiredInput.Release(RewiredInput.Mouse, mouseButton);
+		}
+
+		[Fact]
+		public void Computer_TunedByItsLevel_TargetsTheIdleHuman_AndWearsItDown()
+		{
+			LoadMatch("", 0f, 1f, "BROADSWORD,RIFLE,HORNET,SWARM");
+			Fight();
+			Assert.Same(Host.Content.AIReference.aiTypes[(int)ComputerLevel.Hard], Player(2).GetComponent<BaseAI>().activeAIType);
+			Assert.Null(Player(1).GetComponent<BaseAI>());
+			Assert.NotNull(Player(2).GetComponentInChildren<AIDangerCollider>());
+			Assert.False(Player(2).transform.Find("PlayerInterface").gameObject.activeSelf);
+			TestGame.Frames(2);
+			Assert.Equal(Player(1).transform, Player(2).GetComponent<PlayerMovement>().GetLockTarget());
+			Vector3 start = Player(2).transform.position;
+			Assert.True(TestGame.Until(() => Health(1).Current < Health(1).maxValue, 20f));
+			Assert.True(Vector3.Distance(start, Player(2).transform.position) > 2f);
+		}
+
+		[Fact]
+		public void Computer_IsHitFromAfar_DodgesAwayFromABlast_RaisesItsShieldAgainstASwing()
+		{
+			LoadMatch("BROADSWORD,RAILGUN", 0f, 1f, "AEGIS,AEGIS");
+			// a computer that always reacts and plays no tricks of its own
+			AIVariableReference.AIType hard = GameMain.Players.aiReference.aiTypes[(int)ComputerLevel.Hard];
+			hard.reactionChance = 1f;
+			hard.trickChance = 0f;
+			Fight();
+			GameObject me = Player(1), bot = Player(2);
+			// its danger sphere (15 around it) does not stop a railgun shot from 30 away
+			bot.transform.position = me.transform.position + me.transform.forward * 30f;
+			Assert.Equal(bot.transform, me.GetComponent<PlayerMovement>().GetLockTarget());
+			Click(MouseRight);
+			Assert.True(TestGame.Until(() => Health(2).Current < Health(2).maxValue, 2f));
+
+			// a nova blast at its right: it quickboosts to its left, away from the blast
+			bot.transform.position = me.transform.position + me.transform.forward * 8f;
+			TestGame.Frames(2);
+			GameObject blast = W("NOVA").equippablePrefab.GetComponent<WeaponProjectile>().projectilePrefab.GetComponent<Missile>().missileExplosion;
+			Vector3 from = bot.transform.position, side = bot.transform.right * 6f;
+			Object.Instantiate(blast, from + side, Quaternion.identity);
+			TestGame.Seconds(0.3f);
+			Assert.True(Vector3.Dot(bot.transform.position - from, side) < -1f);
+
+			// the human's sword swing: it raises a shield (parry or block, both on the shield)
+			PlayerWeapon arms = bot.GetComponent<PlayerWeapon>();
+			System.Func<bool> guarding = () => arms.weaponLeft.Get<WeaponBlocking>().isBlocking || arms.weaponRight.Get<WeaponBlocking>().isBlocking;
+			Assert.True(TestGame.Until(() => bot.GetComponent<PlayerAnimation>().canBlendAnimations && Vector3.Distance(me.transform.position, bot.transform.position) < 14f, 2f));
+			Assert.False(guarding());
+			Click(MouseLeft);
+			Assert.True(TestGame.Until(guarding, 0.5f));
+		}
+
+		static bool Follows(SpectatorCamera cam, int player)
+		{
+			Vector3 to = Player(player).transform.position + Vector3.up * cam.lookHeight - cam.transform.position;
+			return Vector3.Angle(cam.transform.forward, to) < 1f;
+		}
+
+		static float Height(SpectatorCamera cam, int player) { return cam.transform.position.y - Player(player).transform.position.y; }
+
+		[Fact]
+		public void Spectator_FollowsEachMech_SwitchesTargetAndCamera_HidesUI_Pauses_TheFightDecidesTheWinner()
+		{
+			const string mech = "BROADSWORD,SHOTGUN,HORNET,SWARM";
+			LoadMatch(null, 90f, 0.5f, mech, mech);
+			Fight();
+			Assert.Equal(GameType.Spectator, GameSession.Instance.gameType);
+			Assert.NotNull(Player(1).GetComponent<BaseAI>());
+			Assert.NotNull(Player(2).GetComponent<BaseAI>());
+			GameSpectator spectator = GameMain.Spectator;
+			SpectatorCamera cam = spectator.spectatorCamera;
+			Assert.True(spectator.spectatorPanel.activeSelf);
+			Assert.True(Follows(cam, 1));
+			foreach (var (key, player) in new[] { (KeyCode.E, 2), (KeyCode.E, 1), (KeyCode.Q, 2), (KeyCode.Alpha1, 1), (KeyCode.Alpha2, 2), (KeyCode.Alpha4, 2) })
+			{
+				TestGame.Tap(key);
+				Assert.True(Follows(cam, player), key.ToString());
+			}
+			foreach (var (key, high) in new[] { (KeyCode.F3, true), (KeyCode.C, false), (KeyCode.Z, true), (KeyCode.F1, false) })
+			{
+				TestGame.Tap(key);
+				Assert.True(TestGame.Until(() => high ? Height(cam, 2) > 15f : Height(cam, 2) < 10f, 2f), key.ToString());
+			}
+			TestGame.Tap(KeyCode.H);
+			Assert.False(spectator.spectatorPanel.activeSelf);
+			TestGame.Tap(KeyCode.H);
+			Assert.True(spectator.spectatorPanel.activeSelf);
+
+			TestGame.Tap(KeyCode.Escape);
+			Assert.Equal(GameMain.GameState.Paused, GameMain.State);
+			Assert.Equal(0f, Time.timeScale);
+			TestGame.Tap(KeyCode.E);
+			Assert.True(Follows(cam, 2));
+			UIInput.Click(Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "Resume").gameObject);
+			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 1f));
+
+			var hits = new int[3];
+			foreach (int p in new[] { 1, 2 }) Health(p).OnValueChanged += v => hits[p]++;
+			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.PostGame, 85f));
+			Assert.False(GameMain.Interface.timeUpPanel.activeSelf);
+			int winner = GameSession.Instance.endGame.winners.Single(), loser = 3 - winner;
+			Assert.True(Health(winner).Alive);
+			Assert.Equal(0f, Health(loser).Current);
+			Assert.True(hits[1] > 0 && hits[2] > 0);
+			TestGame.WaitForScene("ScenePostGame");
+			Assert.Equal("PLAYER " + winner + " WINS", TestGame.Find<ScenePostGame>().headerText.text);
 		}
 	}
 }

@@ -169,6 +169,8 @@ namespace Game.Tests
 			Assert.Equal(Color.white, menu.statsDetailed.textBaseStrength.color);
 			TestGame.Tap(KeyCode.Tab);
 			Assert.True(menu.statsWeapon.gameObject.activeInHierarchy);
+			// the item's ranges are read from its weapon prefab
+			Assert.Matches("^[0-9]", menu.statsWeapon.textDamage.text);
 		}
 
 		[Fact]

@@ -112,7 +112,7 @@ namespace Game.Tests
 			// a tap standing still jumps: the feet leave the ground and land again
 			TestGame.Seconds(1f);
 			TestGame.Tap(KeyCode.Space);
-			Assert.True(TestGame.Until(() => me.transform.position.y > 3f, 1f));
+			Assert.True(TestGame.Until(() => me.transform.position.y > 5f, 1f));
 			Assert.False(physics.grounded);
 			Assert.True(TestGame.Until(() => physics.grounded, 5f));
 
@@ -204,8 +204,11 @@ namespace Game.Tests
 			GameMain.Players.SetComputerEnabled(false);
 			Assert.Contains("ENEMY LOCK", Warnings(me));
 
-			// its missiles come in
+			// its missiles come in, once its hands are free: a playing animation or a held weapon the computer has not let go blocks a press
 			Assert.DoesNotContain("MISSILE DETECTED", Warnings(me));
+			var weapons = foe.GetComponent<PlayerWeapon>();
+			Assert.True(TestGame.Until(() => foe.GetComponent<PlayerAnimation>().canBlendAnimations
+				&& (weapons.GetActiveWeapon().Get<WeaponLogic>().isIdle || weapons.GetActiveWeapon().Get<WeaponControl>().controlType != WeaponControl.Type.HoldAndRelease), 4f));
 			var input = foe.GetComponent<PlayerInput>();
 			input.onPressWeaponShoulder();
 			TestGame.Seconds(1.5f);
@@ -278,7 +281,7 @@ namespace Game.Tests
 			GameMain.Players.SetComputerEnabled(false);
 			GameObject me = Mech(1);
 			UIGameWarningOverlay overlay = Hud(me).GetComponentInChildren<UIGameWarningOverlay>();
-			Place(me, new Vector3(0, 0, -55));
+			Place(me, new Vector3(0, 2, -55));
 			Dash(me, KeyCode.S);
 			Assert.True(overlay.root.activeSelf);
 			Assert.Equal(overlay.ringInMessage, overlay.textBigMessage.text);
@@ -303,7 +306,7 @@ namespace Game.Tests
 
 			GameObject me = Mech(1);
 			UIGameWarningOverlay overlay = Hud(me).GetComponentInChildren<UIGameWarningOverlay>();
-			Place(me, new Vector3(-44, 0, -50));
+			Place(me, new Vector3(-44, 2, -50));
 			Dash(me, KeyCode.A);
 			Assert.False(me.GetComponent<PlayerHealth>().Alive);
 			Assert.Equal(overlay.hazardMessage, overlay.textBigMessage.text);

@@ -24,6 +24,8 @@ namespace Game.Tests
 			Log.Clear();
 			Host.GameHost.Boot(Log.Add, Path.Combine(Path.GetTempPath(), "mech-arena-test-prefs.txt"));
 			PlayerPrefs.DeleteAll();
+			// the same random picks on every run
+			UnityEngine.Random.InitState(1);
 			GameSession.Instance = null;
 			GameArcadeSession.Instance = null;
 			SceneGarage.WasTestingMech = false;

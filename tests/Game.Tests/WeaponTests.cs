@@ -1,0 +1,245 @@
+using System.Linq;
+using Game;
+using Rewired;
+using StandIn;
+using UnityEngine;
+using Xunit;
+using static Host.InputMaps;
+
+namespace Game.Tests
+{
+	/// <summary>Player 1 (keyboard and mouse) fights player 2 (a pad) in a match loaded through the Preloader, each weapon pressed through Rewired.</summary>
+	[Collection("engine")]
+	public class WeaponTests
+	{
+		static Joystick pad;
+		static GameObject me, foe;
+
+		static EquippableWeapon W(string name)
+		{
+			EquippableList l = Data.Instance.Equippables;
+			return name == null ? null : l.armWeapons.Concat(l.shoulderWeapons).Concat(l.backWeapons).First(w => w.displayName == name);
+		}
+
+		static MechProfile Mech(string right, string left, string shoulder = null, string back = null)
+		{
+			MechProfile m = Data.Instance.MechPresets.data[0].ToMechProfile();
+			m.weapons.right = W(right);
+			m.weapons.left = W(left);
+			m.weapons.shoulder = W(shoulder);
+			m.weapons.back = W(back);
+			return m;
+		}
+
+		/// <summary>Both players set up as the custom game does, the foe placed `distance` ahead once the fight starts.</summary>
+		static void Match(string right, string left, string foeRight, string shoulder = null, string back = null, float distance = 4f)
+		{
+			TestGame.StartAt("SceneTitle");
+			PlayerPrefs.SetInt("Settings.indexSkipIntros", 1);
+			GameSession.New();
+			GameSession s = GameSession.Instance;
+			pad = RewiredInput.AddJoystick("Pad", 1);
+			Player[] players = { ReInput.players.GetSystemPlayer(), ReInput.players.GetPlayer(1) };
+			MechProfile[] mechs = { Mech(right, left, shoulder, back), Mech(foeRight, "BROADSWORD") };
+			for (int i = 1; i <= 2; i++)
+			{
+				s.SetControlLayout(i, i == 1 ? "Keyboard" : "GamepadA");
+				s.SetComputerLevel(i, ComputerLevel.None);
+				s.SetRewiredPlayer(i, players[i - 1]);
+				s.SetMechProfile(i, mechs[i - 1]);
+				s.SetTeamNumber(i, i);
+			}
+			s.mapData = Data.Instance.Maps.data[0];
+			s.humanPlayers = 2;
+			s.mpType = MultiplayerType.MultiplayerSplitScreen;
+			s.gameMode = GameMode.Elimination;
+			s.gameType = GameType.CustomGame;
+			s.SetSessionStarted();
+			Preloader.Instance.LoadScene(s.mapScene);
+			TestGame.WaitForScene(s.mapScene);
+			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame));
+			me = GameMain.Players.GetPlayer(1).gameObject;
+			foe = GameMain.Players.GetPlayer(2).gameObject;
+			Place(distance);
+		}
+
+		static void Place(float distance)
+		{
+			foe.transform.position = me.transform.position + me.transform.forward * distance;
+			foe.transform.rotation = Quaternion.LookRotation(-me.transform.forward);
+			TestGame.Frames(3);
+		}
+
+		static float Health(GameObject p) { return p.GetComponent<PlayerHealth>().Current; }
+
+		/// <summary>Health the other mech loses to one press of an element (held for `hold`), once the attack has played out.</summary>
+		static float Strike(Controller c, int element, float hold = 0.05f, float wait = 1f, GameObject target = null)
+		{
+			target = target ?? foe;
+			float before = Health(target);
+			RewiredInput.Press(c, element);
+			TestGame.Seconds(hold);
+			RewiredInput.Release(c, element);
+			TestGame.Seconds(wait);
+			return before - Health(target);
+		}
+
+		static Controller Mouse { get { return RewiredInput.Mouse; } }
+		static Controller Keys { get { return RewiredInput.Keyboard; } }
+		static PlayerWeapon Mine { get { return me.GetComponent<PlayerWeapon>(); } }
+
+		[Fact]
+		public void MeleeHitsByWeightAndStrength_BlockAndParryAnswerIt_ChargeSwordFires()
+		{
+			Match("BROADSWORD", "DOMINUS", "AEGIS");
+			PlayerLoadout l = me.GetComponent<PlayerLoadout>();
+			System.Func<float, float> damage = b => (b + l.baseStrength / 100 + b * (1 - l.totalWeight / l.baseStrength)) * (1 - foe.GetComponent<PlayerHealth>().deflection);
+			float hit = damage(80);
+			Assert.Equal(hit, Strike(Mouse, MouseRight), 2);
+			RewiredInput.Press(KeyCode.W);  // forward: the lunge, a power attack
+			TestGame.Frames(2);
+			Assert.Equal(damage(120), Strike(Mouse, MouseRight), 2);
+			RewiredInput.Release(KeyCode.W);
+			Place(4);
+			RewiredInput.Press(pad, RT);
+			TestGame.Seconds(0.3f);
+			Assert.Equal(hit * 0.25f, Strike(Mouse, MouseRight), 2);
+			RewiredInput.Release(pad, RT);
+			TestGame.Seconds(0.5f);
+			RewiredInput.Press(pad, RB);
+			TestGame.Frames(2);
+			RewiredInput.Release(pad, RB);
+			Assert.Equal(0, Strike(Mouse, MouseRight));  // parried
+			// the charge sword: its hits charge it, its special spends the charge on a shot of its gun form
+			Assert.True(Strike(Mouse, MouseLeft) > 0);
+			Assert.True(Strike(Mouse, MouseLeft) > 0);
+			Place(20);
+			Assert.True(Strike(Keys, (int)KeyCode.Q, 0.05f, 1.5f) > 0);
+		}
+
+		[Theory]
+		[InlineData("RIFLE", "SHOTGUN", "HORNET", "NOVA")]
+		[InlineData("GATLING", "BEAM CANNON", null, "SWARM")]
+		[InlineData("RAILGUN", null, null, "MEGA LASER")]
+		public void EachRangedFamilyHitsTheLockedFoe(string right, string left, string shoulder, string back)
+		{
+			Match(right, left ?? "BROADSWORD", "AEGIS", shoulder, back, 20);
+			Assert.True(Strike(Mouse, MouseRight, 1.5f, 1.5f) > 0, right);
+			if (left != null) Assert.True(Strike(Mouse, MouseLeft, 1.5f, 1.5f) > 0, left);
+			if (shoulder != null)
+			{
+				float before = Health(foe);
+				RewiredInput.Press(KeyCode.F);
+				TestGame.Seconds(0.3f);
+				// the missiles in flight, fired from the mounted pods, wear the colours the mech's profile gave the launcher
+				Assert.Equal(GameSession.Instance.GetMechProfile(1).weapons.shoulderColor.asArray, Object.FindObjectOfType<Missile>().GetComponent<WeaponColor>().colorScheme);
+				RewiredInput.Release(KeyCode.F);
+				TestGame.Seconds(2f);
+				Assert.True(Health(foe) < before, shoulder);
+			}
+			if (back != null) Assert.True(Strike(Keys, (int)KeyCode.R, 1.5f, 2f) > 0, back);
+			WeaponAmmunition ammo = Mine.weaponRight.Get<WeaponAmmunition>();
+			Assert.True(ammo.Remaining < ammo.ammoMax);
+		}
+
+		[Fact]
+		public void ShieldsBashDashAndBlockUntilTheGuardBreaks()
+		{
+			Match("RAM SHIELD", "CHARGER", "BROADSWORD");
+			Assert.True(Strike(Keys, (int)KeyCode.E) > 0);
+			Assert.Equal(0, Strike(Keys, (int)KeyCode.E));  // still cooling down
+			Place(6);
+			Assert.True(Strike(Keys, (int)KeyCode.Q) > 0);
+			Place(4);
+			WeaponBase shield = Mine.weaponRight;
+			RewiredInput.Press(Mouse, MouseRight);
+			TestGame.Seconds(0.3f);
+			float blocked = Strike(pad, RT, 0.05f, 1f, me);
+			Assert.True(blocked > 0);
+			Assert.True(shield.Get<WeaponDurability>().Current < 100);
+			Strike(pad, RT, 0.05f, 0.3f, me);
+			Assert.False(shield.Get<WeaponBlocking>().isBlocking);  // guard broken though still held
+			Assert.True(shield.Get<WeaponDurability>().CurrentPercent < 0.2f);
+			TestGame.Seconds(0.7f);
+			Assert.True(Strike(pad, RT, 0.05f, 1f, me) > blocked);
+			RewiredInput.Release(Mouse, MouseRight);
+		}
+
+		[Fact]
+		public void SwitchbladeRefillsItsGunAndPilebunkerFiresWhenLoaded()
+		{
+			Match("SWITCHBLADE", "PILEBUNKER", "AEGIS");
+			var pile = Mine.weaponLeft.Get<WeaponLogicPilebunker>();
+			float light = Strike(Mouse, MouseLeft);
+			TestGame.Tap(KeyCode.Q);
+			TestGame.Seconds(0.6f);
+			Assert.Equal("Loaded", pile.activeMode.name);
+			Assert.True(Strike(Mouse, MouseLeft) > light * 2);
+			Assert.Equal("Pile", pile.activeMode.name);
+
+			Place(20);
+			var blade = Mine.weaponRight.Get<WeaponLogicSwitchblade>();
+			TestGame.Tap(KeyCode.E);
+			TestGame.Seconds(0.6f);
+			Assert.True(Strike(Mouse, MouseRight) > 0);
+			Assert.Equal(blade.gunAmmunition.ammoMax - 1, blade.gunAmmunition.Remaining);
+			TestGame.Tap(KeyCode.E);
+			TestGame.Seconds(0.6f);
+			TestGame.Tap(KeyCode.E);
+			TestGame.Seconds(0.6f);
+			Assert.True(blade.isTransformed);
+			Assert.True(blade.gunAmmunition.Full);
+		}
+
+		[Fact]
+		public void GlaiveReturnsAfterItsThrowAndOverdriveLastsWhileItsGaugeDrains()
+		{
+			Match("GLAIVE", "OVERDRIVE", "AEGIS", null, null, 8);
+			var glaive = Mine.weaponRight.Get<WeaponLogicTransformableBoomerang>();
+			float before = Health(foe);
+			TestGame.Tap(KeyCode.E);
+			TestGame.Seconds(0.2f);
+			Assert.True(glaive.isTransformed && glaive.Get<WeaponThrowing>().isLaunched);
+			Assert.True(TestGame.Until(() => !glaive.isTransformed, 5));  // caught again
+			Assert.False(glaive.Get<WeaponThrowing>().isLaunched);
+			Assert.True(Health(foe) < before);
+			Place(4);
+
+			var overdrive = Mine.weaponLeft.Get<WeaponLogicTransformableTimed>();
+			Assert.True(overdrive.Get<WeaponChargeGauge>().Full);
+			float edge = Strike(Mouse, MouseLeft);
+			TestGame.Tap(KeyCode.Q);
+			TestGame.Seconds(0.4f);
+			Assert.True(overdrive.isTransformed);
+			Assert.True(Strike(Mouse, MouseLeft) > edge * 1.5f);
+			Assert.True(TestGame.Until(() => !overdrive.isTransformed, 4));
+		}
+
+		[Fact]
+		public void HudShowsEachSlotsAmmoCooldownAndFeedback()
+		{
+			Match("RIFLE", "AEGIS", "AEGIS", "HORNET", null, 20);
+			UIGamePlayerWeapons hud = me.GetComponent<PlayerNetwork>().playerGameCanvas.weaponsDisplay;
+			WeaponBase rifle = Mine.weaponRight;
+			GameObject display = rifle.Get<WeaponUI>().targetUI;
+			Assert.Equal("12", hud.weaponRight.ammoTextCurrent.text);
+			Assert.Equal("12", display.GetComponentInChildren<WeaponUIText>().text.text);
+			Assert.False(hud.weaponLeft.ammoBar.activeSelf);
+			Assert.False(hud.weaponBack.weaponImage.gameObject.activeSelf);
+			Assert.Equal("100%", Mine.weaponLeft.Get<WeaponUI>().GetElement<WeaponUIText>().text.text);
+
+			WeaponUIGauge gauge = display.GetComponentInChildren<WeaponUIGauge>();
+			Animator feedback = display.GetComponent<WeaponUIAnimation>().animator;
+			Strike(Mouse, MouseRight, 0.05f, 0.2f);
+			Assert.True(feedback.GetCurrentAnimatorStateInfo(0).IsName("Trigger"));
+			Assert.Equal("11", display.GetComponentInChildren<WeaponUIText>().text.text);
+			Assert.True(hud.weaponRight.ammoBarFill.fillAmount < 1);
+			Assert.Equal(Color.yellow, gauge.imageFill.color);
+			Strike(Mouse, MouseRight, 0.05f, 0.2f);  // buffered until the shot's clip ends, then refused: still cooling down
+			Assert.True(feedback.GetCurrentAnimatorStateInfo(0).IsName("TriggerError"));
+			TestGame.Seconds(1f);
+			Assert.Equal("11", hud.weaponRight.ammoTextCurrent.text);
+			Assert.Equal(Color.white, gauge.imageFill.color);
+		}
+	}
+}
