@@ -80,8 +80,19 @@ namespace Host
 			string on = WeaponLogicMelee.OnEnableCollider, off = WeaponLogicMelee.OnDisableCollider, check = WeaponLogic.OnCheckHit,
 				fire = WeaponProjectile.OnProjectileFireEvent, turn = WeaponLogicTransformable.OnTransformEvent;
 			var clips = new List<AnimationClip>();
-			foreach (string s in new[] { "slash1", "slash2", "slash3", "slashForward", "slashBack", "slashLeft", "slashRight", "pileDrive", "bash" })
-				clips.Add(Clip(s, 0.5f, false, (0.1f, on), (0.3f, off), (0.35f, check)));
+			// the swings' footwork, sent to PlayerMovement on the root before the blade comes out: the combo steps in,
+			// the forward power attack lunges, the back swing steps away, the side swings dash round the target; the pile
+			// drive and the shield bash stand (the dash shield steps by itself)
+			string step = nameof(PlayerMovement.MeleeStep);
+			string[] swings = { "slash1", "slash2", "slash3", "slashForward", "slashBack", "slashLeft", "slashRight", "pileDrive", "bash" };
+			string[] moves = { step, step, step, nameof(PlayerMovement.MeleeQuickBoost), nameof(PlayerMovement.MeleeBackStep),
+				nameof(PlayerMovement.DashLeft), nameof(PlayerMovement.DashRight) };
+			for (int i = 0; i < swings.Length; i++)
+			{
+				AnimationClip c = Clip(swings[i], 0.5f, false, (0.1f, on), (0.3f, off), (0.35f, check));
+				if (i < moves.Length) c.AddEvent(new AnimationEvent { time = 0.05f, functionName = moves[i] });
+				clips.Add(c);
+			}
 			clips.AddRange(new[]
 			{
 				Clip("shoot", 0.35f, false, (0.05f, fire)), Clip("shootEmpty", 0.3f, false, (0.05f, WeaponProjectile.OnEmptyFireEvent)),

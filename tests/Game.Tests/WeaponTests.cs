@@ -96,9 +96,11 @@ namespace Game.Tests
 			System.Func<float, float> damage = b => (b + l.baseStrength / 100 + b * (1 - l.totalWeight / l.baseStrength)) * (1 - foe.GetComponent<PlayerHealth>().deflection);
 			float hit = damage(80);
 			Assert.Equal(hit, Strike(Mouse, MouseRight), 2);
-			RewiredInput.Press(KeyCode.W);  // forward: the lunge, a power attack
+			Place(10);  // out of the blade's reach: the forward power attack lunges in
+			RewiredInput.Press(KeyCode.W);
 			TestGame.Frames(2);
 			Assert.Equal(damage(120), Strike(Mouse, MouseRight), 2);
+			Assert.True(Vector3.Distance(me.transform.position, foe.transform.position) < 3);
 			RewiredInput.Release(KeyCode.W);
 			Place(4);
 			RewiredInput.Press(pad, RT);
