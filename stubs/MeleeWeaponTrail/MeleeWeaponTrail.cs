@@ -6,8 +6,6 @@ public class MeleeWeaponTrail : MonoBehaviour
     // The trail's colour gradient; the first colour's alpha says whether the trail shows.
     public Color[] _colors = { Color.white, Color.white };
 
-    public bool IsOpaque { get { return _colors.Length > 0 && _colors[0].a > 0f; } }
-
     public void SetToOpaque() { SetAlpha(1f); }
     public void SetToClear() { SetAlpha(0f); }
 

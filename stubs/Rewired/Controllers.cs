@@ -22,7 +22,6 @@ namespace Rewired
         public int id { get; }
         public string name { get; }
         public bool enabled { get; set; } = true;
-        public bool isConnected => ReInput.allControllers.Contains(this);
 
         // Frame start: the states set since the last frame become current.
         internal void Sample()
@@ -36,11 +35,7 @@ namespace Rewired
             enabled && (previous ? prev : cur).TryGetValue(elementId, out float v) ? v : 0f;
 
         bool Pressed(int e, bool previous) => !axes.Contains(e) && Value(e, previous) >= 0.5f;
-        public bool GetAnyButton() => cur.Keys.Any(e => Pressed(e, false));
         public bool GetAnyButtonDown() => cur.Keys.Any(e => Pressed(e, false) && !Pressed(e, true));
-        public bool GetButton(int elementId) => Pressed(elementId, false);
-        public bool GetButtonDown(int elementId) => Pressed(elementId, false) && !Pressed(elementId, true);
-        public float GetAxis(int elementId) => Value(elementId, false);
 
         internal static Controller LastActive(IEnumerable<Controller> list) =>
             list.Where(c => c.stamp > 0).OrderByDescending(c => c.stamp).FirstOrDefault();
@@ -49,8 +44,6 @@ namespace Rewired
     public sealed class Keyboard : Controller
     {
         internal Keyboard() : base(ControllerType.Keyboard, 0, "Keyboard") { }
-        public bool GetKey(UnityEngine.KeyCode key) => GetButton((int)key);
-        public bool GetKeyDown(UnityEngine.KeyCode key) => GetButtonDown((int)key);
     }
 
     public sealed class Mouse : Controller
@@ -86,18 +79,9 @@ namespace Rewired
         public string categoryName { get; }
         public string layoutName { get; }
         public bool enabled { get; set; }
-        public IList<ActionElementMap> AllMaps => elements.ToList();
-        public IList<ActionElementMap> ButtonMaps => elements.Where(e => !controller.axes.Contains(e.elementIdentifierId)).ToList();
-        public int elementMapCount => elements.Count;
 
-        public bool ContainsAction(int actionId) => elements.Any(e => e.actionId == actionId);
-        public ActionElementMap GetElementMap(int elementMapId) => elements.FirstOrDefault(e => e.id == elementMapId);
         public ActionElementMap[] GetElementMapsWithAction(int actionId) => elements.Where(e => e.actionId == actionId).ToArray();
-        public ActionElementMap[] GetElementMapsWithAction(string actionName) => GetElementMapsWithAction(ReInput.ActionId(actionName));
-        public ActionElementMap GetFirstElementMapWithAction(int actionId) => elements.FirstOrDefault(e => e.actionId == actionId);
         public bool DeleteElementMap(int elementMapId) => elements.RemoveAll(e => e.id == elementMapId) > 0;
-        public bool DeleteElementMapsWithAction(int actionId) => elements.RemoveAll(e => e.actionId == actionId) > 0;
-        public void ClearElementMaps() => elements.Clear();
 
         // Binds an element to an action in this map (used by InputMapper).
         public ActionElementMap CreateElementMap(int actionId, int elementIdentifierId, AxisRange axisRange, Pole axisContribution)
@@ -128,9 +112,7 @@ namespace Rewired
         public int elementIdentifierId { get; internal set; }
         public AxisRange axisRange { get; internal set; }
         public Pole axisContribution { get; internal set; }
-        public string actionDescriptiveName => ReInput.mapping.GetAction(actionId)?.descriptiveName;
         public string elementIdentifierName => StandIn.RewiredInput.ElementName(controllerMap.controller, elementIdentifierId);
-        public UnityEngine.KeyCode keyCode => controllerMap.controllerType == ControllerType.Keyboard ? (UnityEngine.KeyCode)elementIdentifierId : default;
 
         // A full-axis binding shows in a full-axis field; a half binding in the field of its contribution.
         public bool ShowInField(AxisRange fieldAxisRange) =>

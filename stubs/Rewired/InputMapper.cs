@@ -27,8 +27,6 @@ namespace Rewired
         public sealed class CanceledEventData : EventData { }
         public sealed class TimedOutEventData : EventData { }
 
-        public static InputMapper Default { get; } = new InputMapper();
-
         public Options options { get; set; } = new Options();
         public Status status { get; private set; }
         public float timeRemaining { get; private set; }
@@ -55,14 +53,6 @@ namespace Rewired
             if (status != Status.Listening) return;
             CanceledEvent?.Invoke(new CanceledEventData { inputMapper = this });
             End();
-        }
-
-        public void RemoveAllEventListeners()
-        {
-            InputMappedEvent = null;
-            StoppedEvent = null;
-            CanceledEvent = null;
-            TimedOutEvent = null;
         }
 
         void End()

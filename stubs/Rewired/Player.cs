@@ -74,11 +74,7 @@ namespace Rewired
         public bool GetButton(string actionName) => GetButton(ReInput.ActionId(actionName));
         public bool GetButtonDown(string actionName) => GetButtonDown(ReInput.ActionId(actionName));
         public bool GetButtonUp(string actionName) => GetButtonUp(ReInput.ActionId(actionName));
-        public bool GetNegativeButton(string actionName) => GetNegativeButton(ReInput.ActionId(actionName));
-        public bool GetNegativeButtonDown(string actionName) => GetNegativeButtonDown(ReInput.ActionId(actionName));
-        public bool GetNegativeButtonUp(string actionName) => GetNegativeButtonUp(ReInput.ActionId(actionName));
         public float GetAxis(string actionName) => GetAxis(ReInput.ActionId(actionName));
-        public float GetAxisRaw(string actionName) => GetAxisRaw(ReInput.ActionId(actionName));
 
         public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, string actionName) =>
             AddInputEventDelegate(callback, updateLoop, InputActionEventType.Update, actionName, 0f);
@@ -89,9 +85,6 @@ namespace Rewired
 
         public void RemoveInputEventDelegate(Action<InputActionEventData> callback) =>
             listeners.RemoveAll(l => l.callback == callback);
-        public void RemoveInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName) =>
-            listeners.RemoveAll(l => l.callback == callback && l.loop == updateLoop && l.type == eventType && l.action == actionName);
-        public void ClearInputEventDelegates() => listeners.Clear();
 
         // Called once a frame after the controllers were sampled (every update loop type is raised there).
         internal void RaiseEvents()
@@ -138,12 +131,6 @@ namespace Rewired
             public IEnumerable<Controller> Controllers => list.ToArray();
             public IList<Joystick> Joysticks => list.OfType<Joystick>().ToList();
             public int joystickCount => list.OfType<Joystick>().Count();
-            public bool hasKeyboard => list.Any(c => c is Keyboard);
-            public bool hasMouse => list.Any(c => c is Mouse);
-            public Keyboard Keyboard => list.OfType<Keyboard>().FirstOrDefault();
-            public Mouse Mouse => list.OfType<Mouse>().FirstOrDefault();
-            public bool ContainsController(Controller controller) => list.Contains(controller);
-            public Controller GetLastActiveController() => Controller.LastActive(list);
 
             // The player receives a copy of every map defined for the controller's type.
             public void AddController(Controller controller, bool removeFromOtherPlayers)
@@ -161,15 +148,6 @@ namespace Rewired
                 return list.Remove(controller);
             }
 
-            public bool RemoveController(ControllerType type, int controllerId) =>
-                RemoveController(list.FirstOrDefault(c => c.type == type && c.id == controllerId));
-
-            public void ClearAllControllers()
-            {
-                list.Clear();
-                maps.list.Clear();
-            }
-
             public sealed class MapHelper
             {
                 readonly Player player;
@@ -177,9 +155,6 @@ namespace Rewired
 
                 internal MapHelper(Player player) { this.player = player; }
 
-                public IEnumerable<ControllerMap> GetAllMaps() => list.ToArray();
-                public IEnumerable<ControllerMap> GetMaps(ControllerType type, int controllerId) =>
-                    list.Where(m => m.controllerType == type && m.controllerId == controllerId).ToArray();
                 public ControllerMap GetMap(ControllerType type, int controllerId, string categoryName, string layoutName) =>
                     list.FirstOrDefault(m => m.controllerType == type && m.controllerId == controllerId && m.categoryName == categoryName && m.layoutName == layoutName);
 
@@ -188,21 +163,6 @@ namespace Rewired
                 {
                     foreach (var m in list)
                         if (m.categoryName == categoryName && (layoutName == null || m.layoutName == layoutName)) m.enabled = state;
-                }
-                public void SetMapsEnabled(bool state, ControllerType type, string categoryName, string layoutName)
-                {
-                    foreach (var m in list)
-                        if (m.controllerType == type && m.categoryName == categoryName && m.layoutName == layoutName) m.enabled = state;
-                }
-                public void SetAllMapsEnabled(bool state)
-                {
-                    foreach (var m in list) m.enabled = state;
-                }
-
-                // Drops the player's maps of that type (rebinds included) and copies the definitions again.
-                public void LoadDefaultMaps(ControllerType type)
-                {
-                    foreach (var c in player.controllers.list.Where(c => c.type == type)) LoadDefaultMaps(c);
                 }
 
                 internal void LoadDefaultMaps(Controller c)
@@ -227,17 +187,10 @@ namespace Rewired
         }
 
         public Player player { get; }
-        public int playerId => player.id;
         public int actionId { get; }
         public string actionName { get; }
         public InputActionEventType eventType { get; }
         public UpdateLoopType updateLoop { get; }
-        public bool GetButton() => player.GetButton(actionId);
-        public bool GetButtonDown() => player.GetButtonDown(actionId);
-        public bool GetButtonUp() => player.GetButtonUp(actionId);
-        public bool GetNegativeButton() => player.GetNegativeButton(actionId);
-        public bool GetNegativeButtonDown() => player.GetNegativeButtonDown(actionId);
         public float GetAxis() => player.GetAxis(actionId);
-        public float GetAxisRaw() => player.GetAxisRaw(actionId);
     }
 }

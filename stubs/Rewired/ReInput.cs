@@ -39,7 +39,6 @@ namespace Rewired
             Init();
         }
 
-        public static bool isReady => true;
         public static PlayerHelper players { get; } = new PlayerHelper();
         public static ControllerHelper controllers { get; } = new ControllerHelper();
         public static MappingHelper mapping { get; } = new MappingHelper();
@@ -80,13 +79,7 @@ namespace Rewired
 
         public sealed class PlayerHelper
         {
-            public int playerCount => allPlayers.Count - 1;
-            public int allPlayerCount => allPlayers.Count;
-            public IList<Player> Players => GetPlayers(false);
-            public IList<Player> AllPlayers => GetPlayers(true);
-            public Player SystemPlayer => GetSystemPlayer();
             public Player GetPlayer(int playerId) => allPlayers.FirstOrDefault(p => p.id == playerId);
-            public Player GetPlayer(string name) => allPlayers.FirstOrDefault(p => p.name == name);
             public IList<Player> GetPlayers() => GetPlayers(false);
             public IList<Player> GetPlayers(bool includeSystemPlayer) =>
                 allPlayers.Where(p => includeSystemPlayer || p.id != StandIn.RewiredInput.SystemPlayerId).ToList();
@@ -96,26 +89,16 @@ namespace Rewired
         public sealed class ControllerHelper
         {
             public IEnumerable<Controller> Controllers => allControllers.ToArray();
-            public int controllerCount => allControllers.Count;
             public Keyboard Keyboard => allControllers.OfType<Keyboard>().FirstOrDefault();
             public Mouse Mouse => allControllers.OfType<Mouse>().FirstOrDefault();
-            public IList<Joystick> Joysticks => allControllers.OfType<Joystick>().ToList();
-            public int joystickCount => Joysticks.Count;
-            public Joystick GetJoystick(int joystickId) => Joysticks.FirstOrDefault(j => j.id == joystickId);
-            public Controller GetController(ControllerType type, int controllerId) =>
-                allControllers.FirstOrDefault(c => c.type == type && c.id == controllerId);
             public Controller GetLastActiveController() => Controller.LastActive(allControllers);
             public ControllerType GetLastActiveControllerType() => GetLastActiveController()?.type ?? ControllerType.Keyboard;
-            public bool GetAnyButton() => allControllers.Any(c => c.GetAnyButton());
             public bool GetAnyButtonDown() => allControllers.Any(c => c.GetAnyButtonDown());
         }
 
         public sealed class MappingHelper
         {
-            public IEnumerable<InputAction> Actions => actions.ToArray();
-            public InputAction GetAction(int actionId) => actions.FirstOrDefault(a => a.id == actionId);
             public InputAction GetAction(string actionName) => actions.FirstOrDefault(a => a.name == actionName);
-            public int GetActionId(string actionName) => ActionId(actionName);
         }
     }
 }

@@ -85,24 +85,12 @@ namespace StandIn
             return j;
         }
 
-        public static void RemoveJoystick(Joystick joystick)
-        {
-            foreach (var p in ReInput.allPlayers) p.controllers.RemoveController(joystick);
-            ReInput.allControllers.Remove(joystick);
-            ReInput.listening.RemoveAll(m => m.mappingContext.controllerMap.controller == joystick);
-        }
-
         // Element states take effect at the next frame start (EngineLoop.PreUpdate).
         public static void Press(Controller controller, int element) => Set(controller, element, 1f, false);
         public static void Release(Controller controller, int element) => Set(controller, element, 0f, false);
         public static void SetAxis(Controller controller, int element, float value) => Set(controller, element, value, true);
         public static void Press(KeyCode key) => Press(Keyboard, (int)key);
         public static void Release(KeyCode key) => Release(Keyboard, (int)key);
-
-        public static void ReleaseAll()
-        {
-            foreach (var c in ReInput.allControllers) c.raw.Clear();
-        }
 
         static void Set(Controller c, int element, float value, bool axis)
         {

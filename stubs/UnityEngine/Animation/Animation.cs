@@ -14,13 +14,10 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
         public WrapMode wrapMode { get; set; }
-        public bool isPlaying => playing != null;
         public bool IsPlaying(string name) => playing != null && playingName == name;
 
         public void AddClip(AnimationClip clip, string newName) => states[newName] = clip;
         public AnimationClip GetClip(string name) => name != null && states.TryGetValue(name, out AnimationClip c) ? c : null;
-
-        public bool Play() => clip != null && Play(clip.name);
 
         // a state already playing keeps its time (as in Unity)
         public bool Play(string animation)

@@ -28,7 +28,6 @@ namespace UnityEngine
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
         public bool isLooping => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong;
-        public AnimationEvent[] events { get => list.ToArray(); set => list = value.OrderBy(e => e.time).ToList(); }
         public void AddEvent(AnimationEvent e) { list.Add(e); list = list.OrderBy(x => x.time).ToList(); }
 
         // sends the events whose play time lies in [from, to); stops when still() turns false (state changed by a receiver)

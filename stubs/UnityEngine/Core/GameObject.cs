@@ -29,7 +29,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public bool activeSelf => activeSelf_;
         public bool activeInHierarchy => !isPrefab && ActiveInTree && (transform_.parent_ == null || transform_.parent_.gameObject.activeInHierarchy);
@@ -163,7 +162,6 @@ namespace UnityEngine
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour && !c.engDestroyed) Messages.Send(c, methodName, value, true);
         }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public static GameObject Find(string name)
         {

@@ -26,11 +26,9 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public TouchPhase phase { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public int tapCount { get; set; }
     }
 
     public class Input
@@ -38,16 +36,11 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => InputState.held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => InputState.down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => InputState.up.Contains(key);
-        public static bool GetButton(string buttonName) => InputState.held.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => InputState.down.Contains(buttonName);
-        public static bool GetButtonUp(string buttonName) => InputState.up.Contains(buttonName);
         public static float GetAxis(string axisName) => InputState.axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool anyKey => InputState.held.Count > 0;
         public static bool anyKeyDown => InputState.down.Count > 0;
         public static Vector3 mousePosition => InputState.MousePosition;
         public static Touch[] touches => (Touch[])InputState.Touches.Clone();
         public static int touchCount => InputState.Touches.Length;
-        public static Touch GetTouch(int index) => InputState.Touches[index];
     }
 }

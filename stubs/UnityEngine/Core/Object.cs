@@ -32,18 +32,11 @@ namespace UnityEngine
         public static implicit operator bool(Object exists) => !IsNull(exists);
         public override bool Equals(object other) => (other == null || other is Object) && this == (Object)other;
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        public int GetInstanceID() => GetHashCode();
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         // ---- Instantiate ----
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, position, rotation);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
 
         // ---- Destroy ----
         /// <summary>Destroys the object at the end of the current frame (it stays non-null until then).</summary>
@@ -84,11 +77,6 @@ namespace UnityEngine
                 if (go == null || go.activeInHierarchy) r.Add(t);
             }
             return r.ToArray();
-        }
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in FindObjectsOfType<Object>()) if (type.IsInstanceOfType(o)) return o;
-            return null;
         }
     }
 

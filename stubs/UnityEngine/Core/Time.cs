@@ -14,9 +14,7 @@ namespace UnityEngine
 
         public static float time => (float)(inFixedStep ? fixedTime_ : time_);
         public static float deltaTime => inFixedStep ? EngineLoop.FixedStep : deltaTime_;
-        public static float unscaledTime => (float)unscaledTime_;
         public static float unscaledDeltaTime => unscaledDeltaTime_;
-        public static float fixedTime => (float)fixedTime_;
         public static float fixedDeltaTime { get => EngineLoop.FixedStep; set => EngineLoop.FixedStep = value; }
         public static float timeScale { get => timeScale_; set => timeScale_ = Math.Max(0f, value); }
         /// <summary>Unscaled time of the stand-in clock (not the wall clock, so runs are repeatable).</summary>
@@ -34,7 +32,6 @@ namespace UnityEngine
     {
         static void Write(string s) { if (EngineLoop.LogHandler != null) EngineLoop.LogHandler(s); else Console.WriteLine(s); }
         public static void Log(object message) => Write(message == null ? "Null" : message.ToString());
-        public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
         public static void LogException(Exception e) => Write("Exception: " + e);
     }
@@ -63,9 +60,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         /// <summary>Unity's built-in layers; any other name gets the next free user layer (8..31) on first use, as if set up in the editor.</summary>
         public static int NameToLayer(string layerName)
         {
@@ -74,13 +68,6 @@ namespace UnityEngine
             if (names.Count >= 32) return -1;
             names.Add(layerName);
             return names.Count - 1;
-        }
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
         }
     }
 }

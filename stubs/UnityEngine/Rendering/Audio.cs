@@ -18,9 +18,7 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
         [field: System.NonSerialized] public float time { get; set; }
         public bool isPlaying => playing && !paused;
 

@@ -11,12 +11,9 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture { get; set; }
         public DepthTextureMode depthTextureMode { get; set; }
-        public Color backgroundColor { get; set; }
         public bool usePhysicalProperties { get; set; }
         public Vector2 lensShift { get; set; }
 
@@ -49,10 +46,8 @@ namespace UnityEngine
     {
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Plane(Vector3 inNormal, float d) { normal = inNormal.normalized; distance = d; }
         public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
         public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(normal, point) + distance;
-        public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0;
     }
 
     public sealed class GeometryUtility

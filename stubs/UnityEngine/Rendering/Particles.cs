@@ -14,16 +14,12 @@ namespace UnityEngine
         public float startLifetime { get; set; } = 5f;
         public Color startColor { get; set; } = Color.white;
         public bool playOnAwake { get; set; } = true;
-        public bool isPlaying => playing;
-        public bool isStopped => !playing && particleCount == 0;
         public int particleCount => playing && emissionEnabled ? System.Math.Max(emitted, 1) : alive > 0 ? emitted : 0;
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
 
         ParticleSystem[] Tree(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
         public void Play(bool withChildren = true) { foreach (var p in Tree(withChildren)) { if (!p.playing) p.elapsed = 0; p.playing = true; } }
-        public void Stop(bool withChildren = true) { foreach (var p in Tree(withChildren)) { if (p.playing) p.Died(); p.playing = false; } }
-        public void Clear(bool withChildren = true) { foreach (var p in Tree(withChildren)) { p.emitted = 0; p.alive = 0; } }
         public void Emit(int count) { emitted += count; alive = startLifetime; }
         void Died() { emitted = System.Math.Max(emitted, emissionEnabled ? 1 : 0); alive = startLifetime; }
 
@@ -47,11 +43,9 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
             public MinMaxCurve startSize { get => ps.startSize; set => ps.startSize = value.constant; }
-            public MinMaxCurve startSpeed { get => ps.startSpeed; set => ps.startSpeed = value.constant; }
             public MinMaxCurve startLifetime { get => ps.startLifetime; set => ps.startLifetime = value.constant; }
             public float duration { get => ps.duration; set => ps.duration = value; }
             public bool loop { get => ps.loop; set => ps.loop = value; }
-            public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
         }
 
         public struct EmissionModule

@@ -9,9 +9,7 @@ namespace UnityEngine
     {
         Material[] shared = new Material[0];
         [NonSerialized] bool instanced; // material(s) were read once, so this renderer holds its own copies (as in Unity)
-        public bool enabled { get; set; } = true;
         public Material[] sharedMaterials { get => (Material[])shared.Clone(); set { shared = (Material[])value.Clone(); instanced = false; } }
-        public Material sharedMaterial { get => shared.Length > 0 ? shared[0] : null; set => sharedMaterials = new[] { value }; }
         public Material[] materials
         {
             get
@@ -39,14 +37,10 @@ namespace UnityEngine
     public sealed class LineRenderer : Renderer
     {
         Vector3[] positions = new Vector3[2];
-        public int positionCount { get => positions.Length; set => Array.Resize(ref positions, value); }
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
         public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
         public int numCapVertices { get; set; }
-        public bool useWorldSpace { get; set; } = true;
     }
 
     public sealed class Shader : Object
@@ -61,13 +55,10 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { name = source.name; shader = source.shader; props = new Dictionary<string, object>(source.props); }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => props.TryGetValue("_MainTex", out object t) ? (Texture)t : null; set => props["_MainTex"] = value; }
         public Vector2 mainTextureOffset { get => props.TryGetValue("_MainTex_ST", out object o) ? (Vector2)o : Vector2.zero; set => props["_MainTex_ST"] = value; }
         public void SetColor(string name, Color value) => props[name] = value;
         public Color GetColor(string name) => props.TryGetValue(name, out object v) && v is Color c ? c : Color.white;
         public void SetFloat(string name, float value) => props[name] = value;
-        public float GetFloat(string name) => props.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public bool HasProperty(string name) => props.ContainsKey(name);
     }
 
     public class Texture : Object
@@ -98,7 +89,6 @@ namespace UnityEngine
     public sealed class Light : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
     }
 
     public sealed class RenderSettings : Object

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
         // Runtime listeners only: not serialized, so Instantiate does not copy them (as in Unity).
         [NonSerialized] internal readonly List<Delegate> listeners = new List<Delegate>();
         public void RemoveAllListeners() => listeners.Clear();
-        internal void Remove(Delegate call) => listeners.RemoveAll(d => d.Equals(call));
         // Listeners added or removed during Invoke take effect on the next Invoke.
         internal Delegate[] Snapshot() => listeners.ToArray();
     }
@@ -21,7 +20,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
     }
 
@@ -29,7 +27,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
     }
 }

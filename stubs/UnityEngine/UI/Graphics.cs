@@ -3,13 +3,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public float scaleFactor = 1f;
         public static void ForceUpdateCanvases() { }
     }
 

@@ -34,7 +34,6 @@ namespace UnityEngine.UI
             content.localPosition = p;
         }
 
-        public float horizontalNormalizedPosition { get => Get(0); set => Set(0, value); }
         public float verticalNormalizedPosition { get => Get(1); set => Set(1, value); }
         public Vector2 normalizedPosition
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI selectables (Selectable, Navigation, Button, Slider, InputField) (Unity UI): selection, navigation, click/submit and value events.
+// Stand-in for UnityEngine.UI selectables (Selectable, Navigation, Button, Slider, InputField) (Unity UI): selection, navigation, click and value events.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -41,13 +41,6 @@ namespace UnityEngine.UI
                 if (g != null && g.enabled && !g.interactable) return false;
             }
             return true;
-        }
-
-        public virtual void Select()
-        {
-            var es = EventSystem.current;
-            if (es == null || es.alreadySelecting) return;
-            es.SetSelectedGameObject(gameObject);
         }
 
         // Explicit targets, or else the nearest interactable Selectable in that direction (by world position).
@@ -101,7 +94,7 @@ namespace UnityEngine.UI
         public virtual void OnDeselect(BaseEventData eventData) { }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -109,7 +102,6 @@ namespace UnityEngine.UI
 
         void Press() { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
         public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Press(); }
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
     public class Slider : Selectable
@@ -124,14 +116,8 @@ namespace UnityEngine.UI
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value); } }
         public virtual float value { get => m_Value; set => Set(value); }
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value);
-            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
-        }
 
         // Clamps (and rounds if wholeNumbers); onValueChanged fires only when the stored value changes.
-        public void SetValueWithoutNotify(float input) => Set(input, false);
         void Set(float input, bool sendCallback = true)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
@@ -142,16 +128,13 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable, ISubmitHandler
+    public class InputField : Selectable
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
         [SerializeField] int m_CharacterLimit;
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         [field: NonSerialized] public bool isFocused { get; private set; }
 
         public int characterLimit
@@ -160,7 +143,7 @@ namespace UnityEngine.UI
             set { m_CharacterLimit = Math.Max(0, value); text = m_Text; }
         }
 
-        // Cut to characterLimit (0 = no limit); onValueChanged fires when the text changes.
+        // Cut to characterLimit (0 = no limit).
         public string text
         {
             get => m_Text;
@@ -170,7 +153,6 @@ namespace UnityEngine.UI
                 if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
                 if (v == m_Text) return;
                 m_Text = v;
-                m_OnValueChanged.Invoke(v);
             }
         }
 
@@ -182,11 +164,6 @@ namespace UnityEngine.UI
             if (!isFocused) return;
             isFocused = false;
             m_OnEndEdit.Invoke(m_Text);
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (isFocused) DeactivateInputField(); else ActivateInputField();
         }
 
         // Selecting focuses the field, deselecting ends the edit.

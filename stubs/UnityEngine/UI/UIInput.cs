@@ -1,4 +1,4 @@
-// Stand-in driver for Unity UI input (no Unity counterpart): lets the host or a test click, submit, move and type as a player would.
+// Stand-in driver for Unity UI input (no Unity counterpart): lets the host or a test click, move and type as a player would.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -40,13 +40,6 @@ namespace StandIn
             if (ExecuteEvents.GetEventHandler<ISelectHandler>(go) != es.currentSelectedGameObject) es.SetSelectedGameObject(null, data);
             data.pointerPress = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown((PointerEventData)d));
             ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick((PointerEventData)d));
-        }
-
-        // Submit on the current selection (a Button invokes onClick, an InputField toggles focus).
-        public static void Submit()
-        {
-            var es = EventSystem.current;
-            if (es != null) ExecuteEvents.Execute<ISubmitHandler>(es.currentSelectedGameObject, new BaseEventData(es), (h, d) => h.OnSubmit(d));
         }
 
         // Navigation from the current selection (explicit targets or nearest Selectable that way).
