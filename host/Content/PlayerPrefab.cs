@@ -46,13 +46,6 @@ namespace Host
 			return new RuntimeAnimatorController { animationClips = clips.ToArray() };
 		}
 
-		static ParticleSystem Fx(string name, Transform parent)
-		{
-			var p = UI.Obj(name, parent).AddComponent<ParticleSystem>();
-			p.playOnAwake = false;
-			return p;
-		}
-
 		/// <summary>A radar icon asset: Radar.Register* shows a copy of it on every HUD's radar.</summary>
 		static Image Blip(string name)
 		{
@@ -137,7 +130,7 @@ namespace Host
 			movement.hitStunDuration = 0.3f;
 			movement.staggerDelay = 0.3f;
 			movement.knockbackDelay = 0.5f;
-			movement.deathFX = Fx("DeathFX", mech);
+			movement.deathFX = WeaponContent.Particle(mech, "DeathFX");
 			movement.audioSource = audio;
 			movement.sfxBoostQuick = UI.BlankClip("BoostQuick");
 			movement.sfxBoostStart = UI.BlankClip("BoostStart");
@@ -178,13 +171,13 @@ namespace Host
 			boosters.boosterName = "Booster";
 			boosters.boostMultiplier = 2f;
 			boosters.boosterParticles = new List<ParticleSystem>();
-			boosters.quickBoostParticles = new List<ParticleSystem> { Fx("QuickBoost", mech) };
-			boosters.fxHit = Fx("Hit", mech);
-			boosters.fxHitHeavy = Fx("HitHeavy", mech);
-			boosters.fxHitBreak = Fx("HitBreak", mech);
-			boosters.fxBlock = Fx("Block", mech);
-			boosters.fxBlockBreak = Fx("BlockBreak", mech);
-			boosters.fxParry = Fx("Parry", mech);
+			boosters.quickBoostParticles = new List<ParticleSystem> { WeaponContent.Particle(mech, "QuickBoost") };
+			boosters.fxHit = WeaponContent.Particle(mech, "Hit");
+			boosters.fxHitHeavy = WeaponContent.Particle(mech, "HitHeavy");
+			boosters.fxHitBreak = WeaponContent.Particle(mech, "HitBreak");
+			boosters.fxBlock = WeaponContent.Particle(mech, "Block");
+			boosters.fxBlockBreak = WeaponContent.Particle(mech, "BlockBreak");
+			boosters.fxParry = WeaponContent.Particle(mech, "Parry");
 
 			// follow camera: mouse look turns the base, the camera sits at the offset inside it
 			GameObject cameraBase = UI.Obj("CameraBase", root.transform);

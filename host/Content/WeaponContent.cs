@@ -168,7 +168,7 @@ namespace Host
 			return w;
 		}
 
-		static ParticleSystem Particle(Transform parent, string name = "Flash")
+		internal static ParticleSystem Particle(Transform parent, string name = "Flash")
 		{
 			var p = UI.Obj(name, parent).AddComponent<ParticleSystem>();
 			p.playOnAwake = false;

@@ -197,13 +197,13 @@ namespace Host
 					swatches[i] = image.gameObject.AddComponent<ColorSwatch>();
 					swatches[i].colorMenu = colorMenu;
 					swatches[i].presetPicker = picker;
-					Set(swatches[i], "selectedIndicator", UI.Image(image.transform, "Selected", false).gameObject);
+					PlayerPrefab.Set(swatches[i], "selectedIndicator", UI.Image(image.transform, "Selected", false).gameObject);
 				}
-				Set(rows[r], "colorA", gradients[r, 0]);
-				Set(rows[r], "colorB", gradients[r, 1]);
-				Set(rows[r], "subSwatches", swatches);
+				PlayerPrefab.Set(rows[r], "colorA", gradients[r, 0]);
+				PlayerPrefab.Set(rows[r], "colorB", gradients[r, 1]);
+				PlayerPrefab.Set(rows[r], "subSwatches", swatches);
 			}
-			Set(picker, "presetRows", rows);
+			PlayerPrefab.Set(picker, "presetRows", rows);
 
 			// Rename: typed into the field, or on the on-screen keyboard when a gamepad was used last.
 			var rename = UI.New<GarageMechRenameMenu>("RenameMenu", canvas, null, false);
@@ -281,12 +281,6 @@ namespace Host
 			var tab = b.gameObject.AddComponent<NavigationTab>();
 			tab.pointerIndicator = UI.Image(b.transform, "Pointer", false).gameObject;
 			return tab;
-		}
-
-		/// <summary>Sets a private [SerializeField] as the inspector would.</summary>
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
 		}
 	}
 }

@@ -151,12 +151,10 @@ namespace Host
 			return r;
 		}
 
-		static readonly System.Reflection.FieldInfo[] navigatorFields = typeof(QuickUINavigator).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-
 		/// <summary>QuickUINavigator's inspector fields are private [SerializeField]s.</summary>
 		static void Wire(QuickUINavigator n, PlayerInputUI input, Button back, Button accept = null)
 		{
-			void Set(string name, object value) { System.Array.Find(navigatorFields, f => f.Name == name).SetValue(n, value); }
+			void Set(string name, object value) { PlayerPrefab.Set(n, name, value); }
 			Set("inputUI", input);
 			Set("backButton", back);
 			Set("acceptButton", accept);
