@@ -32,7 +32,7 @@ namespace Game.Tests
 
 		static ScenePostGameArcade Decide(bool win)
 		{
-			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame));
+			TestGame.WaitForFight();
 			GameMain.Players.GetPlayerGameObject(win ? 2 : 1).GetComponent<PlayerHealth>().ApplyDamage(1e6f);
 			TestGame.WaitForScene("ScenePostGameArcade");
 			return TestGame.Find<ScenePostGameArcade>();

@@ -12,22 +12,11 @@ namespace Game.Tests
 	[Collection("engine")]
 	public class ComputerTests
 	{
-		static EquippableWeapon W(string name)
-		{
-			EquippableList l = Data.Instance.Equippables;
-			return name == "" ? null : l.armWeapons.Concat(l.shoulderWeapons).Concat(l.backWeapons).First(w => w.displayName == name);
-		}
-
 		/// <summary>The first preset's body with the weapons "left,right,shoulder,back" (missing ones empty).</summary>
 		static MechProfile Mech(string weapons)
 		{
 			string[] w = (weapons + ",,,").Split(',');
-			MechProfile m = Data.Instance.MechPresets.data[0].ToMechProfile();
-			m.weapons.left = W(w[0]);
-			m.weapons.right = W(w[1]);
-			m.weapons.shoulder = W(w[2]);
-			m.weapons.back = W(w[3]);
-			return m;
+			return TestGame.PresetWith(w[0], w[1], w[2], w[3]);
 		}
 
 		/// <summary>The session as SceneCustomGame.StartGame sets it (a keyboard human with its weapons first, unless null,
@@ -40,34 +29,15 @@ namespace Game.Tests
 			GameSession s = GameSession.Instance;
 			int n = 1;
 			if (human != null)
-			{
-				s.SetControlLayout(n, "Keyboard");
-				s.SetComputerLevel(n, ComputerLevel.None);
-				s.SetRewiredPlayer(n, ReInput.players.GetSystemPlayer());
-				s.SetMechProfile(n, Mech(human));
-				s.SetTeamNumber(n, n++);
-			}
+				TestGame.SetPlayer(s, n, "Keyboard", ReInput.players.GetSystemPlayer(), ComputerLevel.None, Mech(human), n++);
 			foreach (string mech in computers)
 			{
-				s.SetRewiredPlayer(n, null);
-				s.SetComputerLevel(n, ComputerLevel.Hard);
-				s.SetMechProfile(n, Mech(mech));
-				s.GetAdvancedSetting(n).healthMultiplier = health;
-				s.SetTeamNumber(n, n++);
+				TestGame.SetPlayer(s, n, "None", null, ComputerLevel.Hard, Mech(mech), n);
+				s.GetAdvancedSetting(n++).healthMultiplier = health;
 			}
-			s.mapData = Data.Instance.Maps.data[0];
-			s.humanPlayers = n - 1 - computers.Length;
-			s.computerPlayers = computers.Length;
-			s.mpType = MultiplayerType.MultiplayerSplitScreen;
-			s.gameMode = GameMode.Elimination;
-			s.gameType = s.humanPlayers == 0 ? GameType.Spectator : GameType.CustomGame;
-			s.timeLimit = timeLimit;
-			s.SetSessionStarted();
-			Preloader.Instance.LoadScene(s.mapScene);
-			TestGame.WaitForScene(s.mapScene);
+			TestGame.StartSession(s, n - 1 - computers.Length, computers.Length, timeLimit: timeLimit);
+			TestGame.LoadMatch();
 		}
-
-		static void Fight() { Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 6f)); }
 
 		static GameObject Player(int n) { return GameMain.Players.GetPlayer(n).gameObject; }
 		static PlayerHealth Health(int n) { return Player(n).GetComponent<PlayerHealth>(); }
@@ -83,7 +53,7 @@ namespace Game.Tests
 		public void Computer_TunedByItsLevel_TargetsTheIdleHuman_AndWearsItDown()
 		{
 			LoadMatch("", 0f, 1f, "BROADSWORD,RIFLE,HORNET,SWARM");
-			Fight();
+			TestGame.WaitForFight(6f);
 			Assert.Same(Host.Content.AIReference.aiTypes[(int)ComputerLevel.Hard], Player(2).GetComponent<BaseAI>().activeAIType);
 			Assert.Null(Player(1).GetComponent<BaseAI>());
 			Assert.NotNull(Player(2).GetComponentInChildren<AIDangerCollider>());
@@ -103,7 +73,7 @@ namespace Game.Tests
 			AIVariableReference.AIType hard = GameMain.Players.aiReference.aiTypes[(int)ComputerLevel.Hard];
 			hard.reactionChance = 1f;
 			hard.trickChance = 0f;
-			Fight();
+			TestGame.WaitForFight(6f);
 			GameObject me = Player(1), bot = Player(2);
 			// its danger sphere (15 around it) does not stop a railgun shot from 30 away
 			bot.transform.position = me.transform.position + me.transform.forward * 30f;
@@ -114,7 +84,7 @@ namespace Game.Tests
 			// a nova blast at its right: it quickboosts to its left, away from the blast
 			bot.transform.position = me.transform.position + me.transform.forward * 8f;
 			TestGame.Frames(2);
-			GameObject blast = W("NOVA").equippablePrefab.GetComponent<WeaponProjectile>().projectilePrefab.GetComponent<Missile>().missileExplosion;
+			GameObject blast = TestGame.Weapon("NOVA").equippablePrefab.GetComponent<WeaponProjectile>().projectilePrefab.GetComponent<Missile>().missileExplosion;
 			Vector3 from = bot.transform.position, side = bot.transform.right * 6f;
 			Object.Instantiate(blast, from + side, Quaternion.identity);
 			TestGame.Seconds(0.3f);
@@ -142,7 +112,7 @@ namespace Game.Tests
 		{
 			const string mech = "BROADSWORD,SHOTGUN,HORNET,SWARM";
 			LoadMatch(null, 90f, 0.5f, mech, mech);
-			Fight();
+			TestGame.WaitForFight(6f);
 			Assert.Equal(GameType.Spectator, GameSession.Instance.gameType);
 			Assert.NotNull(Player(1).GetComponent<BaseAI>());
 			Assert.NotNull(Player(2).GetComponent<BaseAI>());
@@ -171,7 +141,7 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.E);
 			Assert.True(Follows(cam, 2));
 			UIInput.Click(Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "Resume").gameObject);
-			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 1f));
+			TestGame.WaitForFight(1f);
 
 			var hits = new int[3];
 			foreach (int p in new[] { 1, 2 }) Health(p).OnValueChanged += v => hits[p]++;

@@ -301,7 +301,7 @@ namespace Game.Tests
 			Assert.Equal(GameType.TestRun, GameSession.Instance.gameType);
 			Assert.Same(Mech(2), GameSession.Instance.GetMechProfile(1));
 			Assert.Equal(ComputerLevel.Hard, GameSession.Instance.GetComputerLevel(2));
-			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 6f));
+			TestGame.WaitForFight(6f);
 			Assert.Equal(MechStatsCalculator.CalculateStats(Mech(2)).armorBase, GameMain.Players.GetPlayer(1).GetComponent<PlayerLoadout>().baseHealth);
 
 			TestGame.Tap(KeyCode.Escape);

@@ -22,37 +22,22 @@ namespace Game.Tests
 			Session(timeLimit);
 			GameSession.Instance.mapData = Object.Instantiate(GameSession.Instance.mapData);
 			GameSession.Instance.mapData.gravity = new Vector3(0, gravity, 0);
-			Preloader.Instance.LoadScene(GameSession.Instance.mapScene);
-			TestGame.WaitForScene(GameSession.Instance.mapScene);
+			TestGame.LoadMatch();
 		}
 
 		static void Session(float timeLimit = 0f)
 		{
 			GameSession.New();
 			GameSession s = GameSession.Instance;
-			s.SetControlLayout(1, "Keyboard");
-			s.SetComputerLevel(1, ComputerLevel.None);
-			s.SetRewiredPlayer(1, ReInput.players.GetSystemPlayer());
-			s.SetMechProfile(1, Profile.Instance.mechProfiles[0]);
-			s.SetTeamNumber(1, 1);
-			s.SetRewiredPlayer(2, null);
-			s.SetComputerLevel(2, ComputerLevel.Easy);
-			s.SetMechProfile(2, Data.Instance.MechPresets.data[1].ToMechProfile());
-			s.SetTeamNumber(2, 2);
-			s.mapData = Data.Instance.Maps.data[0];
-			s.humanPlayers = 1;
-			s.computerPlayers = 1;
-			s.mpType = MultiplayerType.MultiplayerSplitScreen;
-			s.gameMode = GameMode.Elimination;
-			s.gameType = GameType.CustomGame;
-			s.timeLimit = timeLimit;
-			s.SetSessionStarted();
+			TestGame.SetPlayer(s, 1, "Keyboard", ReInput.players.GetSystemPlayer(), ComputerLevel.None, Profile.Instance.mechProfiles[0], 1);
+			TestGame.SetPlayer(s, 2, "None", null, ComputerLevel.Easy, Data.Instance.MechPresets.data[1].ToMechProfile(), 2);
+			TestGame.StartSession(s, 1, 1, timeLimit: timeLimit);
 		}
 
 		static void StartMatch(float timeLimit = 0f)
 		{
 			CustomGame(timeLimit);
-			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 6f));
+			TestGame.WaitForFight(6f);
 		}
 
 		static GameObject Player(int n) { return GameMain.Players.GetPlayer(n).gameObject; }
@@ -88,7 +73,7 @@ namespace Game.Tests
 			Assert.Equal(z, human.transform.position.z, 2);
 			Assert.Null(bot.GetComponent<BaseAI>());
 
-			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame, 3f));
+			TestGame.WaitForFight(3f);
 			Assert.False(GameMain.Interface.countdownPanel.activeSelf);
 			Assert.NotNull(bot.GetComponent<BaseAI>());
 			TestGame.Seconds(1);
@@ -103,8 +88,7 @@ namespace Game.Tests
 			MechProfile mine = Profile.Instance.mechProfiles[0];
 			GameArcadeSession.New(Host.Content.ArcadeLadders[0], ComputerLevel.Easy);
 			GameArcadeSession.Instance.StartLadder(mine);
-			Preloader.Instance.LoadScene(GameSession.Instance.mapScene);
-			TestGame.WaitForScene(GameSession.Instance.mapScene);
+			TestGame.LoadMatch();
 
 			Assert.Equal(new[] { 1, 2 }, GameMain.Players.GetAllPlayers().Select(p => p.id));
 			GameObject human = Player(1);

@@ -37,29 +37,17 @@ namespace Game.Tests
 					input = ReInput.players.GetPlayer(pads.Count + 1);
 					pads.Add(RewiredInput.AddJoystick("Pad" + n, input.id));
 				}
-				s.SetControlLayout(n, human ? humans[n - 1] : null);
-				s.SetComputerLevel(n, human ? ComputerLevel.None : ComputerLevel.Easy);
-				s.SetRewiredPlayer(n, input);
-				s.SetMechProfile(n, Data.Instance.MechPresets.data[n - 1].ToMechProfile());
-				s.SetTeamNumber(n, teams != null ? teams[n - 1] : human ? 1 : 2);
+				TestGame.SetPlayer(s, n, human ? humans[n - 1] : null, input, human ? ComputerLevel.None : ComputerLevel.Easy,
+					Data.Instance.MechPresets.data[n - 1].ToMechProfile(), teams != null ? teams[n - 1] : human ? 1 : 2);
 			}
-			s.mapData = Data.Instance.Maps.data[map];
-			s.humanPlayers = humans.Length;
-			s.computerPlayers = computers;
-			s.mpType = MultiplayerType.MultiplayerSplitScreen;
-			s.gameMode = GameMode.Elimination;
-			s.gameType = GameType.CustomGame;
-			if (tweak != null) tweak(s);
-			s.SetSessionStarted();
-			Preloader.Instance.LoadScene(s.mapScene);
-			TestGame.WaitForScene(s.mapScene);
-			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame));
+			TestGame.StartSession(s, humans.Length, computers, map, tweak: tweak);
+			TestGame.LoadMatch();
+			TestGame.WaitForFight();
 		}
 
 		static GameObject Mech(int n) { return GameMain.Players.GetPlayer(n).gameObject; }
 		static UIGameCanvas Hud(GameObject mech) { return mech.GetComponent<PlayerNetwork>().playerGameCanvas; }
 		static string[] Warnings(GameObject mech) { return Hud(mech).warningDisplay.GetComponentsInChildren<Text>(true).Select(t => t.text).ToArray(); }
-		static EquippableWeapon Weapon(string name) { return Data.Instance.Equippables.armWeapons.Concat(Data.Instance.Equippables.shoulderWeapons).First(w => w.displayName == name); }
 
 		static void Place(GameObject mech, Vector3 position)
 		{
@@ -189,7 +177,7 @@ namespace Game.Tests
 			Match(new[] { "Keyboard" }, 1, tweak: s =>
 			{
 				PlayerPrefs.SetInt("Settings.indexAutoLockOnStart", 0);
-				s.GetMechProfile(2).weapons.shoulder = Weapon("HORNET");
+				s.GetMechProfile(2).weapons.shoulder = TestGame.Weapon("HORNET");
 			});
 			GameObject me = Mech(1), foe = Mech(2);
 			Radar radar = Hud(me).GetComponentInChildren<Radar>();
@@ -219,7 +207,7 @@ namespace Game.Tests
 		[Fact]
 		public void Damage_HealthBarHitPanelFlickerAndShake_PoiseStaggersThenKnocksBack_DeathShowsTheLosePanel()
 		{
-			Match(new[] { "Keyboard", "GamepadA" }, 0, new[] { 1, 2 }, 0, s => s.GetMechProfile(2).weapons.right = Weapon("BROADSWORD"));
+			Match(new[] { "Keyboard", "GamepadA" }, 0, new[] { 1, 2 }, 0, s => s.GetMechProfile(2).weapons.right = TestGame.Weapon("BROADSWORD"));
 			GameObject me = Mech(1), foe = Mech(2);
 			Place(foe, me.transform.position + me.transform.forward * 4);
 			var health = me.GetComponent<PlayerHealth>();

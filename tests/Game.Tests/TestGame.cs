@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using Rewired;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -54,6 +56,61 @@ namespace Game.Tests
 				&& (Preloader.Instance == null || Preloader.Instance.onPreloaderFinished == null), maxSeconds),
 				"scene " + scene + " not reached; active: " + SceneManager.GetActiveScene().name);
 			EngineLoop.RunFor(1f);
+		}
+
+		/// <summary>Player n's settings, as SceneCustomGame.StartGame gives a joined slot ("None" is a new slot's layout).</summary>
+		public static void SetPlayer(GameSession s, int n, string layout, Player input, ComputerLevel level, MechProfile mech, int team)
+		{
+			s.SetControlLayout(n, layout);
+			s.SetComputerLevel(n, level);
+			s.SetRewiredPlayer(n, input);
+			s.SetMechProfile(n, mech);
+			s.SetTeamNumber(n, team);
+		}
+
+		/// <summary>The rest of the session as StartGame fills it (Spectator without humans), then tweak, then started.</summary>
+		public static void StartSession(GameSession s, int humans, int computers, int map = 0, float timeLimit = 0f, Action<GameSession> tweak = null)
+		{
+			s.mapData = Data.Instance.Maps.data[map];
+			s.humanPlayers = humans;
+			s.computerPlayers = computers;
+			s.mpType = MultiplayerType.MultiplayerSplitScreen;
+			s.gameMode = GameMode.Elimination;
+			s.gameType = humans == 0 ? GameType.Spectator : GameType.CustomGame;
+			s.timeLimit = timeLimit;
+			if (tweak != null) tweak(s);
+			s.SetSessionStarted();
+		}
+
+		/// <summary>Loads the session's map through the Preloader.</summary>
+		public static void LoadMatch()
+		{
+			Preloader.Instance.LoadScene(GameSession.Instance.mapScene);
+			WaitForScene(GameSession.Instance.mapScene);
+		}
+
+		/// <summary>Steps until the match's fight (GameState.InGame) has begun.</summary>
+		public static void WaitForFight(float maxSeconds = 30f)
+		{
+			Assert.True(Until(() => GameMain.State == GameMain.GameState.InGame, maxSeconds));
+		}
+
+		/// <summary>The arm, shoulder or back weapon of that display name; null or "" for none.</summary>
+		public static EquippableWeapon Weapon(string name)
+		{
+			EquippableList l = Data.Instance.Equippables;
+			return string.IsNullOrEmpty(name) ? null : l.armWeapons.Concat(l.shoulderWeapons).Concat(l.backWeapons).First(w => w.displayName == name);
+		}
+
+		/// <summary>The first preset's body with these weapons (null or "" leaves a slot empty).</summary>
+		public static MechProfile PresetWith(string left, string right, string shoulder = null, string back = null)
+		{
+			MechProfile m = Data.Instance.MechPresets.data[0].ToMechProfile();
+			m.weapons.left = Weapon(left);
+			m.weapons.right = Weapon(right);
+			m.weapons.shoulder = Weapon(shoulder);
+			m.weapons.back = Weapon(back);
+			return m;
 		}
 
 		public static void Frames(int n = 1)

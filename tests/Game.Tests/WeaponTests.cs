@@ -1,4 +1,3 @@
-using System.Linq;
 using Game;
 using Rewired;
 using StandIn;
@@ -15,22 +14,6 @@ namespace Game.Tests
 		static Joystick pad;
 		static GameObject me, foe;
 
-		static EquippableWeapon W(string name)
-		{
-			EquippableList l = Data.Instance.Equippables;
-			return name == null ? null : l.armWeapons.Concat(l.shoulderWeapons).Concat(l.backWeapons).First(w => w.displayName == name);
-		}
-
-		static MechProfile Mech(string right, string left, string shoulder = null, string back = null)
-		{
-			MechProfile m = Data.Instance.MechPresets.data[0].ToMechProfile();
-			m.weapons.right = W(right);
-			m.weapons.left = W(left);
-			m.weapons.shoulder = W(shoulder);
-			m.weapons.back = W(back);
-			return m;
-		}
-
 		/// <summary>Both players set up as the custom game does, the foe placed `distance` ahead once the fight starts.</summary>
 		static void Match(string right, string left, string foeRight, string shoulder = null, string back = null, float distance = 4f)
 		{
@@ -40,24 +23,12 @@ namespace Game.Tests
 			GameSession s = GameSession.Instance;
 			pad = RewiredInput.AddJoystick("Pad", 1);
 			Player[] players = { ReInput.players.GetSystemPlayer(), ReInput.players.GetPlayer(1) };
-			MechProfile[] mechs = { Mech(right, left, shoulder, back), Mech(foeRight, "BROADSWORD") };
+			MechProfile[] mechs = { TestGame.PresetWith(left, right, shoulder, back), TestGame.PresetWith("BROADSWORD", foeRight) };
 			for (int i = 1; i <= 2; i++)
-			{
-				s.SetControlLayout(i, i == 1 ? "Keyboard" : "GamepadA");
-				s.SetComputerLevel(i, ComputerLevel.None);
-				s.SetRewiredPlayer(i, players[i - 1]);
-				s.SetMechProfile(i, mechs[i - 1]);
-				s.SetTeamNumber(i, i);
-			}
-			s.mapData = Data.Instance.Maps.data[0];
-			s.humanPlayers = 2;
-			s.mpType = MultiplayerType.MultiplayerSplitScreen;
-			s.gameMode = GameMode.Elimination;
-			s.gameType = GameType.CustomGame;
-			s.SetSessionStarted();
-			Preloader.Instance.LoadScene(s.mapScene);
-			TestGame.WaitForScene(s.mapScene);
-			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.InGame));
+				TestGame.SetPlayer(s, i, i == 1 ? "Keyboard" : "GamepadA", players[i - 1], ComputerLevel.None, mechs[i - 1], i);
+			TestGame.StartSession(s, 2, 0);
+			TestGame.LoadMatch();
+			TestGame.WaitForFight();
 			me = GameMain.Players.GetPlayer(1).gameObject;
 			foe = GameMain.Players.GetPlayer(2).gameObject;
 			Place(distance);
