@@ -142,7 +142,8 @@ namespace StandIn
                 foreach (DictionaryEntry e in d) nd[e.Key] = Copy(e.Value, map);
                 return nd;
             }
-            if (t.IsValueType && IsEngine(t)) return v;
+            // Engine structs are copied whole, but those holding objects (Navigation's explicit targets) point into the clone too.
+            if (t.IsValueType && IsEngine(t) && !Array.Exists(Fields(t), f => typeof(Object).IsAssignableFrom(f.FieldType))) return v;
             object n = t.IsValueType ? v : New(t);
             if (!t.IsValueType) map[v] = n;
             CopyFields(v, n, map);

@@ -43,7 +43,7 @@ namespace UnityEngine.UI
             return true;
         }
 
-        // Explicit targets, or else the nearest interactable Selectable in that direction (by world position).
+        // Explicit targets, or else the best interactable Selectable that way, scored as Unity's FindSelectable does.
         public Selectable FindSelectableOnLeft() => Find(navigation.selectOnLeft, Vector3.left, Navigation.Mode.Horizontal);
         public Selectable FindSelectableOnRight() => Find(navigation.selectOnRight, Vector3.right, Navigation.Mode.Horizontal);
         public Selectable FindSelectableOnUp() => Find(navigation.selectOnUp, Vector3.up, Navigation.Mode.Vertical);
@@ -54,13 +54,14 @@ namespace UnityEngine.UI
             var mode = navigation.mode;
             if (mode == Navigation.Mode.Explicit) return explicitTarget;
             if (mode != Navigation.Mode.Automatic && mode != axis) return null;
-            Vector3 dir = transform.rotation * localDir, pos = transform.position;
+            // From the middle of this rect's edge on that side to the other rect's centre: how far along that way over the squared distance.
+            Vector3 dir = transform.rotation * localDir, pos = transform.TransformPoint(Centre(this) + Vector3.Scale(Size(this), localDir * 0.5f));
             Selectable best = null;
             float bestScore = 0f;
             foreach (var s in Object.AllLive<Selectable>())
             {
                 if (s == this || !s.IsActive() || !s.IsInteractable() || s.navigation.mode == Navigation.Mode.None) continue;
-                Vector3 v = s.transform.position - pos;
+                Vector3 v = s.transform.TransformPoint(Centre(s)) - pos;
                 float dot = Vector3.Dot(dir, v);
                 if (dot <= 0f) continue;
                 float score = dot / v.sqrMagnitude;
@@ -68,6 +69,9 @@ namespace UnityEngine.UI
             }
             return best;
         }
+
+        static Vector3 Centre(Selectable s) => s.transform is RectTransform r ? (Vector3)(r.rect.position + r.rect.size * 0.5f) : Vector3.zero;
+        static Vector3 Size(Selectable s) => s.transform is RectTransform r ? (Vector3)r.rect.size : Vector3.zero;
 
         public virtual void OnMove(AxisEventData eventData)
         {
