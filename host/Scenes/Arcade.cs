@@ -48,6 +48,8 @@ namespace Host
 				s.difficultyButton[i] = UI.Button(s.difficultyMenu.transform, "Difficulty" + i, () => s.StartGame(d), ((ComputerLevel)i).ToString().ToUpper());
 				s.difficultyButton[i].gameObject.AddComponent<SelectTrigger>().onSelect = () => s.HighlightDifficulty(d);
 			}
+			// The garage, left for the arcade again by its back button (SceneLoader.GarageBackButton).
+			UI.Button(s.mechMenu.transform, "GARAGE", () => s.sceneLoader.LoadScene("SceneGarage"), "GARAGE");
 			s.backButton = UI.Button(canvas, "Back", () => s.sceneLoader.LoadScene("SceneTitle"));
 			es.firstSelectedGameObject = s.mechButton[0].gameObject;
 			s.gameObject.SetActive(true);

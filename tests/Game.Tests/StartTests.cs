@@ -185,7 +185,7 @@ namespace Game.Tests
 			if (viaArcade)
 			{
 				TestGame.WaitForScene("SceneArcade");
-				TestGame.Find<SceneLoader>().LoadScene("SceneGarage");
+				UIInput.Click(Button("GARAGE"));
 			}
 			TestGame.WaitForScene("SceneGarage");
 			UIInput.Click(GameObject.Find("MechSelect").transform.Find("Back").gameObject);
