@@ -8,6 +8,25 @@ using UnityEngine.UI;
 
 namespace Host
 {
+	/// <summary>The editor's layout group on a list the game fills: each frame its active children are placed in rows of
+	/// columns, left to right and top to bottom from its origin.</summary>
+	public class ListLayout : MonoBehaviour
+	{
+		public int columns = 1;
+		public float spacing = UI.RowHeight;
+
+		void LateUpdate()
+		{
+			int i = 0;
+			foreach (Transform t in transform)
+				if (t.gameObject.activeSelf)
+				{
+					t.localPosition = new Vector3(spacing * (i % columns), -spacing * (i / columns), 0f);
+					i++;
+				}
+		}
+	}
+
 	public static class UI
 	{
 		/// <summary>A new object under parent (or at the root).</summary>
@@ -71,6 +90,60 @@ namespace Host
 			if (label != null) Text(b.transform, "Label", label);
 			if (onClick != null) b.onClick.AddListener(onClick);
 			return b;
+		}
+
+		/// <summary>The height of a menu row.</summary>
+		public const float RowHeight = 60f;
+
+		/// <summary>Places the items top to bottom from (x, y), a row apart, as the editor lays a menu out.</summary>
+		public static void Column(float x, float y, params Component[] items)
+		{
+			for (int i = 0; i < items.Length; i++) items[i].transform.localPosition = new Vector3(x, y - RowHeight * i, 0f);
+		}
+
+		/// <summary>Places the items left to right from (x, y), step apart.</summary>
+		public static void Across(float x, float y, float step, params Component[] items)
+		{
+			for (int i = 0; i < items.Length; i++) items[i].transform.localPosition = new Vector3(x + step * i, y, 0f);
+		}
+
+		/// <summary>Explicit navigation, as the editor sets on a popup over another menu: each item leads to the next (down, or
+		/// right when across) and back, and nowhere past the ends.</summary>
+		public static void Chain(bool across, params Selectable[] items)
+		{
+			for (int i = 0; i < items.Length; i++)
+			{
+				Selectable before = i > 0 ? items[i - 1] : null, after = i + 1 < items.Length ? items[i + 1] : null;
+				items[i].navigation = across ? new Navigation { mode = Navigation.Mode.Explicit, selectOnLeft = before, selectOnRight = after }
+					: new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = before, selectOnDown = after };
+			}
+		}
+
+		/// <summary>Explicit navigation down from above to below, and back up unless oneWay; their other links are kept.</summary>
+		public static void Stack(Selectable above, Selectable below, bool oneWay = false)
+		{
+			Navigation a = above.navigation;
+			a.mode = Navigation.Mode.Explicit;
+			a.selectOnDown = below;
+			above.navigation = a;
+			if (oneWay) return;
+			Navigation b = below.navigation;
+			b.mode = Navigation.Mode.Explicit;
+			b.selectOnUp = above;
+			below.navigation = b;
+		}
+
+		/// <summary>A FocusOnEnable on go: target (or no selection, for null) is selected whenever go is enabled.</summary>
+		public static void Focus(GameObject go, Component target)
+		{
+			Add<FocusOnEnable>(go, f => f.target = target != null ? target.gameObject : null);
+		}
+
+		/// <summary>An OnClick entry the editor adds after b's own (EventSystem.SetSelectedGameObject): the click leaves target
+		/// (or nothing) selected.</summary>
+		public static void SelectsOnClick(Button b, Component target)
+		{
+			b.onClick.AddListener(() => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(target != null ? target.gameObject : null));
 		}
 
 		public static EventSystem EventSystem()

@@ -36,6 +36,7 @@ namespace Host
 			p.buttonSounds = MenuButton("Sound", "ShowSoundsPanel");
 			p.buttonControls = MenuButton("Controls", "ShowControlsPanel");
 			p.buttonBack = MenuButton("Back", "Hide").GetComponent<Button>();
+			UI.Chain(false, menu.GetComponentsInChildren<Button>(true));
 			GameObject[] panels = Panels(root.transform, p.playerInput);
 			p.panelGameplay = panels[0];
 			p.panelGraphics = panels[1];
@@ -53,16 +54,25 @@ namespace Host
 			GameObject[] panels = Panels(root.transform, input);
 			panels[0].SetActive(true);
 			var tabs = new NavigationTab[panels.Length];
+			Button back = UI.Button(root.transform, "Back", m.CloseOptions, "BACK");
+			back.transform.localPosition = new Vector3(0f, -200f, 0f);
 			for (int i = 0; i < tabs.Length; i++)
 			{
 				GameObject panel = panels[i];
 				Button b = UI.Button(root.transform, panel.name + "Tab", () => m.EnablePanel(panel), panel.name.ToUpper());
+				b.transform.localPosition = new Vector3(200f * i - 300f, 200f, 0f);
 				b.interactable = i == 0;
 				tabs[i] = UI.Add<NavigationTab>(b.gameObject, t => t.pointerIndicator = UI.Image(b.transform, "Pointer", i == 0).gameObject);
+				// The panel's rows lead up to its tab (and back down) and down (past Apply, if there) to Back.
+				Selectable[] rows = Array.FindAll(panel.GetComponentsInChildren<Selectable>(true), r => r.navigation.mode == Navigation.Mode.Explicit);
+				Selectable top = rows[0], end = rows[rows.Length - 1];
+				end = end.navigation.selectOnDown ?? end;
+				UI.Stack(b, top);
+				UI.Stack(end, back, true);
 			}
 			PlayerPrefab.Set(m, "panels", panels);
 			PlayerPrefab.Set(m, "navTabs", tabs);
-			PlayerPrefab.Set(m, "backButton", UI.Button(root.transform, "Back", m.CloseOptions, "BACK"));
+			PlayerPrefab.Set(m, "backButton", back);
 			PlayerPrefab.Set(m, "tempDisable", hide);
 			PlayerPrefab.Set(m, "gmply", panels[0].GetComponent<GameplaySettings>());
 			PlayerPrefab.Set(m, "focusChildren", root.GetComponentsInChildren<FocusOnEnable>(true));
@@ -117,12 +127,15 @@ namespace Host
 			gs.buttonApply = UI.Rect("Apply", root, false);
 			Button apply = PersistentClick.Add(gs.buttonApply.transform, "Apply", gs, "ApplySettings");
 			gs.selectableApply = apply.gameObject;
+			UI.Stack(gs.optionSoftParticles.GetComponent<Selectable>(), apply);
 			UI.Add<OptionsTriggerButton>(apply.gameObject, b => { b.button = apply; b.playerInputUI = input; });
 			gs.panelSaveChanges = UI.Rect("SavingChanges", root, false);
 			UI.Text(gs.panelSaveChanges.transform, "Message", "SAVING CHANGES...");
 			gs.panelNeedsRestart = UI.Rect("NeedsRestart", root, false);
 			UI.Text(gs.panelNeedsRestart.transform, "Message", "RESTART THE GAME TO APPLY THE CHANGES");
-			PersistentClick.Add(gs.panelNeedsRestart.transform, "Restart", gs, "RestartApplication");
+			Button restart = PersistentClick.Add(gs.panelNeedsRestart.transform, "Restart", gs, "RestartApplication");
+			UI.Chain(false, restart);
+			UI.Focus(restart.gameObject, restart);
 
 			Transform s = Panel("Sound");
 			SoundSettings ss = s.gameObject.AddComponent<SoundSettings>();

@@ -38,15 +38,24 @@ namespace Host
 			l.port = Port;
 			l.appId = "";
 			l.gameVersion = "1.0";
-			UI.Button(canvas, "Create", l.OpenPopupCreateLobby, "CREATE ROOM");
-			UI.Button(canvas, "Find", l.OpenPopupFindLobby, "FIND ROOM");
-			UI.Button(canvas, "QuickMatch", l.QuickMatch, "QUICK MATCH");
+			Button create = UI.Button(canvas, "Create", l.OpenPopupCreateLobby, "CREATE ROOM");
+			Button find = UI.Button(canvas, "Find", l.OpenPopupFindLobby, "FIND ROOM");
+			Button quick = UI.Button(canvas, "QuickMatch", l.QuickMatch, "QUICK MATCH");
+			UI.Column(0f, 0f, create, find, quick);
+			UI.Focus(create.gameObject, create);
+			// A popup's one button: selected when the popup opens, navigation stays on it, and its click selects opener again.
+			void PopupButton(Button b, Button opener)
+			{
+				UI.Chain(false, b);
+				UI.Focus(b.gameObject, b);
+				UI.SelectsOnClick(b, opener);
+			}
 			UI.New<UINetworkDetails>("NetworkDetails", canvas, d => d.displayPing = UI.Text(canvas, "Ping"));
 
 			l.popupFindLobby = Popup(canvas, "FindLobby", "ROOMS");
 			l.roomList = UI.Rect("Rooms", l.popupFindLobby.transform).transform;
 			l.roomListEmptyItemPrefab = UI.Text(l.roomList, "Empty", "NO ROOMS FOUND").gameObject;
-			UI.Button(l.popupFindLobby.transform, "Back", l.ClosePopupFindLobby, "BACK");
+			PopupButton(UI.Button(l.popupFindLobby.transform, "Back", l.ClosePopupFindLobby, "BACK"), find);
 			GameObject item = StandIn.EngineLoop.NewPrefab("RoomListItem");
 			item.AddComponent<RectTransform>();
 			RoomListItem r = item.AddComponent<RoomListItem>();
@@ -58,10 +67,10 @@ namespace Host
 
 			l.popupConnecting = Popup(canvas, "Connecting", "CONNECTING...");
 			l.popupFailedToConnect = Popup(canvas, "FailedToConnect", "COULD NOT CONNECT TO THE SERVER");
-			UI.Button(l.popupFailedToConnect.transform, "Retry", l.RetryConnect, "RETRY");
+			PopupButton(UI.Button(l.popupFailedToConnect.transform, "Retry", l.RetryConnect, "RETRY"), create);
 			l.popupFailedQuickMatch = Popup(canvas, "FailedQuickMatch", "NO OPEN ROOM FOUND");
 			GameObject failed = l.popupFailedQuickMatch;
-			UI.Button(failed.transform, "Ok", () => failed.SetActive(false), "OK");
+			PopupButton(UI.Button(failed.transform, "Ok", () => failed.SetActive(false), "OK"), quick);
 
 			l.popupCreateLobby = Popup(canvas, "CreateLobby", "CREATE A ROOM");
 			Transform cp = l.popupCreateLobby.transform;
@@ -73,22 +82,36 @@ namespace Host
 				c.textMapName = UI.Text(cp, "Map");
 				c.textMaxPlayers = UI.Text(cp, "Players");
 				c.dropDownRoot = UI.Rect("DropDown", cp, false);
-				GameObject List(string name, UnityEngine.Events.UnityAction open)
+				var choose = new Button[3];
+				GameObject List(int i, string name, UnityEngine.Events.UnityAction open)
 				{
-					UI.Button(cp, "Choose" + name, open, name.ToUpper());
+					choose[i] = UI.Button(cp, "Choose" + name, open, name.ToUpper());
 					return UI.Rect(name + "List", c.dropDownRoot.transform, false);
 				}
-				c.dropDownGameMode = List("Mode", c.OpenGameModeDropDown);
-				c.dropDownMap = List("Map", c.OpenMapDropDown);
-				c.dropDownPlayers = List("Players", c.OpenPlayersDropDown);
+				c.dropDownGameMode = List(0, "Mode", c.OpenGameModeDropDown);
+				c.dropDownMap = List(1, "Map", c.OpenMapDropDown);
+				c.dropDownPlayers = List(2, "Players", c.OpenPlayersDropDown);
 				foreach (string mode in new[] { "ELIMINATION", "TEAM ELIMINATION" })
 					UI.Button(c.dropDownGameMode.transform, mode, () => c.SelectGameMode(mode), mode);
 				foreach (string map in new[] { "ARENA", "DOJO" })
 					UI.Button(c.dropDownMap.transform, map, () => c.SelectMap(map), map);
 				foreach (int n in new[] { 2, 4 })
 					UI.Button(c.dropDownPlayers.transform, n.ToString(), () => c.SelectPlayerCount(n), n.ToString());
-				UI.Button(cp, "CreateRoom", c.DoCreateRoom, "CREATE");
-				UI.Button(cp, "Cancel", l.ClosePopupCreateLobby, "CANCEL");
+				// A list opens on its first entry; a pick selects the list's button again.
+				GameObject[] lists = { c.dropDownGameMode, c.dropDownMap, c.dropDownPlayers };
+				for (int i = 0; i < lists.Length; i++)
+				{
+					Button[] entries = lists[i].GetComponentsInChildren<Button>(true);
+					UI.Chain(false, entries);
+					UI.Focus(entries[0].gameObject, entries[0]);
+					foreach (Button e in entries) UI.SelectsOnClick(e, choose[i]);
+				}
+				Button createRoom = UI.Button(cp, "CreateRoom", c.DoCreateRoom, "CREATE");
+				Button cancel = UI.Button(cp, "Cancel", l.ClosePopupCreateLobby, "CANCEL");
+				UI.Chain(false, c.textGameName, choose[0], choose[1], choose[2], createRoom, cancel);
+				UI.Focus(c.textGameName.gameObject, c.textGameName);
+				UI.SelectsOnClick(createRoom, create);
+				UI.SelectsOnClick(cancel, create);
 			});
 			l.gameObject.SetActive(true);
 		}
@@ -101,15 +124,18 @@ namespace Host
 			DemoMenu m = UI.New<DemoMenu>("DemoMenu");
 			Transform tabs = UI.Rect("Tabs", canvas).transform, pages = UI.Rect("Pages", canvas).transform;
 			GameObject play = UI.Rect("Play", pages), data = UI.Rect("Data", pages, false);
-			UI.Button(play.transform, "OnlineLobby", () => m.ShowScene("SceneMultiplayerLobby"), "ONLINE LOBBY");
-			UI.Button(play.transform, "DemoMatch", () => m.ShowScene("SceneDemoLobby"), "TWO-PLAYER DEMO");
-			UI.Button(data.transform, "Reset", m.ResetPrefs, "RESET SAVED DATA");
-			UI.Button(data.transform, "Wipe", () => m.ShowScene("SceneDeletePlayerPrefs"), "WIPE AND RESTART");
+			Button online = UI.Button(play.transform, "OnlineLobby", () => m.ShowScene("SceneMultiplayerLobby"), "ONLINE LOBBY");
+			UI.Column(0f, 0f, online, UI.Button(play.transform, "DemoMatch", () => m.ShowScene("SceneDemoLobby"), "TWO-PLAYER DEMO"));
+			Button reset = UI.Button(data.transform, "Reset", m.ResetPrefs, "RESET SAVED DATA");
+			UI.Column(0f, 0f, reset, UI.Button(data.transform, "Wipe", () => m.ShowScene("SceneDeletePlayerPrefs"), "WIPE AND RESTART"));
+			// A page (shown again when the options close) opens on its first button; the tabs are above.
+			UI.Focus(online.gameObject, online);
+			UI.Focus(reset.gameObject, reset);
 			m.menuObjects = new[] { play, data };
 			m.menuButtons = new[] { UI.Button(tabs, "PlayTab", () => m.Open(play), "PLAY"), UI.Button(tabs, "DataTab", () => m.Open(data), "DATA") };
 			m.menuButtons[0].interactable = false;
 			OptionsManager options = OptionsPrefabs.OptionsScreen(canvas, input, tabs.gameObject, pages.gameObject);
-			UI.Button(tabs, "OptionsTab", options.OpenOptions, "OPTIONS");
+			UI.Across(-200f, 200f, 200f, m.menuButtons[0], m.menuButtons[1], UI.Button(tabs, "OptionsTab", options.OpenOptions, "OPTIONS"));
 			input.Initialize();
 		}
 
@@ -127,7 +153,10 @@ namespace Host
 				d.panelIp = Popup(canvas, "ServerSettings", "SERVER ADDRESS AND PORT");
 				d.inputIp = Field(d.panelIp.transform, "Address");
 				d.inputPort = Field(d.panelIp.transform, "Port");
-				UI.Button(d.panelIp.transform, "Save", d.SaveIp, "SAVE");
+				Button save = UI.Button(d.panelIp.transform, "Save", d.SaveIp, "SAVE");
+				UI.Chain(false, d.inputIp, d.inputPort, save);
+				UI.Focus(d.inputIp.gameObject, d.inputIp);
+				UI.SelectsOnClick(save, null);
 			});
 		}
 
@@ -145,7 +174,8 @@ namespace Host
 			Transform canvas = Start();
 			UI.New<DeletePlayerPrefs>("DeletePlayerPrefs");
 			DemoMenu m = UI.New<DemoMenu>("DemoMenu", null, d => { d.menuObjects = new GameObject[0]; d.menuButtons = new Button[0]; });
-			UI.Button(canvas, "Back", () => m.ShowScene("SceneDemoTitle"), "BACK");
+			Button back = UI.Button(canvas, "Back", () => m.ShowScene("SceneDemoTitle"), "BACK");
+			UI.Focus(back.gameObject, back);
 		}
 	}
 }

@@ -61,13 +61,16 @@ namespace Host
 			Button first = MenuButton(menu, "ARCADE", () => loader.LoadScene("SceneArcade"), sfx);
 			MenuButton(menu, "GARAGE", () => loader.LoadScene("SceneGarage"), sfx);
 			MenuButton(menu, "CUSTOM GAME", () => loader.LoadScene("SceneCustomGame"), sfx);
-			MenuButton(menu, "OPTIONS", () => s.popupOptions.GetComponent<OptionsPopup>().Show(1), sfx);
+			OptionsPopup options = s.popupOptions.GetComponent<OptionsPopup>();
+			Button optionsButton = MenuButton(menu, "OPTIONS", () => options.Show(1), sfx);
+			UI.SelectsOnClick(options.buttonBack, optionsButton);
 			MenuButton(menu, "CREDITS", s.OpenCredits, sfx);
 			MenuButton(menu, "QUIT", s.ConfirmQuit, sfx);
 			UI.Text(s.popupQuit.transform, "Message", "QUIT THE GAME?");
-			MenuButton(s.popupQuit.transform, "YES", s.QuitGame, sfx);
+			Button yes = MenuButton(s.popupQuit.transform, "YES", s.QuitGame, sfx);
 			Button no = MenuButton(s.popupQuit.transform, "NO", () => { s.popupQuit.SetActive(false); s.OnCloseQuitConfirm(); }, sfx);
-			UI.Add<FocusOnEnable>(s.popupQuit, f => f.target = no.gameObject);
+			UI.Chain(false, yes, no);
+			UI.Focus(s.popupQuit, no);
 			es.firstSelectedGameObject = first.gameObject;
 			s.gameObject.SetActive(true);
 		}

@@ -6,7 +6,9 @@ using System.Reflection;
 using Rewired;
 using StandIn;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -134,6 +136,39 @@ namespace Game.Tests
 			RewiredInput.Release(key);
 			InputState.Release(key);
 			Frames(2);
+		}
+
+		/// <summary>One step of menu navigation from the selection, then a frame.</summary>
+		public static void Nav(MoveDirection dir)
+		{
+			UIInput.Move(dir);
+			Frames(1);
+		}
+
+		/// <summary>The menu under roots as it opens: something of it is selected, and navigation from each item reached
+		/// reaches every active, interactable, navigable Selectable under roots and never leaves them or selects a hidden object.</summary>
+		public static void AssertNavigable(params GameObject[] roots)
+		{
+			EventSystem es = EventSystem.current;
+			bool Under(Transform t, GameObject root) { return t != null && (t.gameObject == root || Under(t.parent, root)); }
+			bool Ours(GameObject go) { return go != null && go.activeInHierarchy && roots.Any(r => Under(go.transform, r)); }
+			GameObject start = es.currentSelectedGameObject;
+			Assert.True(Ours(start), roots[0].name + " opens with " + (start == null ? "no selection" : start.name + " selected"));
+			var reached = new List<GameObject> { start };
+			for (int i = 0; i < reached.Count; i++)
+				foreach (MoveDirection dir in new[] { MoveDirection.Left, MoveDirection.Up, MoveDirection.Right, MoveDirection.Down })
+				{
+					es.SetSelectedGameObject(reached[i]);
+					Nav(dir);
+					GameObject now = es.currentSelectedGameObject;
+					Assert.True(Ours(now), reached[i].name + " " + dir + " leads to " + (now == null ? "no selection" : now.name));
+					if (!reached.Contains(now)) reached.Add(now);
+				}
+			string missed = string.Join(", ", roots.SelectMany(r => r.GetComponentsInChildren<Selectable>())
+				.Where(s => s.IsActive() && s.IsInteractable() && s.navigation.mode != Navigation.Mode.None && !reached.Contains(s.gameObject))
+				.Select(s => s.name));
+			Assert.True(missed == "", "not reached from " + start.name + ": " + missed);
+			es.SetSelectedGameObject(start);
 		}
 
 		public static T Find<T>() where T : UnityEngine.Object

@@ -1,0 +1,111 @@
+using System.Linq;
+using Rewired;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Each menu opens with an item selected, and menu navigation from it reaches every item and stays in the menu;
+	/// closing a popup selects a shown item again.</summary>
+	[Collection("engine")]
+	public class MenuNavigationTests
+	{
+		static GameObject Selected { get { return EventSystem.current.currentSelectedGameObject; } }
+
+		static GameObject Named(string name)
+		{
+			return Object.FindObjectsOfType<Selectable>().First(b => b.name == name).gameObject;
+		}
+
+		static void Click(GameObject go)
+		{
+			UIInput.Click(go);
+			TestGame.Frames(2);
+		}
+
+		static void Click(string name) { Click(Named(name)); }
+
+		[Fact]
+		public void Title_QuitPopup_OptionsAndEachPanel()
+		{
+			TestGame.StartAt("SceneTitle");
+			SceneTitle title = TestGame.Find<SceneTitle>();
+			OptionsPopup options = title.popupOptions.GetComponent<OptionsPopup>();
+			GameObject menu = Named("ARCADE").transform.parent.gameObject;
+			TestGame.AssertNavigable(menu);
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.AssertNavigable(title.popupQuit);
+			TestGame.Tap(KeyCode.Escape);
+			Assert.Equal("ARCADE", Selected.name);
+			Click("OPTIONS");
+			TestGame.AssertNavigable(options.buttonBack.transform.parent.gameObject);
+			GameObject[] buttons = { options.buttonGameplay, options.buttonGraphics, options.buttonSounds, options.buttonControls };
+			GameObject[] panels = { options.panelGameplay, options.panelGraphics, options.panelSounds, options.panelControls };
+			for (int i = 0; i < panels.Length; i++)
+			{
+				Click(buttons[i]);
+				GraphicsSettings graphics = panels[i].GetComponent<GraphicsSettings>();
+				TestGame.AssertNavigable(graphics != null ? new[] { panels[i], graphics.buttonApply } : new[] { panels[i] });
+				TestGame.Tap(KeyCode.Escape);
+				Assert.Same(buttons[i], Selected);
+			}
+			Click(options.buttonBack.gameObject);
+			Assert.Equal("OPTIONS", Selected.name);
+		}
+
+		[Fact]
+		public void DemoTitle_PagesTabsAndOptions_Lobby_ItsPopupsAndLists()
+		{
+			TestGame.StartAt("SceneDemoTitle");
+			GameObject tabs = GameObject.Find("Tabs"), pages = GameObject.Find("Pages");
+			TestGame.AssertNavigable(tabs, pages);
+			Click("DataTab");
+			TestGame.AssertNavigable(tabs, pages);
+			Click("OptionsTab");
+			OptionsManager options = TestGame.Find<OptionsManager>();
+			for (int i = 0; i < 4; i++)
+			{
+				TestGame.AssertNavigable(options.gameObject);
+				TestGame.Tap(KeyCode.E);
+			}
+			TestGame.Tap(KeyCode.Escape);
+			Assert.Equal("Reset", Selected.name);
+
+			SceneManager.LoadScene("SceneMultiplayerLobby");
+			TestGame.Frames(3);
+			var lobby = TestGame.Find<MultiplayerRoomList>();
+			GameObject[] main = { Named("Create"), Named("Find"), Named("QuickMatch") };
+			TestGame.AssertNavigable(main);
+			Click("Create");
+			TestGame.AssertNavigable(lobby.popupCreateLobby);
+			Click("ChooseMap");
+			TestGame.AssertNavigable(TestGame.Find<CreateLobbyPopup>().dropDownMap);
+			Click("DOJO");
+			Assert.Equal("ChooseMap", Selected.name);
+			Click("Cancel");
+			Assert.Equal("Create", Selected.name);
+			Click("Find");
+			TestGame.AssertNavigable(lobby.popupFindLobby);
+			Click("Back");
+			Assert.Equal("Find", Selected.name);
+			Click("QuickMatch");
+			TestGame.AssertNavigable(lobby.popupFailedQuickMatch);
+			Click("Ok");
+			Assert.Equal("QuickMatch", Selected.name);
+
+			TestGame.Boot();
+			PlayerPrefs.SetString("demoIpAddress", "192.0.2.1");
+			SceneManager.LoadScene("SceneDemoLobby");
+			TestGame.Frames(3);
+			TestGame.Tap(KeyCode.P);
+			var demo = TestGame.Find<DemoLobby>();
+			TestGame.AssertNavigable(demo.panelIp);
+			Click("Save");
+			Assert.True(Selected == null);
+		}
+	}
+}
