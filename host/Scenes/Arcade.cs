@@ -49,8 +49,11 @@ namespace Host
 				s.difficultyButton[i].gameObject.AddComponent<SelectTrigger>().onSelect = () => s.HighlightDifficulty(d);
 			}
 			// The garage, left for the arcade again by its back button (SceneLoader.GarageBackButton).
-			UI.Button(s.mechMenu.transform, "GARAGE", () => s.sceneLoader.LoadScene("SceneGarage"), "GARAGE");
-			s.backButton = UI.Button(canvas, "Back", () => s.sceneLoader.LoadScene("SceneTitle"));
+			Button garage = UI.Button(s.mechMenu.transform, "GARAGE", () => s.sceneLoader.LoadScene("SceneGarage"), "GARAGE");
+			s.backButton = UI.Button(canvas, "Back", () => s.sceneLoader.LoadScene("SceneTitle"), "BACK");
+			UI.Column(0f, 0f, s.mechButton);
+			UI.Column(0f, 0f, s.difficultyButton);
+			UI.Column(0f, -UI.RowHeight * n, garage, s.backButton);
 			es.firstSelectedGameObject = s.mechButton[0].gameObject;
 			s.gameObject.SetActive(true);
 		}
@@ -89,6 +92,7 @@ namespace Host
 			s.buttonNextMatch = UI.Button(canvas, "NextMatch", s.NextMatch, "NEXT MATCH");
 			s.textNextMatch = s.buttonNextMatch.GetComponentInChildren<Text>();
 			s.buttonLobby = UI.Button(canvas, "Lobby", s.ReturnToTitle, "QUIT");
+			UI.Column(0f, 0f, s.buttonNextMatch, s.buttonLobby);
 			es.firstSelectedGameObject = s.buttonNextMatch.gameObject;
 			s.mechPreview = MechPreview.Create(null);
 			s.playerInput = UI.New<PlayerInputUI>("Input");

@@ -202,13 +202,16 @@ namespace Host
 			var p = root.AddComponent<UIPausePopup>();
 			p.playerInput = root.AddComponent<PlayerInputUI>();
 			p.panelMenu = UI.Rect("Menu", root.transform);
-			PersistentClick.Add(p.panelMenu.transform, "Resume", p, "ResumeGame");
-			PersistentClick.Add(p.panelMenu.transform, "Rematch", p, "RematchGame");
-			PersistentClick.Add(p.panelMenu.transform, "Options", p, "ShowOptions");
-			PersistentClick.Add(p.panelMenu.transform, "Quit", p, "ShowQuitConfirm");
+			Button resume = PersistentClick.Add(p.panelMenu.transform, "Resume", p, "ResumeGame");
+			UI.Column(0f, 0f, resume, PersistentClick.Add(p.panelMenu.transform, "Rematch", p, "RematchGame"),
+				PersistentClick.Add(p.panelMenu.transform, "Options", p, "ShowOptions"), PersistentClick.Add(p.panelMenu.transform, "Quit", p, "ShowQuitConfirm"));
 			p.panelQuitConfirm = UI.Rect("QuitConfirm", root.transform, false);
-			PersistentClick.Add(p.panelQuitConfirm.transform, "Yes", p, "QuitGame");
-			PersistentClick.Add(p.panelQuitConfirm.transform, "No", p, "ShowPauseMenu");
+			Button yes = PersistentClick.Add(p.panelQuitConfirm.transform, "Yes", p, "QuitGame");
+			Button no = PersistentClick.Add(p.panelQuitConfirm.transform, "No", p, "ShowPauseMenu");
+			UI.Column(0f, 0f, yes, no);
+			// Each panel opens on its first button, the quit confirmation on No.
+			UI.Focus(resume.gameObject, resume);
+			UI.Focus(no.gameObject, no);
 			p.controlIndicator = UI.Rect("ControlIndicator", root.transform);
 			p.textControlIndicator = UI.Text(p.controlIndicator.transform, "Player");
 			p.prefabOptions = OptionsPrefabs.OptionsPopup(null);

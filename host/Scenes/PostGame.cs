@@ -31,6 +31,7 @@ namespace Host
 			s.menuCustomGame = UI.Rect("Menu", canvas, false);
 			s.buttonRematch = UI.Button(s.menuCustomGame.transform, "Rematch", s.Rematch, "REMATCH");
 			s.buttonLobby = UI.Button(s.menuCustomGame.transform, "Lobby", s.ReturnToLobby, "LOBBY");
+			UI.Column(0f, 0f, s.buttonRematch, s.buttonLobby);
 			s.playerInput = UI.New<PlayerInputUI>("Input");
 			s.eventSystem = es;
 			s.gameObject.SetActive(true);

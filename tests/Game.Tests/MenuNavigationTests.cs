@@ -58,6 +58,57 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Arcade_MechAndDifficultyMenus_ResultRoom()
+		{
+			TestGame.StartAt("SceneArcade");
+			PlayerPrefs.SetInt("Settings.indexSkipIntros", 1);
+			SceneArcade arcade = TestGame.Find<SceneArcade>();
+			TestGame.AssertNavigable(arcade.mechMenu, arcade.backButton.gameObject);
+			Click(arcade.mechButton[0].gameObject);
+			TestGame.AssertNavigable(arcade.difficultyMenu, arcade.backButton.gameObject);
+			Click(arcade.difficultyButton[0].gameObject);
+			TestGame.WaitForScene("ScenePreGame");
+			TestGame.Tap(KeyCode.Return);
+			TestGame.WaitForScene(GameSession.Instance.mapScene);
+			TestGame.WaitForFight();
+			GameMain.Players.GetPlayerGameObject(2).GetComponent<PlayerHealth>().ApplyDamage(1e6f);
+			TestGame.WaitForScene("ScenePostGameArcade");
+			ScenePostGameArcade room = TestGame.Find<ScenePostGameArcade>();
+			TestGame.AssertNavigable(room.buttonNextMatch.gameObject, room.buttonLobby.gameObject);
+		}
+
+		[Fact]
+		public void Match_PauseMenu_QuitConfirm_Options_PostGame()
+		{
+			TestGame.StartAt("SceneTitle");
+			PlayerPrefs.SetInt("Settings.indexSkipIntros", 1);
+			GameSession.New();
+			GameSession s = GameSession.Instance;
+			TestGame.SetPlayer(s, 1, "Keyboard", ReInput.players.GetSystemPlayer(), ComputerLevel.None, Profile.Instance.mechProfiles[0], 1);
+			TestGame.SetPlayer(s, 2, "None", null, ComputerLevel.Easy, Profile.Instance.mechProfiles[1], 2);
+			TestGame.StartSession(s, 1, 1);
+			TestGame.LoadMatch();
+			TestGame.WaitForFight(6f);
+			TestGame.Tap(KeyCode.Escape);
+			UIPausePopup pause = TestGame.Find<UIPausePopup>();
+			TestGame.AssertNavigable(pause.panelMenu);
+			Click("Quit");
+			TestGame.AssertNavigable(pause.panelQuitConfirm);
+			Click("No");
+			Assert.Equal("Resume", Selected.name);
+			Click("Options");
+			OptionsPopup options = TestGame.Find<OptionsPopup>();
+			TestGame.AssertNavigable(options.buttonBack.transform.parent.gameObject);
+			Click(options.buttonBack.gameObject);
+			Assert.Equal("Resume", Selected.name);
+			Click("Resume");
+			Assert.True(Selected == null);
+			GameMain.Players.GetPlayerGameObject(2).GetComponent<PlayerHealth>().ApplyDamage(1e6f);
+			TestGame.WaitForScene("ScenePostGame");
+			TestGame.AssertNavigable(TestGame.Find<ScenePostGame>().menuCustomGame);
+		}
+
+		[Fact]
 		public void DemoTitle_PagesTabsAndOptions_Lobby_ItsPopupsAndLists()
 		{
 			TestGame.StartAt("SceneDemoTitle");
