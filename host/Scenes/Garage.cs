@@ -56,8 +56,9 @@ namespace Host
 			controls.controlsColorBasic = Hint("TAB CUSTOM  ESC BACK");
 			controls.controlsColorAdvance = Hint("Q/E PART  TAB PRESETS  ESC BACK");
 
-			// Mech select: one button per saved slot; the preview follows the highlight.
-			GameObject select = UI.Rect("MechSelect", canvas);
+			// Mech select: one button per saved slot; the preview follows the highlight. Each menu opens on its first button
+			// (mech select once SceneGarage shows it).
+			GameObject select = UI.Rect("MechSelect", canvas, false);
 			var slots = new GarageMechSelectButton[Profile.MechSlots];
 			var slotNames = new Text[slots.Length];
 			for (int i = 0; i < slots.Length; i++)
@@ -68,20 +69,30 @@ namespace Host
 				slots[i].mechToHighlight = i;
 			}
 			Button selectBack = UI.Button(select.transform, "Back", loader.GarageBackButton, "BACK");
+			UI.Column(0f, 0f, select.GetComponentsInChildren<Button>(true));
+			UI.Focus(slots[0].gameObject, slots[0]);
 
 			GameObject customize = UI.Rect("Customize", canvas, false);
 			Transform c = customize.transform;
-			UI.Button(c, "Armaments", () => s.ShowMenuArmaments(), "ARMAMENTS");
-			UI.Button(c, "BodyParts", () => s.ShowMenuBodyParts(), "BODY");
-			UI.Button(c, "Paint", () => s.ShowMenuColor(), "PAINT");
-			UI.Button(c, "Rename", () => s.ShowMenuRename(), "RENAME");
+			Button armaments = UI.Button(c, "Armaments", () => s.ShowMenuArmaments(), "ARMAMENTS");
+			UI.Focus(armaments.gameObject, armaments);
+			Button body = UI.Button(c, "BodyParts", () => s.ShowMenuBodyParts(), "BODY");
+			Button paint = UI.Button(c, "Paint", () => s.ShowMenuColor(), "PAINT");
+			Button renameButton = UI.Button(c, "Rename", () => s.ShowMenuRename(), "RENAME");
 			Button prev = UI.Button(c, "PrevMech", preview.Prev), next = UI.Button(c, "NextMech", preview.Next);
 			Button customizeBack = UI.Button(c, "Back", () => s.ShowMenuMechSelect(), "BACK");
-			var test = Labels(UI.New<Selectable>("TestDrive", c).gameObject.AddComponent<GarageMechTestPanel>());
+			Selectable testDrive = UI.New<Selectable>("TestDrive", c);
+			var test = Labels(testDrive.gameObject.AddComponent<GarageMechTestPanel>());
 			test.playerInput = input;
 			test.buttonSelect = UI.Button(test.transform, "Go", test.Select, "TEST");
 			test.buttonPrev = UI.Button(test.transform, "Prev", test.Prev, "<");
 			test.buttonNext = UI.Button(test.transform, "Next", test.Next, ">");
+			// The mech and level arrows are for the mouse (the pad pages and steers the selected panel); left/right on the
+			// test panel change its level.
+			UI.Column(0f, 0f, armaments, body, paint, renameButton, testDrive, customizeBack);
+			UI.Across(-300f, 0f, 600f, prev, next);
+			foreach (Button b in new[] { prev, next, test.buttonSelect, test.buttonPrev, test.buttonNext }) b.navigation = new Navigation { mode = Navigation.Mode.None };
+			testDrive.navigation = new Navigation { mode = Navigation.Mode.Vertical };
 			test.startingIndex = 1;
 			test.buttonTexts = new[] { "EASY", "NORMAL", "HARD" };
 
@@ -114,7 +125,9 @@ namespace Host
 			equipMenu.scrollView = UI.New<ScrollRect>("Scroll", em);
 			equipMenu.listRoot = equipMenu.scrollView.content = (RectTransform)UI.Rect("List", equipMenu.scrollView.transform).transform;
 			var itemContent = equipMenu.listRoot.gameObject.AddComponent<ScrollRectSelectableContent>();
+			equipMenu.listRoot.gameObject.AddComponent<ListLayout>();
 			Button item = Template(em, "Item");
+			item.navigation = new Navigation { mode = Navigation.Mode.Vertical };
 			var itemButton = Labels(item.gameObject.AddComponent<GarageItemButton>());
 			itemButton.mechPreview = preview;
 			itemButton.equipEvaluator = equip;
@@ -132,7 +145,11 @@ namespace Host
 			{
 				int type = i;
 				equipMenu.tabs[i] = Tab((i < 4 ? equipMenu.tabBodyParts : equipMenu.tabWeapons).transform, parts[i + 1], () => equipMenu.LoadList(type));
+				equipMenu.tabs[i].transform.localPosition = new Vector3(120f * (i < 4 ? i : i - 4) - 240f, 0f, 0f);
 			}
+			// The slot tabs above the list, Back at their left.
+			equipMenu.tabBodyParts.transform.localPosition = equipMenu.tabWeapons.transform.localPosition = new Vector3(0f, 120f, 0f);
+			equipMenu.buttonBack.transform.localPosition = new Vector3(-400f, 120f, 0f);
 			equipMenu.internalDots = new Image[Content.Data.maxEquippableInternal];
 			for (int i = 0; i < equipMenu.internalDots.Length; i++) equipMenu.internalDots[i] = UI.Image(em, "InternalDot" + i);
 			equipMenu.internalDotOn = UI.BlankSprite();
@@ -154,6 +171,7 @@ namespace Host
 			colorMenu.buttonToAdvance = UI.Button(basic, "ToAdvanced", colorMenu.ShowMenuAdvance, "CUSTOM");
 			colorMenu.buttonToBasic = UI.Button(advanced, "ToBasic", colorMenu.ShowMenuBasic, "PRESETS");
 			colorMenu.listRoot = UI.Rect("Presets", basic).transform;
+			colorMenu.listRoot.gameObject.AddComponent<ListLayout>();
 			var presetContent = colorMenu.listRoot.gameObject.AddComponent<ScrollRectSelectableContent>();
 			Button preset = Template(cm, "Preset");
 			var presetButton = Labels(preset.gameObject.AddComponent<BasicColorButton>());
@@ -204,6 +222,14 @@ namespace Host
 				PlayerPrefab.Set(rows[r], "subSwatches", swatches);
 			}
 			PlayerPrefab.Set(picker, "presetRows", rows);
+			// Top down: Back, the other menu's button, (presets, or) part tabs, channel tabs, RGB sliders, swatches.
+			UI.Column(0f, 240f, colorMenu.buttonBack, colorMenu.buttonToAdvance, colorMenu.listRoot);
+			UI.Column(0f, 180f, colorMenu.buttonToBasic);
+			UI.Across(-400f, 120f, 100f, colorMenu.partTabs);
+			UI.Across(-200f, 60f, 100f, colorMenu.channelTabs);
+			UI.Column(0f, 0f, colorMenu.sliderR, colorMenu.sliderG, colorMenu.sliderB, picker);
+			UI.Column(0f, 0f, rows);
+			foreach (ColorSwatchRow row in rows) UI.Across(-150f, 0f, 100f, row.GetComponentsInChildren<Button>(true));
 
 			// Rename: typed into the field, or on the on-screen keyboard when a gamepad was used last.
 			var rename = UI.New<GarageMechRenameMenu>("RenameMenu", canvas, null, false);
@@ -215,6 +241,10 @@ namespace Host
 			rename.panelButtons = UI.Rect("Buttons", rm);
 			rename.buttonAccept = UI.Button(rename.panelButtons.transform, "Accept", () => { s.ApplyName(); s.ShowMenuMechCustomize(); }, "OK");
 			rename.buttonCancel = UI.Button(rename.panelButtons.transform, "Cancel", () => s.ShowMenuMechCustomize(), "CANCEL");
+			// Typing: the field takes the focus, OK and CANCEL below it; the on-screen keyboard's keys lie in rows below it.
+			UI.Focus(rename.panelButtons, rename.nameInput);
+			rename.nameInput.transform.localPosition = new Vector3(0f, 120f, 0f);
+			UI.Across(-100f, 0f, 200f, rename.buttonAccept, rename.buttonCancel);
 			foreach (char ch in "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789 ")
 			{
 				string key = ch.ToString();
@@ -223,6 +253,8 @@ namespace Host
 			}
 			UI.Button(rename.panelKeyboard.transform, "KeyDelete", rename.RemoveCharacter, "DEL");
 			UI.Button(rename.panelKeyboard.transform, "KeyEnd", rename.buttonAccept.onClick.Invoke, "END");
+			rename.panelKeyboard.AddComponent<ListLayout>().columns = 10;
+			rename.panelKeyboard.transform.localPosition = new Vector3(-270f, 0f, 0f);
 			rename.audioSource = rename.gameObject.AddComponent<AudioSource>();
 			rename.sfxDeleteChar = UI.BlankClip("delete", 0.1f);
 			controller.renamePopup = rename.gameObject;

@@ -109,6 +109,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Garage_SlotsCustomizeItemsPaintRenameAndKeyboard()
+		{
+			TestGame.StartAt("SceneGarage");
+			SceneGarage g = TestGame.Find<SceneGarage>();
+			TestGame.AssertNavigable(g.menuMechSelect);
+			Click(g.mechButtonText[0].transform.parent.gameObject);
+			TestGame.AssertNavigable(g.menuMechCustomize);
+			foreach (string menu in new[] { "BodyParts", "Armaments" })
+			{
+				Click(menu);
+				TestGame.AssertNavigable(g.garageMechEquipMenu.gameObject);
+				TestGame.Tap(KeyCode.Escape);
+				Assert.Equal("Armaments", Selected.name);
+			}
+			Click("Paint");
+			TestGame.AssertNavigable(g.garageMechColorMenu.gameObject);
+			TestGame.Tap(KeyCode.Tab);
+			TestGame.AssertNavigable(g.garageMechColorMenu.gameObject);
+			TestGame.Tap(KeyCode.Escape);
+			Click("Rename");
+			TestGame.AssertNavigable(g.garageMechRenameMenu.gameObject);
+			TestGame.Tap(KeyCode.Escape);
+			Assert.Equal("Armaments", Selected.name);
+			Joystick pad = RewiredInput.AddJoystick("Gamepad", 1);
+			RewiredInput.Press(pad, Host.InputMaps.L3);
+			TestGame.Frames(2);
+			RewiredInput.Release(pad, Host.InputMaps.L3);
+			Click("Rename");
+			TestGame.AssertNavigable(g.garageMechRenameMenu.gameObject);
+		}
+
+		[Fact]
 		public void DemoTitle_PagesTabsAndOptions_Lobby_ItsPopupsAndLists()
 		{
 			TestGame.StartAt("SceneDemoTitle");
