@@ -50,6 +50,12 @@ namespace Host
 			c.buttonContinue = UI.Button(cp, "Continue", c.Continue, "CONTINUE");
 			c.buttonBackMain = UI.Button(cp, "Back", s.Cancel, "BACK");
 			c.buttonBackSub = UI.Button(cp, "BackSub", () => { c.CloseCurrentMenu(); c.ResetMenuPhase(); }, "BACK");
+			// The rules menu (open again on MODE when back from the players) or an option list above CONTINUE and BACK.
+			UI.Column(0f, 0f, c.buttonMode, c.buttonMap, c.buttonTime, c.buttonMusic);
+			UI.Column(0f, -300f, c.buttonContinue, c.buttonBackMain);
+			c.buttonBackSub.transform.localPosition = c.buttonBackMain.transform.localPosition;
+			c.optionsPanel.AddComponent<ListLayout>();
+			UI.Focus(c.buttonMode.gameObject, c.buttonMode);
 			GameObject option = StandIn.EngineLoop.NewPrefab("MenuOption");
 			option.AddComponent<RectTransform>();
 			option.AddComponent<Button>();
@@ -63,6 +69,8 @@ namespace Host
 			es.firstSelectedGameObject = c.buttonMode.gameObject;
 
 			var p = s.panelPlayerConfig = UI.Rect("PlayerConfig", canvas, false).AddComponent<SceneCustomGamePlayerConfig>();
+			// Each player steers their own slot: the menu selection is cleared, the slots' buttons are for the mouse.
+			UI.Focus(p.gameObject, null);
 			Transform pp = p.transform;
 			p.root = s;
 			p.masterInput = s.playerInput;
@@ -78,7 +86,10 @@ namespace Host
 			foreach (var g in new[] { p.promptStartGame, p.promptOnePlayer, p.promptOneTeam }) g.SetActive(false);
 			p.continuePanel = UI.Rect("Continue", pp, false);
 			p.buttonStartGame = UI.Button(p.continuePanel.transform, "StartGame", p.ForceStartGame, "START GAME");
-			UI.Button(p.continuePanel.transform, "Cancel", p.ForceCancel, "CANCEL");
+			Button cancel = UI.Button(p.continuePanel.transform, "Cancel", p.ForceCancel, "CANCEL");
+			UI.Across(-100f, -400f, 200f, p.buttonStartGame, cancel);
+			UI.Chain(true, p.buttonStartGame, cancel);
+			UI.Focus(cancel.gameObject, cancel);
 			p.presetRandomAll = RandomPreset("RANDOM");
 			p.presetRandomGarage = RandomPreset("RANDOM GARAGE");
 			p.presetRandomNpc = RandomPreset("RANDOM PRESET");
@@ -104,7 +115,7 @@ namespace Host
 			Transform t = go.transform;
 			slot.root = root;
 			slot.pointer = (RectTransform)UI.Rect("Pointer", t, false).transform;
-			slot.panelJoin = UI.Button(t, "Join", () => root.OnAddPlayerClick(slot), "PRESS TO JOIN").gameObject;
+			slot.panelJoin = Mouse(UI.Button(t, "Join", () => root.OnAddPlayerClick(slot), "PRESS TO JOIN")).gameObject;
 			slot.panelReady = UI.Text(t, "Ready", "READY").gameObject;
 			slot.panelReady.SetActive(false);
 			slot.colorableImages = new[] { UI.Image(t, "Frame") };
@@ -158,10 +169,17 @@ namespace Host
 			var row = go.AddComponent<CustomGameMenuItem>();
 			row.rectTransform = (RectTransform)go.transform;
 			row.rectTransform.anchoredPosition = new Vector2(0f, -60f * y);
-			if (prev != null) row.prevButton = UI.Button(go.transform, "Prev", prev, "<");
-			if (next != null) row.nextButton = UI.Button(go.transform, "Next", next, ">");
-			if (select != null) row.selectButton = UI.Button(go.transform, "Select", select, name.ToUpper());
+			if (prev != null) row.prevButton = Mouse(UI.Button(go.transform, "Prev", prev, "<"));
+			if (next != null) row.nextButton = Mouse(UI.Button(go.transform, "Next", next, ">"));
+			if (select != null) row.selectButton = Mouse(UI.Button(go.transform, "Select", select, name.ToUpper()));
 			return row;
+		}
+
+		/// <summary>A slot's button for the mouse, out of menu navigation.</summary>
+		static Button Mouse(Button b)
+		{
+			b.navigation = new Navigation { mode = Navigation.Mode.None };
+			return b;
 		}
 
 		static CustomGameSetting Setting(Transform parent, int y, string key, string[] display, float[] floats, string[] strings = null)

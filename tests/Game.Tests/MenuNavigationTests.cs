@@ -78,6 +78,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CustomGame_RulesAndTheirLists_ContinuePanel()
+		{
+			TestGame.StartAt("SceneCustomGame");
+			SceneCustomGameConfig config = TestGame.Find<SceneCustomGameConfig>();
+			SceneCustomGamePlayerConfig players = config.root.panelPlayerConfig;
+			TestGame.AssertNavigable(config.gameObject);
+			foreach (Button list in new[] { config.buttonMode, config.buttonMap, config.buttonTime, config.buttonMusic })
+			{
+				Click(list.gameObject);
+				TestGame.AssertNavigable(config.optionsPanel, config.buttonBackSub.gameObject);
+				TestGame.Tap(KeyCode.Escape);
+				Assert.Same(list.gameObject, Selected);
+			}
+			Click(config.buttonContinue.gameObject);
+			Assert.True(Selected == null);
+			TestGame.Tap(KeyCode.Tab);
+			TestGame.AssertNavigable(players.continuePanel);
+			Click("Cancel");
+			Assert.Same(config.buttonMode.gameObject, Selected);
+		}
+
+		[Fact]
 		public void Match_PauseMenu_QuitConfirm_Options_PostGame()
 		{
 			TestGame.StartAt("SceneTitle");
