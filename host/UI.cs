@@ -1,5 +1,6 @@
 // Scene-building helpers for the host: plain objects and UI wired as the editor would, art as blank placeholders.
 using System;
+using System.Collections;
 using Rewired.Integration.UnityUI;
 using UnityEngine;
 using UnityEngine.Events;
@@ -139,11 +140,17 @@ namespace Host
 			Add<FocusOnEnable>(go, f => f.target = target != null ? target.gameObject : null);
 		}
 
-		/// <summary>An OnClick entry the editor adds after b's own (EventSystem.SetSelectedGameObject): the click leaves target
-		/// (or nothing) selected.</summary>
+		/// <summary>An OnClick entry after b's own: the click leaves target (or nothing) selected. The selection is made at the
+		/// end of the frame, as the game's menus select after a change, so a submit that pressed b (or a PlayerInputUI.onSubmit
+		/// handler that invoked it) is not sent on to target by the input module in the same frame.</summary>
 		public static void SelectsOnClick(Button b, Component target)
 		{
-			b.onClick.AddListener(() => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(target != null ? target.gameObject : null));
+			IEnumerator Select()
+			{
+				yield return new WaitForEndOfFrame();
+				UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(target != null ? target.gameObject : null);
+			}
+			b.onClick.AddListener(() => UnityEngine.EventSystems.EventSystem.current.StartCoroutine(Select()));
 		}
 
 		public static EventSystem EventSystem()

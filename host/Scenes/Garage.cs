@@ -15,7 +15,7 @@ namespace Host
 		static void Build()
 		{
 			UI.Preloader();
-			UI.EventSystem();
+			var es = UI.EventSystem();
 			// Everything wakes together once wired; components start in the order they are added, so SceneGarage comes last.
 			Transform root = UI.Obj("Garage", null, false).transform;
 			SceneGarage s = null;
@@ -56,8 +56,8 @@ namespace Host
 			controls.controlsColorBasic = Hint("TAB CUSTOM  ESC BACK");
 			controls.controlsColorAdvance = Hint("Q/E PART  TAB PRESETS  ESC BACK");
 
-			// Mech select: one button per saved slot; the preview follows the highlight. Each menu opens on its first button
-			// (mech select once SceneGarage shows it).
+			// Mech select: one button per saved slot; the preview follows the highlight. It opens on its first slot (once
+			// SceneGarage shows it).
 			GameObject select = UI.Rect("MechSelect", canvas, false);
 			var slots = new GarageMechSelectButton[Profile.MechSlots];
 			var slotNames = new Text[slots.Length];
@@ -75,7 +75,6 @@ namespace Host
 			GameObject customize = UI.Rect("Customize", canvas, false);
 			Transform c = customize.transform;
 			Button armaments = UI.Button(c, "Armaments", () => s.ShowMenuArmaments(), "ARMAMENTS");
-			UI.Focus(armaments.gameObject, armaments);
 			Button body = UI.Button(c, "BodyParts", () => s.ShowMenuBodyParts(), "BODY");
 			Button paint = UI.Button(c, "Paint", () => s.ShowMenuColor(), "PAINT");
 			Button renameButton = UI.Button(c, "Rename", () => s.ShowMenuRename(), "RENAME");
@@ -93,6 +92,9 @@ namespace Host
 			UI.Across(-300f, 0f, 600f, prev, next);
 			foreach (Button b in new[] { prev, next, test.buttonSelect, test.buttonPrev, test.buttonNext }) b.navigation = new Navigation { mode = Navigation.Mode.None };
 			testDrive.navigation = new Navigation { mode = Navigation.Mode.Vertical };
+			// Customize opens on ARMAMENTS, from a slot and when the garage resumes after a test run.
+			es.firstSelectedGameObject = armaments.gameObject;
+			foreach (GarageMechSelectButton slot in slots) UI.SelectsOnClick(slot.GetComponent<Button>(), armaments);
 			test.startingIndex = 1;
 			test.buttonTexts = new[] { "EASY", "NORMAL", "HARD" };
 
@@ -241,8 +243,15 @@ namespace Host
 			rename.panelButtons = UI.Rect("Buttons", rm);
 			rename.buttonAccept = UI.Button(rename.panelButtons.transform, "Accept", () => { s.ApplyName(); s.ShowMenuMechCustomize(); }, "OK");
 			rename.buttonCancel = UI.Button(rename.panelButtons.transform, "Cancel", () => s.ShowMenuMechCustomize(), "CANCEL");
-			// Typing: the field takes the focus, OK and CANCEL below it; the on-screen keyboard's keys lie in rows below it.
+			// Typing, the field takes the focus (Return and Escape accept and cancel; OK and CANCEL are for the mouse); the pad's
+			// on-screen keys lie in rows below it and do not lead into the field, which would hold the pad's moves while editing.
 			UI.Focus(rename.panelButtons, rename.nameInput);
+			foreach (Selectable x in new Selectable[] { rename.nameInput, rename.buttonAccept, rename.buttonCancel }) x.navigation = new Navigation { mode = Navigation.Mode.None };
+			// Back on customize: from the equip menus on ARMAMENTS, from paint and rename on their button.
+			UI.SelectsOnClick(equipMenu.buttonBack, armaments);
+			UI.SelectsOnClick(colorMenu.buttonBack, paint);
+			UI.SelectsOnClick(rename.buttonAccept, renameButton);
+			UI.SelectsOnClick(rename.buttonCancel, renameButton);
 			rename.nameInput.transform.localPosition = new Vector3(0f, 120f, 0f);
 			UI.Across(-100f, 0f, 200f, rename.buttonAccept, rename.buttonCancel);
 			foreach (char ch in "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789 ")

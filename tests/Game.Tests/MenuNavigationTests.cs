@@ -150,10 +150,11 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.Tab);
 			TestGame.AssertNavigable(g.garageMechColorMenu.gameObject);
 			TestGame.Tap(KeyCode.Escape);
+			Assert.Equal("Paint", Selected.name);
 			Click("Rename");
 			TestGame.AssertNavigable(g.garageMechRenameMenu.gameObject);
 			TestGame.Tap(KeyCode.Escape);
-			Assert.Equal("Armaments", Selected.name);
+			Assert.Equal("Rename", Selected.name);
 			Joystick pad = RewiredInput.AddJoystick("Gamepad", 1);
 			RewiredInput.Press(pad, Host.InputMaps.L3);
 			TestGame.Frames(2);
