@@ -13,7 +13,7 @@ namespace Host
 		/// <summary>Mouse element ids.</summary>
 		public const int MouseX = 0, MouseY = 1, Wheel = 2, MouseLeft = 3, MouseRight = 4, MouseMiddle = 5;
 
-		static readonly string[] padNames = { "Left Stick X", "Left Stick Y", "Right Stick X", "Right Stick Y", "Left Trigger", "Right Trigger",
+		internal static readonly string[] padNames = { "Left Stick X", "Left Stick Y", "Right Stick X", "Right Stick Y", "Left Trigger", "Right Trigger",
 			"A", "B", "X", "Y", "Left Shoulder", "Right Shoulder", "Back", "Start", "Left Stick Button", "Right Stick Button",
 			"D-Pad Up", "D-Pad Down", "D-Pad Left", "D-Pad Right" };
 
