@@ -22,6 +22,8 @@ namespace Host
 	{
 		public const float FrameTime = 1f / 60f;
 		public const string FirstScene = "SceneLogos";
+		/// <summary>The demo build's first scene (DemoMenu: options, the online lobby, the two-player demo, the data wipe).</summary>
+		public const string DemoFirstScene = "SceneDemoTitle";
 
 		/// <summary>Every scene load and Debug.Log line goes here.</summary>
 		public static Action<string> Log;
@@ -32,10 +34,10 @@ namespace Host
 		static bool hooked;
 
 		/// <summary>Resets the engine, sets the input maps and builds the first scene.</summary>
-		public static void Start(Action<string> log = null, string prefsFile = null)
+		public static void Start(Action<string> log = null, string prefsFile = null, string firstScene = FirstScene)
 		{
 			Boot(log, prefsFile);
-			SceneManager.LoadScene(FirstScene);
+			SceneManager.LoadScene(firstScene);
 		}
 
 		/// <summary>Resets the engine and the saved-data file, ready for a scene load; no scene is built yet.</summary>

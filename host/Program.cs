@@ -1,4 +1,5 @@
-// The start: does the Unity player's part. Builds the first scene (SceneLogos), steps the loop at a fixed delta, builds each scene the game loads, prints the scene
+// The start: does the Unity player's part. Builds the first scene (SceneLogos, or the demo build's SceneDemoTitle
+// with the argument "demo"), steps the loop at a fixed delta, builds each scene the game loads, prints the scene
 // loads, the game's log and each change of the selected object. Each line of standard input is a command of the
 // player's devices (Commands), carried out in game time; at the end of the input the game runs on until it quits or
 // for the game time given as the number argument (seconds, default 120).
@@ -12,8 +13,12 @@ namespace Host
 	{
 		public static int Main(string[] args)
 		{
-			float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 120f;
-			GameHost.Start(Console.WriteLine);
+			float seconds = 120f;
+			string first = GameHost.FirstScene;
+			foreach (string a in args)
+				if (a == "demo") first = GameHost.DemoFirstScene;
+				else seconds = float.Parse(a, CultureInfo.InvariantCulture);
+			GameHost.Start(Console.WriteLine, null, first);
 			string line;
 			while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
 			{
