@@ -49,7 +49,7 @@ public class ScenePostGameArcade : MonoBehaviour {
     }
 
     // Animate
-    LeanTween.delayedCall(initialDelay, Initialize);
+    Preloader.Instance.onPreloaderFinished += Initialize;
     LeanTween.delayedCall(initialDelay * 0.3f, AnimateCamera);
   }
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using StandIn;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -34,6 +35,10 @@ namespace Game.Tests
 		{
 			TestGame.WaitForFight();
 			GameMain.Players.GetPlayerGameObject(win ? 2 : 1).GetComponent<PlayerHealth>().ApplyDamage(1e6f);
+			Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "ScenePostGameArcade"));
+			// Start pressed while the loading screen fades out (0.5 s to 1 s after the room appears) must not lock the room.
+			TestGame.Seconds(0.7f);
+			TestGame.Tap(KeyCode.Space);
 			TestGame.WaitForScene("ScenePostGameArcade");
 			return TestGame.Find<ScenePostGameArcade>();
 		}
