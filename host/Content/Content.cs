@@ -36,20 +36,21 @@ namespace Host
 				data = EngineLoop.NewPrefab("Data").AddComponent<Data>();
 				var list = data.Equippables = Asset<EquippableList>("Equippables");
 				string[] names = { "HEAD", "TORSO", "ARMS", "LEGS" };
-				float[,] stats = { { 150, 25, 100 }, { 450, 20, 300 }, { 200, 25, 200 }, { 300, 30, 250 } };
+				// Health, speed and strength per part, light then heavy: whole numbers, as the garage shows them.
+				float[][,] stats = { new float[,] { { 150, 30, 100 }, { 450, 24, 300 }, { 200, 30, 200 }, { 300, 36, 250 } },
+					new float[,] { { 195, 20, 130 }, { 585, 16, 390 }, { 260, 20, 260 }, { 390, 24, 325 } } };
 				for (int v = 0; v < 2; v++)
 					for (int t = 0; t < 4; t++)
 					{
-						float scale = v == 0 ? 1f : 1.3f, speed = v == 0 ? 1.2f : 0.8f;
 						var part = Asset<EquippableBody>((v == 0 ? "STRIDER " : "BASTION ") + names[t]);
 						part.id = 1 + v * 4 + t;
 						part.displayName = part.name;
 						part.flavorText = v == 0 ? "Light and quick." : "Heavy and sturdy.";
 						part.displyIconBig = part.displyIconSmall = UI.BlankSprite();
 						part.equipType = (BodyEquipType)t;
-						part.baseHealth = stats[t, 0] * scale;
-						part.baseSpeed = stats[t, 1] * speed;
-						part.baseStrength = stats[t, 2] * scale;
+						part.baseHealth = stats[v][t, 0];
+						part.baseSpeed = stats[v][t, 1];
+						part.baseStrength = stats[v][t, 2];
 						part.equippablePrefab = BodyPartPrefab(part.name);
 						list.bodyParts.Add(part);
 					}

@@ -150,6 +150,12 @@ namespace Game.Tests
 			Assert.Equal(Better(other.baseHealth, worn.baseHealth), part.textArmor.color);
 			Assert.Equal(Better(other.baseSpeed, worn.baseSpeed), part.textSpeed.color);
 			Assert.Equal(Better(other.baseStrength, worn.baseStrength), part.textStrength.color);
+			// every head's speed shows as a plain number
+			foreach (EquippableBody head in Items.GetHeads())
+			{
+				UIInput.Hover(Listed(g, head).gameObject);
+				Assert.Matches("^[0-9]+$", part.textSpeed.text);
+			}
 
 			TestGame.Tap(KeyCode.Tab);
 			Assert.False(part.gameObject.activeInHierarchy);
