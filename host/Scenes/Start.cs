@@ -35,6 +35,7 @@ namespace Host
 				s.profilePrefab = profile;
 				GameObject bgm = EngineLoop.NewPrefab("MenuBGM");
 				bgm.AddComponent<AudioSource>().loop = true;
+				bgm.AddComponent<AudioSourceControlled>().type = AudioSourceControlled.Type.BGM;
 				MenuBGM m = bgm.AddComponent<MenuBGM>();
 				m.bgmDefault = UI.BlankClip("bgmTitle", 120f);
 				m.bgmGarage = UI.BlankClip("bgmGarage", 120f);

@@ -117,6 +117,9 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.RightArrow);
 			UIInput.Type(s.sliderEffects.inputField, "50");
 			Assert.Equal(0.45f, sfx.volume, 3);
+			// the menu music follows the music volume too
+			UIInput.Type(s.sliderMusic.inputField, "50");
+			Assert.Equal(0.45f, MenuBGM.Instance.GetComponent<AudioSource>().volume, 3);
 			Assert.Equal(0.9f, Profile.Instance.audio.masterVolume, 3);
 			Assert.Equal(0.5f, PlayerPrefs.GetFloat("Settings.sfxVolume"), 3);
 			Profile.Instance.audio.masterVolume = 1f;
