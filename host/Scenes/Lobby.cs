@@ -7,9 +7,6 @@ namespace Host
 {
 	public static class LobbyScenes
 	{
-		public const string Address = "127.0.0.1";
-		public const int Port = 5055;
-
 		static Transform Start()
 		{
 			UI.Preloader();
@@ -34,8 +31,8 @@ namespace Host
 		{
 			Transform canvas = Start();
 			MultiplayerRoomList l = UI.Add<MultiplayerRoomList>(UI.Obj("RoomList", null, false));
-			l.ipAddress = Address;
-			l.port = Port;
+			l.ipAddress = StandIn.PhotonServer.Address;
+			l.port = StandIn.PhotonServer.Port;
 			l.appId = "";
 			l.gameVersion = "1.0";
 			UI.Button(canvas, "Create", l.OpenPopupCreateLobby, "CREATE ROOM");
@@ -119,8 +116,8 @@ namespace Host
 			Transform canvas = Start();
 			UI.New<DemoLobby>("DemoLobby", null, d =>
 			{
-				d.ipAddress = Address;
-				d.port = Port;
+				d.ipAddress = StandIn.PhotonServer.Address;
+				d.port = StandIn.PhotonServer.Port;
 				d.appId = "";
 				d.gameVersion = "1.0";
 				d.textMessage = UI.Text(canvas, "Message");

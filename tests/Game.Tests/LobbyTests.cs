@@ -29,11 +29,12 @@ namespace Game.Tests
 		public void Connect_FailsThenRetries_ListsRoomsWithPing_QuickMatchJoinsOpenRoom()
 		{
 			var lobby = Load<MultiplayerRoomList>("SceneMultiplayerLobby");
-			lobby.ipAddress = "192.0.2.1";
+			// this machine, but a port where no server listens
+			lobby.port = PhotonServer.Port + 1;
 			TestGame.Frames(3);
 			Assert.True(lobby.popupFailedToConnect.activeSelf);
 			Assert.False(lobby.popupConnecting.activeSelf);
-			lobby.ipAddress = Host.LobbyScenes.Address;
+			lobby.port = PhotonServer.Port;
 			PhotonServer.AddRoom("r1", 4, new Hashtable { { "name", "ALPHA" }, { "mode", "ELIMINATION" }, { "map", "DOJO" } }, 3);
 			PhotonServer.RoundTripTime = 42;
 			Click("Retry");
@@ -92,12 +93,12 @@ namespace Game.Tests
 			Assert.StartsWith("Failed to connect", demo.textMessage.text);
 			TestGame.Tap(KeyCode.P);
 			Assert.True(demo.panelIp.activeSelf);
-			UIInput.Type(demo.inputIp, Host.LobbyScenes.Address);
-			UIInput.Type(demo.inputPort, "5055");
+			UIInput.Type(demo.inputIp, PhotonServer.Address);
+			UIInput.Type(demo.inputPort, PhotonServer.Port.ToString());
 			Click("Save");
 			Assert.False(demo.panelIp.activeSelf);
-			Assert.Equal(Host.LobbyScenes.Address, PlayerPrefs.GetString("demoIpAddress"));
-			Assert.Equal(5055, PlayerPrefs.GetInt("demoPort"));
+			Assert.Equal(PhotonServer.Address, PlayerPrefs.GetString("demoIpAddress"));
+			Assert.Equal(PhotonServer.Port, PlayerPrefs.GetInt("demoPort"));
 			TestGame.Frames(3);
 			Assert.Equal("Waiting for other player...", demo.textMessage.text);
 			Assert.Equal(2, PhotonNetwork.room.MaxPlayers);
