@@ -15,6 +15,7 @@ namespace Host
 			GameHost.Start(Console.WriteLine);
 			bool quit = EngineLoop.RunUntil(() => EngineLoop.QuitRequested, seconds, GameHost.FrameTime);
 			Console.WriteLine(quit ? "game quit" : "game time over (" + seconds + " s)");
+			UnityEngine.PlayerPrefs.Save();
 			return 0;
 		}
 	}

@@ -25,6 +25,13 @@ namespace Game.Tests
 			TestGame.Frames(2);
 		}
 
+		/// <summary>The player quits, and the host starts again on the same saved-data file.</summary>
+		static void Restart()
+		{
+			Application.Quit();
+			Host.GameHost.Boot(TestGame.Log.Add, PlayerPrefs.FilePath);
+		}
+
 		[Fact]
 		public void Connect_FailsThenRetries_ListsRoomsWithPing_QuickMatchJoinsOpenRoom()
 		{
@@ -104,6 +111,8 @@ namespace Game.Tests
 			Assert.Equal(2, PhotonNetwork.room.MaxPlayers);
 			PhotonServer.JoinOtherPlayer();
 			TestGame.WaitForScene("Arena1", 5f);
+			Restart();
+			Assert.Equal(PhotonServer.Address + ":" + PhotonServer.Port, PlayerPrefs.GetString("demoIpAddress") + ":" + PlayerPrefs.GetInt("demoPort"));
 		}
 
 		[Fact]
@@ -130,6 +139,7 @@ namespace Game.Tests
 			Assert.True(menu.menuObjects[1].activeSelf);
 			Assert.Equal(new[] { true, false }, menu.menuButtons.Select(b => b.interactable));
 			PlayerPrefs.SetInt("Settings.indexVsync", 1);
+			PlayerPrefs.Save();
 			Click("Wipe");
 			TestGame.WaitForScene("SceneDeletePlayerPrefs");
 			Assert.False(PlayerPrefs.HasKey("Settings.indexVsync"));
@@ -143,6 +153,8 @@ namespace Game.Tests
 			Assert.True(TestGame.Find<DemoMenu>().menuObjects[0].activeSelf);
 			Click("OnlineLobby");
 			TestGame.WaitForScene("SceneMultiplayerLobby");
+			Restart();
+			Assert.False(PlayerPrefs.HasKey("Settings.indexVsync"));
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.PlayerPrefs (Unity engine): in memory, written to a text file (FilePath) on Save, read lazily from it.
+// Stand-in for UnityEngine.PlayerPrefs (Unity engine): in memory, written to a text file (FilePath) on Save and on Application.Quit, read lazily from it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

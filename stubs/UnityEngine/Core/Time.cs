@@ -38,7 +38,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static void Quit() { EngineLoop.QuitRequested = true; }
+        // Unity writes PlayerPrefs to disk when the application quits.
+        public static void Quit() { EngineLoop.QuitRequested = true; PlayerPrefs.Save(); }
     }
 
     public sealed class Screen
