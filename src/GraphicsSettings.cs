@@ -219,8 +219,10 @@ public class GraphicsSettings : MonoBehaviour
                 controller.enabled = true;
             }
 
-            // Selection is restored after a frame so the UI has settled before focus moves.
-            StartCoroutine(OnSelectButton(selectableApply));
+            // Selection is restored after a frame so the UI has settled before focus moves; at
+            // start-up (OptionsPopup.ApplySettings) the panel is hidden and nothing is selected.
+            if (gameObject.activeInHierarchy)
+                StartCoroutine(OnSelectButton(selectableApply));
         }
     }
 

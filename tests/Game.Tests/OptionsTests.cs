@@ -66,7 +66,9 @@ namespace Game.Tests
 			Screen.SetResolution(1920, 1080, true);
 			Preloader.Instance.LoadScene("SceneTitle");
 			TestGame.WaitForScene("SceneTitle");
+			// the title applies the saved settings, with no error from the hidden panel
 			Assert.Equal(2560, Screen.width);
+			Assert.DoesNotContain(TestGame.Log, l => l.StartsWith("Error"));
 			Click(GameObject.Find("OPTIONS"));
 			Click(TestGame.Find<OptionsPopup>().buttonGraphics);
 			g = TestGame.Find<GraphicsSettings>();
