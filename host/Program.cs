@@ -27,6 +27,7 @@ namespace Host
 			}
 			bool quit = EngineLoop.RunUntil(() => { Commands.Poll(); return EngineLoop.QuitRequested; }, seconds, GameHost.FrameTime);
 			Console.WriteLine(quit ? "game quit" : "game time over (" + seconds + " s)");
+			UnityEngine.PlayerPrefs.Save();
 			return 0;
 		}
 	}

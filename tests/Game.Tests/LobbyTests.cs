@@ -25,15 +25,23 @@ namespace Game.Tests
 			TestGame.Frames(2);
 		}
 
+		/// <summary>The player quits, and the host starts again on the same saved-data file.</summary>
+		static void Restart()
+		{
+			Application.Quit();
+			Host.GameHost.Boot(TestGame.Log.Add, PlayerPrefs.FilePath);
+		}
+
 		[Fact]
 		public void Connect_FailsThenRetries_ListsRoomsWithPing_QuickMatchJoinsOpenRoom()
 		{
 			var lobby = Load<MultiplayerRoomList>("SceneMultiplayerLobby");
-			lobby.ipAddress = "192.0.2.1";
+			// this machine, but a port where no server listens
+			lobby.port = PhotonServer.Port + 1;
 			TestGame.Frames(3);
 			Assert.True(lobby.popupFailedToConnect.activeSelf);
 			Assert.False(lobby.popupConnecting.activeSelf);
-			lobby.ipAddress = Host.LobbyScenes.Address;
+			lobby.port = PhotonServer.Port;
 			PhotonServer.AddRoom("r1", 4, new Hashtable { { "name", "ALPHA" }, { "mode", "ELIMINATION" }, { "map", "DOJO" } }, 3);
 			PhotonServer.RoundTripTime = 42;
 			Click("Retry");
@@ -92,17 +100,19 @@ namespace Game.Tests
 			Assert.StartsWith("Failed to connect", demo.textMessage.text);
 			TestGame.Tap(KeyCode.P);
 			Assert.True(demo.panelIp.activeSelf);
-			UIInput.Type(demo.inputIp, Host.LobbyScenes.Address);
-			UIInput.Type(demo.inputPort, "5055");
+			UIInput.Type(demo.inputIp, PhotonServer.Address);
+			UIInput.Type(demo.inputPort, PhotonServer.Port.ToString());
 			Click("Save");
 			Assert.False(demo.panelIp.activeSelf);
-			Assert.Equal(Host.LobbyScenes.Address, PlayerPrefs.GetString("demoIpAddress"));
-			Assert.Equal(5055, PlayerPrefs.GetInt("demoPort"));
+			Assert.Equal(PhotonServer.Address, PlayerPrefs.GetString("demoIpAddress"));
+			Assert.Equal(PhotonServer.Port, PlayerPrefs.GetInt("demoPort"));
 			TestGame.Frames(3);
 			Assert.Equal("Waiting for other player...", demo.textMessage.text);
 			Assert.Equal(2, PhotonNetwork.room.MaxPlayers);
 			PhotonServer.JoinOtherPlayer();
 			TestGame.WaitForScene("Arena1", 5f);
+			Restart();
+			Assert.Equal(PhotonServer.Address + ":" + PhotonServer.Port, PlayerPrefs.GetString("demoIpAddress") + ":" + PlayerPrefs.GetInt("demoPort"));
 		}
 
 		[Fact]
@@ -129,6 +139,7 @@ namespace Game.Tests
 			Assert.True(menu.menuObjects[1].activeSelf);
 			Assert.Equal(new[] { true, false }, menu.menuButtons.Select(b => b.interactable));
 			PlayerPrefs.SetInt("Settings.indexVsync", 1);
+			PlayerPrefs.Save();
 			Click("Wipe");
 			TestGame.WaitForScene("SceneDeletePlayerPrefs");
 			Assert.False(PlayerPrefs.HasKey("Settings.indexVsync"));
@@ -142,6 +153,8 @@ namespace Game.Tests
 			Assert.True(TestGame.Find<DemoMenu>().menuObjects[0].activeSelf);
 			Click("OnlineLobby");
 			TestGame.WaitForScene("SceneMultiplayerLobby");
+			Restart();
+			Assert.False(PlayerPrefs.HasKey("Settings.indexVsync"));
 		}
 	}
 }
