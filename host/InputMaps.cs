@@ -23,13 +23,17 @@ namespace Host
 		public static void Define()
 		{
 			ClearMaps();
+			// Keyboard and mouse: player 1 (whom the menus hear) and the system player (the keyboard player of a match). The
+			// first pad goes to player 1 (the master), the next ones to players 2 and 3.
+			AssignKeyboardAndMouse(KeyboardPlayers);
+			ExcludeFromJoystickAutoAssignment(0);
 			if (baseName == null) baseName = ElementName;
 			ElementName = (c, id) => c.type == ControllerType.Joystick && id < padNames.Length ? padNames[id] : baseName(c, id);
 			foreach (string a in new[] { "MoveX", "MoveZ", "PanCameraX", "PanCameraY", "Boost", "UseWeaponLeft", "UseWeaponLeftSpecial",
 				"UseWeaponRight", "UseWeaponRightSpecial", "UseWeaponShoulder", "UseWeaponBack", "LockOn", "PrevTarget", "NextTarget", "OpenMenu" })
 				DefineAction(a);
 
-			// Gameplay: keyboard and mouse together form the "Keyboard" control layout. Every player holds them, as the
+			// Gameplay: keyboard and mouse together form the "Keyboard" control layout. Every player has these maps, as the
 			// game switches each human's maps by layout; they start enabled for player 1 and the system player only.
 			Binding[] keys = {
 				Bind("MoveX", KeyCode.D), Bind("MoveX", KeyCode.A, Pole.Negative), Bind("MoveZ", KeyCode.W), Bind("MoveZ", KeyCode.S, Pole.Negative),

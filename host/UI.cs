@@ -76,7 +76,9 @@ namespace Host
 		public static EventSystem EventSystem()
 		{
 			EventSystem es = New<EventSystem>("EventSystem");
-			es.gameObject.AddComponent<RewiredStandaloneInputModule>();
+			// The menus are worked by every player's and the system player's controllers.
+			RewiredStandaloneInputModule m = es.gameObject.AddComponent<RewiredStandaloneInputModule>();
+			m.useAllRewiredGamePlayers = m.useRewiredSystemPlayer = true;
 			return es;
 		}
 

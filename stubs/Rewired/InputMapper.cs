@@ -1,4 +1,4 @@
-// Stand-in for Rewired.InputMapper and Rewired.Integration.UnityUI.RewiredStandaloneInputModule (Rewired input library): rebinding by listening for the next pressed element.
+// Stand-in for Rewired.InputMapper and Rewired.Integration.UnityUI.RewiredStandaloneInputModule (Rewired input library): rebinding by listening for the next pressed element; menu actions to UI events.
 using System;
 
 namespace Rewired
@@ -98,6 +98,77 @@ namespace Rewired
 
 namespace Rewired.Integration.UnityUI
 {
-    // Only the type is used by the game.
-    public class RewiredStandaloneInputModule : UnityEngine.EventSystems.PointerInputModule { }
+    using System.Collections.Generic;
+    using UnityEngine;
+    using UnityEngine.EventSystems;
+
+    // Unity's StandaloneInputModule fed by Rewired players: each frame an update event to the selected object (an
+    // InputField that is editing uses it), else a move from the players' UIHorizontal/UIVertical (on press, then
+    // repeated while held), else submit/cancel on UISubmit/UICancel. Pointer input comes from StandIn.UIInput.
+    public class RewiredStandaloneInputModule : PointerInputModule
+    {
+        public int[] rewiredPlayerIds = { 0 };
+        public bool useAllRewiredGamePlayers, useRewiredSystemPlayer;
+        public string horizontalAxis = "UIHorizontal", verticalAxis = "UIVertical", submitButton = "UISubmit", cancelButton = "UICancel";
+        public float inputActionsPerSecond = 10f, repeatDelay = 0.5f;
+
+        float prevActionTime;
+        Vector2 lastMove;
+        int consecutiveMoveCount;
+
+        List<Player> Players()
+        {
+            var list = new List<Player>();
+            if (useAllRewiredGamePlayers) list.AddRange(ReInput.players.GetPlayers());
+            else foreach (int id in rewiredPlayerIds) { var p = ReInput.players.GetPlayer(id); if (p != null) list.Add(p); }
+            if (useRewiredSystemPlayer) list.Add(ReInput.players.GetSystemPlayer());
+            return list;
+        }
+
+        public override void Process()
+        {
+            GameObject selected = eventSystem.currentSelectedGameObject;
+            var data = new BaseEventData(eventSystem);
+            ExecuteEvents.Execute<IUpdateSelectedHandler>(selected, data, (h, d) => h.OnUpdateSelected(d));
+            if (data.used || SendMove()) return;
+            selected = eventSystem.currentSelectedGameObject;
+            if (selected == null) return;
+            data = new BaseEventData(eventSystem);
+            var players = Players();
+            if (players.Exists(p => p.GetButtonDown(submitButton))) ExecuteEvents.Execute<ISubmitHandler>(selected, data, (h, d) => h.OnSubmit(d));
+            if (players.Exists(p => p.GetButtonDown(cancelButton))) ExecuteEvents.Execute<ICancelHandler>(selected, data, (h, d) => h.OnCancel(d));
+        }
+
+        bool SendMove()
+        {
+            float x = 0f, y = 0f;
+            bool xDown = false, yDown = false;
+            int h = ReInput.ActionId(horizontalAxis), v = ReInput.ActionId(verticalAxis);
+            foreach (var p in Players())
+            {
+                x += p.GetAxisRaw(h);
+                y += p.GetAxisRaw(v);
+                xDown |= p.GetButtonDown(h) || p.GetNegativeButtonDown(h);
+                yDown |= p.GetButtonDown(v) || p.GetNegativeButtonDown(v);
+            }
+            if (xDown) x = Math.Sign(x);
+            if (yDown) y = Math.Sign(y);
+            if (Math.Abs(x) < 1e-5f && Math.Abs(y) < 1e-5f) { consecutiveMoveCount = 0; return false; }
+
+            float time = Time.realtimeSinceStartup;
+            bool similarDir = x * lastMove.x + y * lastMove.y > 0f;
+            bool allow = xDown || yDown || time > prevActionTime + (similarDir && consecutiveMoveCount == 1 ? repeatDelay : 1f / inputActionsPerSecond);
+            if (!allow) return false;
+            // dead zone 0.6, then the stronger axis gives the direction
+            var axis = new AxisEventData(eventSystem) { moveDir = x * x + y * y < 0.36f ? MoveDirection.None
+                : Math.Abs(x) > Math.Abs(y) ? (x > 0 ? MoveDirection.Right : MoveDirection.Left) : (y > 0 ? MoveDirection.Up : MoveDirection.Down) };
+            if (axis.moveDir == MoveDirection.None) { consecutiveMoveCount = 0; return false; }
+            ExecuteEvents.Execute<IMoveHandler>(eventSystem.currentSelectedGameObject, axis, (m, d) => m.OnMove((AxisEventData)d));
+            if (!similarDir) consecutiveMoveCount = 0;
+            consecutiveMoveCount++;
+            prevActionTime = time;
+            lastMove = new Vector2(x, y);
+            return axis.used;
+        }
+    }
 }

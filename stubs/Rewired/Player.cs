@@ -39,7 +39,7 @@ namespace Rewired
             if (!isPlaying || actionId < 0) return;
             foreach (var m in controllers.maps.list)
             {
-                if (!m.enabled || !m.controller.enabled) continue;
+                if (!m.enabled || !m.controller.enabled || !controllers.list.Contains(m.controller)) continue;
                 foreach (var e in m.elements)
                 {
                     if (e.actionId != actionId) continue;
@@ -131,20 +131,22 @@ namespace Rewired
             public IEnumerable<Controller> Controllers => list.ToArray();
             public IList<Joystick> Joysticks => list.OfType<Joystick>().ToList();
             public int joystickCount => list.OfType<Joystick>().Count();
+            public bool ContainsController(Controller controller) => list.Contains(controller);
 
-            // The player receives a copy of every map defined for the controller's type.
+            // A joystick brings a copy of every map defined for joysticks; keyboard and mouse maps stay loaded whether or
+            // not the player holds them (read only while it does).
             public void AddController(Controller controller, bool removeFromOtherPlayers)
             {
                 if (controller == null || list.Contains(controller)) return;
                 if (removeFromOtherPlayers)
                     foreach (var p in ReInput.allPlayers) p.controllers.RemoveController(controller);
                 list.Add(controller);
-                maps.LoadDefaultMaps(controller);
+                if (controller.type == ControllerType.Joystick) maps.LoadDefaultMaps(controller);
             }
 
             public bool RemoveController(Controller controller)
             {
-                maps.list.RemoveAll(m => m.controller == controller);
+                if (controller?.type == ControllerType.Joystick) maps.list.RemoveAll(m => m.controller == controller);
                 return list.Remove(controller);
             }
 

@@ -43,7 +43,8 @@ namespace Rewired
         public static ControllerHelper controllers { get; } = new ControllerHelper();
         public static MappingHelper mapping { get; } = new MappingHelper();
 
-        // Fresh players 0..3 and the system player; keyboard and mouse go to every player (the maps say who reads them).
+        // Fresh players 0..3 and the system player, each with its keyboard and mouse maps; keyboard and mouse go to the
+        // players the host names (RewiredInput.AssignKeyboardAndMouse).
         internal static void Init()
         {
             listening.Clear();
@@ -59,9 +60,10 @@ namespace Rewired
             allControllers.Add(mouse);
             foreach (var p in allPlayers)
             {
-                p.controllers.AddController(kb, false);
-                p.controllers.AddController(mouse, false);
+                p.controllers.maps.LoadDefaultMaps(kb);
+                p.controllers.maps.LoadDefaultMaps(mouse);
             }
+            StandIn.RewiredInput.AssignKeyboardAndMouse(StandIn.RewiredInput.keyboardPlayers);
         }
 
         internal static void Tick()

@@ -54,6 +54,8 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.Escape);
 			Assert.True(arcade.mechMenu.activeSelf);
 			Assert.False(arcade.difficultyMenu.activeSelf);
+			// A pad was used, but the clicks make the mouse the last device: the keyboard player takes the ladder.
+			TestGame.Tap(RewiredInput.AddJoystick(), Host.InputMaps.X);
 			UIInput.Click(button);
 			UIInput.Click(arcade.difficultyButton[2].gameObject);
 			TestGame.WaitForScene("ScenePreGame");
@@ -65,6 +67,8 @@ namespace Game.Tests
 			Assert.Equal(matches[0].enemyMech.displayName, GameSession.Instance.GetMechProfile(2).name);
 			Assert.Same(matches[0].map, GameSession.Instance.mapData);
 			Assert.Equal(GameType.Arcade, GameSession.Instance.gameType);
+			Assert.Equal(RewiredInput.SystemPlayerId, GameSession.Instance.GetRewiredPlayer(1).id);
+			Assert.Equal("Keyboard", GameSession.Instance.GetControlLayout(1));
 		}
 
 		[Fact]

@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Host.InputMaps;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -29,14 +30,6 @@ namespace Game.Tests
 			TestGame.Frames(1);
 			UIInput.Click(config.optionsRoot.GetComponentsInChildren<Text>().First(t => t.text == label).transform.parent.gameObject);
 			TestGame.Frames(1);
-		}
-
-		static void Tap(Controller pad, int element)
-		{
-			RewiredInput.Press(pad, element);
-			TestGame.Frames(2);
-			RewiredInput.Release(pad, element);
-			TestGame.Frames(2);
 		}
 
 		[Fact]

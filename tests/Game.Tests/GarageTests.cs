@@ -205,10 +205,16 @@ namespace Game.Tests
 			Click(menu.channelTabs[1]);
 			Assert.Equal("HEAD SECONDARY COLOR", menu.textHeaderAdvance.text);
 			string torso = PlayerPrefs.GetString("mechBodyTorsoColor0");
-			menu.sliderR.value = 0.25f;
-			Assert.Equal("25", menu.sliderR.GetComponent<ColorSlider>().textValue.text);
+			// The selected slider steps by a tenth on left/right: held left it runs down to 0, then two taps right.
+			Click(menu.sliderR);
+			RewiredInput.Press(KeyCode.LeftArrow);
+			TestGame.Seconds(1.6f);
+			RewiredInput.Release(KeyCode.LeftArrow);
+			TestGame.Tap(KeyCode.RightArrow);
+			TestGame.Tap(KeyCode.RightArrow);
+			Assert.Equal("20", menu.sliderR.GetComponent<ColorSlider>().textValue.text);
 			Color head = ColorProfile.FromString(PlayerPrefs.GetString("mechBodyHeadColor0")).secondary;
-			Assert.Equal(new Color(0.25f, menu.sliderG.value, menu.sliderB.value), head);
+			Assert.Equal(new Color(0.2f, menu.sliderG.value, menu.sliderB.value), head);
 			ColorSwatch swatch = menu.presetPicker.GetComponentsInChildren<ColorSwatch>()[5];
 			Click(swatch);
 			Assert.Equal(swatch.image.color, ColorProfile.FromString(PlayerPrefs.GetString("mechBodyHeadColor0")).secondary);
@@ -232,11 +238,13 @@ namespace Game.Tests
 			Assert.Equal("REX 7", g.garageMechNameDisplay.nameDisplay[0].text);
 			Assert.True(g.menuMechCustomize.activeSelf);
 
+			// A click is mouse use: typed again. The pad's B cancels, its A presses the Rename button the click selected.
 			Rewired.Joystick pad = RewiredInput.AddJoystick("Gamepad", 1);
-			RewiredInput.Press(pad, InputMaps.L3);
-			TestGame.Frames(2);
-			RewiredInput.Release(pad, InputMaps.L3);
 			Click(g, "Rename");
+			Assert.True(menu.panelButtons.activeSelf);
+			TestGame.Tap(pad, InputMaps.B);
+			Assert.True(g.menuMechCustomize.activeSelf);
+			TestGame.Tap(pad, InputMaps.A);
 			Assert.True(menu.panelKeyboard.activeSelf);
 			Click(menu.panelKeyboard.transform.Find("KeyA"));
 			Click(menu.panelKeyboard.transform.Find("KeyB"));

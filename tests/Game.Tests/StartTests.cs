@@ -69,7 +69,7 @@ namespace Game.Tests
 			PlayerBodyParts body = title.mechPreview.GetComponent<PlayerBodyParts>();
 			Assert.Contains(Profile.Instance.mechProfiles, m => m.body.head.name == body.colorHead.name && m.body.torso.name == body.colorTorso.name
 				&& m.body.arms.name == body.colorArms.name && m.body.legs.name == body.colorLegs.name);
-			UIInput.Move(MoveDirection.Down);
+			TestGame.Tap(KeyCode.DownArrow);
 			GameObject selected = EventSystem.current.currentSelectedGameObject;
 			Assert.Equal("GARAGE", selected.name);
 
@@ -77,6 +77,13 @@ namespace Game.Tests
 			Assert.True(title.popupQuit.activeSelf);
 			Assert.Equal("NO", EventSystem.current.currentSelectedGameObject.name);
 			TestGame.Tap(KeyCode.Escape);
+			Assert.False(title.popupQuit.activeSelf);
+			Assert.Same(selected, EventSystem.current.currentSelectedGameObject);
+			// A lone pad works the title too: B opens the quit popup, A presses its NO.
+			Rewired.Joystick pad = RewiredInput.AddJoystick();
+			TestGame.Tap(pad, Host.InputMaps.B);
+			Assert.True(title.popupQuit.activeSelf);
+			TestGame.Tap(pad, Host.InputMaps.A);
 			Assert.False(title.popupQuit.activeSelf);
 			Assert.Same(selected, EventSystem.current.currentSelectedGameObject);
 			// While the options are open, Cancel is theirs: it closes them and opens no quit popup.
@@ -137,22 +144,30 @@ namespace Game.Tests
 			UIInput.Click(Button("CREDITS"));
 			TestGame.WaitForScene("SceneCredits");
 			ControlDisplay prompts = TestGame.Find<ControlDisplay>();
-			Assert.True(prompts.displayKeyboard[0].activeSelf);
-			RewiredInput.Press(RewiredInput.AddJoystick(), Host.InputMaps.Y);
-			TestGame.Frames(2);
-			Assert.True(prompts.displayGamepad[0].activeSelf);
-			Assert.False(prompts.displayKeyboard[0].activeSelf);
-			Assert.False(Cursor.visible);
-			TestGame.Tap(KeyCode.DownArrow);
-			Assert.True(prompts.displayKeyboard[0].activeSelf);
-			Assert.True(Cursor.visible);
-
 			ScrollRect scroll = TestGame.Find<ScrollRect>();
 			GameObject first = EventSystem.current.currentSelectedGameObject;
 			Color selected = first.GetComponent<SelectableHighlight>().colorSelected;
 			Assert.Equal(selected, first.GetComponent<Button>().targetGraphic.color);
 			Assert.Equal(1f, scroll.verticalNormalizedPosition, 3);
-			for (int i = 0; i < 5; i++) UIInput.Move(MoveDirection.Down);
+			Assert.True(prompts.displayKeyboard[0].activeSelf);
+			Rewired.Joystick pad = RewiredInput.AddJoystick();
+			RewiredInput.Press(pad, Host.InputMaps.Y);
+			TestGame.Frames(2);
+			Assert.True(prompts.displayGamepad[0].activeSelf);
+			Assert.False(prompts.displayKeyboard[0].activeSelf);
+			Assert.False(Cursor.visible);
+			// Down one entry each on the arrow key and the d-pad; the stick held down moves on at once, again after
+			// half a second, then ten entries a second.
+			TestGame.Tap(KeyCode.DownArrow);
+			Assert.True(prompts.displayKeyboard[0].activeSelf);
+			Assert.True(Cursor.visible);
+			TestGame.Tap(pad, Host.InputMaps.DDown);
+			RewiredInput.SetAxis(pad, Host.InputMaps.LeftY, -1f);
+			TestGame.Seconds(0.45f);
+			Assert.Equal("MECH ART", EventSystem.current.currentSelectedGameObject.name);
+			TestGame.Seconds(0.25f);
+			RewiredInput.SetAxis(pad, Host.InputMaps.LeftY, 0f);
+			TestGame.Frames(1);
 			GameObject sixth = EventSystem.current.currentSelectedGameObject;
 			Assert.Equal("ANIMATION", sixth.name);
 			Assert.Same(sixth, ButtonOnSelect.LastSelectedGameObject);

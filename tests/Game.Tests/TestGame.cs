@@ -136,6 +136,15 @@ namespace Game.Tests
 			Frames(2);
 		}
 
+		/// <summary>Taps a pad button (host/InputMaps.cs element id): down two frames, then up two.</summary>
+		public static void Tap(Controller pad, int element)
+		{
+			RewiredInput.Press(pad, element);
+			Frames(2);
+			RewiredInput.Release(pad, element);
+			Frames(2);
+		}
+
 		public static T Find<T>() where T : UnityEngine.Object
 		{
 			return UnityEngine.Object.FindObjectOfType<T>();

@@ -55,7 +55,8 @@ namespace StandIn
         public static Binding Bind(string action, KeyCode key, Pole contribution = Pole.Positive) =>
             Bind(action, (int)key, AxisRange.Positive, contribution);
 
-        // Defines a map for every controller of the type; players holding such a controller get a copy now and on assignment.
+        // Defines a map for every controller of the type; every player gets a copy of keyboard and mouse maps, players
+        // holding a joystick a copy for it now and on assignment.
         public static void DefineMap(ControllerType type, string category, string layout, bool enabled, params Binding[] bindings) =>
             DefineMapFor(null, type, category, layout, enabled, bindings);
 
@@ -65,8 +66,30 @@ namespace StandIn
             var d = new MapDefinition { type = type, category = category, layout = layout, enabled = enabled, bindings = bindings, players = players };
             definitions.Add(d);
             foreach (var p in ReInput.allPlayers)
-                foreach (var c in p.controllers.list)
-                    if (c.type == type && d.For(p)) p.controllers.maps.list.Add(new ControllerMap(p, c, d));
+                foreach (var c in ReInput.allControllers)
+                    if (c.type == type && (type != ControllerType.Joystick || p.controllers.list.Contains(c)) && d.For(p))
+                        p.controllers.maps.list.Add(new ControllerMap(p, c, d));
+        }
+
+        // Kept across EngineLoop.Reset, as the input editor's data would be; null: every player.
+        internal static int[] keyboardPlayers;
+        static readonly List<int> excludedFromJoystickAutoAssignment = new List<int>();
+
+        // The players holding the keyboard and mouse (the input editor's "Assign Keyboard/Mouse on Start").
+        public static void AssignKeyboardAndMouse(params int[] playerIds)
+        {
+            keyboardPlayers = playerIds;
+            foreach (var p in ReInput.allPlayers)
+                foreach (var c in new Controller[] { Keyboard, Mouse })
+                    if (playerIds == null || Array.IndexOf(playerIds, p.id) >= 0) p.controllers.AddController(c, false);
+                    else p.controllers.RemoveController(c);
+        }
+
+        // The players that take no joystick on connection (the input editor's "Exclude from Joystick Auto Assignment").
+        public static void ExcludeFromJoystickAutoAssignment(params int[] playerIds)
+        {
+            excludedFromJoystickAutoAssignment.Clear();
+            excludedFromJoystickAutoAssignment.AddRange(playerIds);
         }
 
         public static void ClearMaps()
@@ -75,12 +98,14 @@ namespace StandIn
             foreach (var p in ReInput.allPlayers) p.controllers.maps.list.Clear();
         }
 
-        // Connects a joystick and assigns it to the player (-1: the first of players 0..3 without a joystick; -2: none).
+        // Connects a joystick and assigns it to the player (-1: auto-assignment, the first of players 0..3 not excluded
+        // and without a joystick; -2: none).
         public static Joystick AddJoystick(string name = "Gamepad", int playerId = -1)
         {
             var j = new Joystick(ReInput.nextJoystickId++, name);
             ReInput.allControllers.Add(j);
-            var p = playerId == -1 ? ReInput.allPlayers.Find(q => q.id != SystemPlayerId && q.controllers.joystickCount == 0) : ReInput.players.GetPlayer(playerId);
+            var p = playerId == -1 ? ReInput.allPlayers.Find(q => q.id != SystemPlayerId && !excludedFromJoystickAutoAssignment.Contains(q.id)
+                && q.controllers.joystickCount == 0) : ReInput.players.GetPlayer(playerId);
             p?.controllers.AddController(j, true);
             return j;
         }
@@ -91,6 +116,9 @@ namespace StandIn
         public static void SetAxis(Controller controller, int element, float value) => Set(controller, element, value, true);
         public static void Press(KeyCode key) => Press(Keyboard, (int)key);
         public static void Release(KeyCode key) => Release(Keyboard, (int)key);
+
+        // The controller counts as used now (last active), as for a press read at this frame's start.
+        internal static void Used(Controller c) => c.stamp = c.pendingStamp = ++ReInput.activitySeq;
 
         static void Set(Controller c, int element, float value, bool axis)
         {

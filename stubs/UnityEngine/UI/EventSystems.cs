@@ -9,7 +9,11 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    public abstract class AbstractEventData { }
+    public abstract class AbstractEventData
+    {
+        public bool used { get; private set; }
+        public void Use() { used = true; }
+    }
 
     public class BaseEventData : AbstractEventData
     {
@@ -47,6 +51,9 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
 
     public static class ExecuteEvents
     {
@@ -143,6 +150,8 @@ namespace UnityEngine.EventSystems
 
     public abstract class BaseInputModule : UIBehaviour
     {
+        protected EventSystem eventSystem => GetComponent<EventSystem>();
+
         // Called each frame by the current EventSystem; a module reads its input here.
         public virtual void Process() { }
     }

@@ -44,10 +44,10 @@ namespace UnityEngine.UI
         }
 
         // Explicit targets, or else the nearest interactable Selectable in that direction (by world position).
-        public Selectable FindSelectableOnLeft() => Find(navigation.selectOnLeft, Vector3.left, Navigation.Mode.Horizontal);
-        public Selectable FindSelectableOnRight() => Find(navigation.selectOnRight, Vector3.right, Navigation.Mode.Horizontal);
-        public Selectable FindSelectableOnUp() => Find(navigation.selectOnUp, Vector3.up, Navigation.Mode.Vertical);
-        public Selectable FindSelectableOnDown() => Find(navigation.selectOnDown, Vector3.down, Navigation.Mode.Vertical);
+        public virtual Selectable FindSelectableOnLeft() => Find(navigation.selectOnLeft, Vector3.left, Navigation.Mode.Horizontal);
+        public virtual Selectable FindSelectableOnRight() => Find(navigation.selectOnRight, Vector3.right, Navigation.Mode.Horizontal);
+        public virtual Selectable FindSelectableOnUp() => Find(navigation.selectOnUp, Vector3.up, Navigation.Mode.Vertical);
+        public virtual Selectable FindSelectableOnDown() => Find(navigation.selectOnDown, Vector3.down, Navigation.Mode.Vertical);
 
         Selectable Find(Selectable explicitTarget, Vector3 localDir, Navigation.Mode axis)
         {
@@ -94,7 +94,7 @@ namespace UnityEngine.UI
         public virtual void OnDeselect(BaseEventData eventData) { }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -102,6 +102,7 @@ namespace UnityEngine.UI
 
         void Press() { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
         public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Press(); }
+        public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
     public class Slider : Selectable
@@ -117,6 +118,20 @@ namespace UnityEngine.UI
         public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value); } }
         public virtual float value { get => m_Value; set => Set(value); }
 
+        // A left-to-right slider: left/right step it by a tenth of its range (1 with whole numbers) unless explicit
+        // navigation leads that way; up/down navigate.
+        float stepSize => m_WholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f;
+        public override Selectable FindSelectableOnLeft() => navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnLeft();
+        public override Selectable FindSelectableOnRight() => navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnRight();
+
+        public override void OnMove(AxisEventData eventData)
+        {
+            bool left = eventData.moveDir == MoveDirection.Left;
+            if (!IsActive() || !IsInteractable() || !left && eventData.moveDir != MoveDirection.Right
+                || (left ? FindSelectableOnLeft() : FindSelectableOnRight()) != null) base.OnMove(eventData);
+            else Set(m_Value + (left ? -stepSize : stepSize));
+        }
+
         // Clamps (and rounds if wholeNumbers); onValueChanged fires only when the stored value changes.
         void Set(float input, bool sendCallback = true)
         {
@@ -128,7 +143,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
+    public class InputField : Selectable, ISubmitHandler, IUpdateSelectedHandler
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
@@ -156,7 +171,14 @@ namespace UnityEngine.UI
             }
         }
 
-        public void ActivateInputField() { if (IsActive() && IsInteractable()) isFocused = true; }
+        [NonSerialized] string m_OriginalText;
+
+        public void ActivateInputField()
+        {
+            if (!IsActive() || !IsInteractable() || isFocused) return;
+            isFocused = true;
+            m_OriginalText = m_Text;
+        }
 
         // Ending an edit fires onEndEdit with the text.
         public void DeactivateInputField()
@@ -169,5 +191,16 @@ namespace UnityEngine.UI
         // Selecting focuses the field, deselecting ends the edit.
         public override void OnSelect(BaseEventData eventData) => ActivateInputField();
         public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();
+        public virtual void OnSubmit(BaseEventData eventData) => ActivateInputField();
+
+        // While editing, the field takes the keys (the input module then sends no move or submit): Return ends the
+        // edit, Escape ends it with the text it had on focus.
+        public virtual void OnUpdateSelected(BaseEventData eventData)
+        {
+            if (!isFocused) return;
+            if (Input.GetKeyDown(KeyCode.Escape)) m_Text = m_OriginalText;
+            if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)) DeactivateInputField();
+            eventData.Use();
+        }
     }
 }

@@ -31,10 +31,12 @@ namespace StandIn
         }
 
         // A left click on go: hover, press (selects the pressed Selectable, or clears a selection elsewhere), then click (Button.onClick).
+        // The mouse becomes Rewired's last active controller first, as its button press is read before the UI's events.
         public static void Click(GameObject go)
         {
             var es = EventSystem.current;
             if (es == null) return;
+            RewiredInput.Used(RewiredInput.Mouse);
             Hover(go);
             var data = new PointerEventData(es) { pointerEnter = go };
             if (ExecuteEvents.GetEventHandler<ISelectHandler>(go) != es.currentSelectedGameObject) es.SetSelectedGameObject(null, data);
