@@ -78,7 +78,8 @@ public class UIPausePopup : MonoBehaviour
 
             foreach(Controller controller in player.controllers.Controllers)
             {
-                controller.enabled = false;
+                // The keyboard and mouse may be held by the current player too
+                controller.enabled = ReInput.players.GetPlayer(controlNumber).controllers.ContainsController(controller);
             }
         }
 

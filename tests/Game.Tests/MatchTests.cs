@@ -145,6 +145,19 @@ namespace Game.Tests
 			Assert.Equal(GameMain.GameState.Paused, GameMain.State);
 			Assert.Equal(0f, Time.timeScale);
 			Assert.NotNull(TestGame.Find<UIPausePopup>());
+			// The pausing keyboard player keeps the keyboard: Escape resumes; keys work the options the menu opens.
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.Seconds(0.2f);
+			Assert.Equal(GameMain.GameState.InGame, GameMain.State);
+			TestGame.Tap(KeyCode.Escape);
+			Click("Options");
+			TestGame.Tap(KeyCode.Return);
+			TestGame.Tap(KeyCode.RightArrow);
+			Assert.Equal("ON", TestGame.Find<OptionsPopup>().panelGameplay.GetComponent<GameplaySettings>().optionSubtitles.text.text);
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.Tap(KeyCode.Escape);
+			Assert.True(TestGame.Find<UIPausePopup>().panelMenu.activeSelf);
+			Assert.Equal(GameMain.GameState.Paused, GameMain.State);
 			Click("Resume");
 			TestGame.Seconds(0.2f);
 			Assert.Equal(GameMain.GameState.InGame, GameMain.State);
