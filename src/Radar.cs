@@ -99,8 +99,9 @@ public class Radar : MonoBehaviour
 
     void Update()
     {
-        // No human to centre on (a spectated match): nothing to draw.
-        if (playerPos == null)
+        // No human to centre on (a spectated match), or a HUD not of that human: nothing to draw,
+        // so the centre's own radar keeps the icons.
+        if (playerPos == null || transform.root != playerPos)
         {
             return;
         }

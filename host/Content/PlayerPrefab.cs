@@ -46,7 +46,7 @@ namespace Host
 			return new RuntimeAnimatorController { animationClips = clips.ToArray() };
 		}
 
-		/// <summary>A radar icon asset: Radar.Register* shows a copy of it on every HUD's radar.</summary>
+		/// <summary>A radar icon asset: Radar.Register* shows a copy of it on the radar of the centre human's HUD.</summary>
 		static Image Blip(string name)
 		{
 			GameObject go = EngineLoop.NewPrefab(name);

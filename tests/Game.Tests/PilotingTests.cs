@@ -183,9 +183,14 @@ namespace Game.Tests
 			Radar radar = Hud(me).GetComponentInChildren<Radar>();
 			Transform mine = Radar.radObjects.Single(o => o.owner == me).icon.transform, its = Radar.radObjects.Single(o => o.owner == foe).icon.transform;
 			Assert.Equal(2, Radar.radObjects.Count);  // the mechs of earlier matches left with their scenes
+			// the computer's HUD, shown as in the countdown, has a radar of its own: the icons stay on the human's
+			Hud(foe).gameObject.SetActive(true);
 			TestGame.Frames(1);
+			Assert.True(Hud(foe).GetComponentInChildren<Radar>().isActiveAndEnabled);
 			Assert.Same(radar.transform, its.parent);
+			Assert.Same(radar.transform, mine.parent);
 			Assert.True(its.position.y > mine.position.y);  // ahead
+			Hud(foe).gameObject.SetActive(false);
 
 			// the computer picks its target and locks on
 			Assert.True(TestGame.Until(() => foe.GetComponent<PlayerMovement>().GetLockTarget() == me.transform, 5f));
