@@ -52,6 +52,7 @@ public class UIGameWeapon : MonoBehaviour
             weaponAmmo = weapon.Get<WeaponAmmunition>();
             if(weaponAmmo != null)
             {
+                weaponAmmo.onConsume += OnReloadFinish;
                 // Runs before initialized is set, so the guard in OnReloadFinish makes this call
                 // do nothing.
                 OnReloadFinish(weaponAmmo.Remaining);

@@ -191,7 +191,7 @@ namespace Game.Tests
 		[Fact]
 		public void HudShowsEachSlotsAmmoCooldownAndFeedback()
 		{
-			Match("RIFLE", "AEGIS", "AEGIS", "HORNET", null, 20);
+			Match("RIFLE", "AEGIS", "GATLING", "HORNET", null, 20);
 			UIGamePlayerWeapons hud = me.GetComponent<PlayerNetwork>().playerGameCanvas.weaponsDisplay;
 			WeaponBase rifle = Mine.weaponRight;
 			GameObject display = rifle.Get<WeaponUI>().targetUI;
@@ -213,6 +213,14 @@ namespace Game.Tests
 			TestGame.Seconds(1f);
 			Assert.Equal("11", hud.weaponRight.ammoTextCurrent.text);
 			Assert.Equal(Color.white, gauge.imageFill.color);
+
+			// a held weapon (the foe's gatling) counts down on its slot shot by shot
+			WeaponAmmunition gatling = foe.GetComponent<PlayerWeapon>().weaponRight.Get<WeaponAmmunition>();
+			UIGameWeapon slot = foe.GetComponent<PlayerNetwork>().playerGameCanvas.weaponsDisplay.weaponRight;
+			Assert.Equal(gatling.ammoMax.ToString(), slot.ammoTextCurrent.text);
+			Strike(pad, RT, 1f, 0.2f, me);
+			Assert.InRange(gatling.ammoLeft, 1, gatling.ammoMax - 5);
+			Assert.Equal(gatling.ammoLeft.ToString(), slot.ammoTextCurrent.text);
 		}
 	}
 }
