@@ -79,10 +79,12 @@ namespace Host
 			var floor = UI.Obj("Ground").AddComponent<BoxCollider>();
 			floor.gameObject.tag = "Floor";
 			floor.center = new Vector3(0, -0.5f, 0);
-			floor.size = new Vector3(300, 1, 300);
+			floor.size = new Vector3(400, 1, 400);
 
+			// the zones (half as high as wide) hold a computer's play: from a spawn point 30 off the centre it keeps up to its
+			// missile distance (120) from its target, and its upward dodges lift it over 100 high; the ring ends inside the floor
 			var bounds = UI.New<GameMapBounds>("MapBounds");
-			bounds.boundsColliders = new[] { Zone(bounds.transform, MapBoundCollider.BoundsType.Map, 120), Zone(bounds.transform, MapBoundCollider.BoundsType.Ring, 160) };
+			bounds.boundsColliders = new[] { Zone(bounds.transform, MapBoundCollider.BoundsType.Map, 320), Zone(bounds.transform, MapBoundCollider.BoundsType.Ring, 360) };
 
 			Transform points = UI.Obj("SpawnPoints").transform;
 			var spawn = new SpawnPoints

@@ -21,7 +21,7 @@ namespace Game.Tests
 
 		/// <summary>The session as SceneCustomGame.StartGame sets it (a keyboard human with its weapons first, unless null,
 		/// then Hard computers), the map loaded through the Preloader.</summary>
-		static void LoadMatch(string human, float timeLimit, float health, params string[] computers)
+		static void LoadMatch(string human, float timeLimit, float health, int map, params string[] computers)
 		{
 			TestGame.StartAt("SceneTitle");
 			PlayerPrefs.SetInt("Settings.indexSkipIntros", 1);
@@ -35,7 +35,7 @@ namespace Game.Tests
 				TestGame.SetPlayer(s, n, "None", null, ComputerLevel.Hard, Mech(mech), n);
 				s.GetAdvancedSetting(n++).healthMultiplier = health;
 			}
-			TestGame.StartSession(s, n - 1 - computers.Length, computers.Length, timeLimit: timeLimit);
+			TestGame.StartSession(s, n - 1 - computers.Length, computers.Length, map, timeLimit);
 			TestGame.LoadMatch();
 		}
 
@@ -49,10 +49,13 @@ namespace Game.Tests
 			RewiredInput.Release(RewiredInput.Mouse, mouseButton);
 		}
 
-		[Fact]
-		public void Computer_TunedByItsLevel_TargetsTheIdleHuman_AndWearsItDown()
+		[Theory]
+		[InlineData(0, "BROADSWORD,RIFLE,HORNET,SWARM")]
+		[InlineData(0, "RIFLE,GATLING,HORNET,NOVA")]
+		[InlineData(1, "RIFLE,GATLING,HORNET,NOVA")]
+		public void Computer_TunedByItsLevel_TargetsTheIdleHuman_AndWearsItDown_StayingInTheRing(int map, string mech)
 		{
-			LoadMatch("", 0f, 1f, "BROADSWORD,RIFLE,HORNET,SWARM");
+			LoadMatch("", 0f, 1f, map, mech);
 			TestGame.WaitForFight(6f);
 			Assert.Same(Host.Content.AIReference.aiTypes[(int)ComputerLevel.Hard], Player(2).GetComponent<BaseAI>().activeAIType);
 			Assert.Null(Player(1).GetComponent<BaseAI>());
@@ -63,12 +66,18 @@ namespace Game.Tests
 			Vector3 start = Player(2).transform.position;
 			Assert.True(TestGame.Until(() => Health(1).Current < Health(1).maxValue, 20f));
 			Assert.True(Vector3.Distance(start, Player(2).transform.position) > 2f);
+
+			// the human holds out (a negative health handicap makes it invulnerable); the computer's dodges, climbs and
+			// keeping its distance never take it out of the ring: never hit, it stays whole
+			PlayerHealth bot = Health(2);
+			Health(1).ApplyBonus(-1f);
+			Assert.False(TestGame.Until(() => bot.Current < bot.maxValue, 30f));
 		}
 
 		[Fact]
 		public void Computer_IsHitFromAfar_DodgesAwayFromABlast_RaisesItsShieldAgainstASwing()
 		{
-			LoadMatch("BROADSWORD,RAILGUN", 0f, 1f, "AEGIS,AEGIS");
+			LoadMatch("BROADSWORD,RAILGUN", 0f, 1f, 0, "AEGIS,AEGIS");
 			// a computer that always reacts and plays no tricks of its own
 			AIVariableReference.AIType hard = GameMain.Players.aiReference.aiTypes[(int)ComputerLevel.Hard];
 			hard.reactionChance = 1f;
@@ -111,7 +120,7 @@ namespace Game.Tests
 		public void Spectator_FollowsEachMech_SwitchesTargetAndCamera_HidesUI_Pauses_TheFightDecidesTheWinner()
 		{
 			const string mech = "BROADSWORD,SHOTGUN,HORNET,SWARM";
-			LoadMatch(null, 90f, 0.5f, mech, mech);
+			LoadMatch(null, 90f, 0.5f, 0, mech, mech);
 			TestGame.WaitForFight(6f);
 			Assert.Equal(GameType.Spectator, GameSession.Instance.gameType);
 			Assert.NotNull(Player(1).GetComponent<BaseAI>());

@@ -274,7 +274,7 @@ namespace Game.Tests
 			GameMain.Players.SetComputerEnabled(false);
 			GameObject me = Mech(1);
 			UIGameWarningOverlay overlay = Hud(me).GetComponentInChildren<UIGameWarningOverlay>();
-			Place(me, new Vector3(0, 2, -55));
+			Place(me, new Vector3(0, 2, -155));
 			Dash(me, KeyCode.S);
 			Assert.True(overlay.root.activeSelf);
 			Assert.Equal(overlay.ringInMessage, overlay.textBigMessage.text);
