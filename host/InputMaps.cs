@@ -13,7 +13,7 @@ namespace Host
 		/// <summary>Mouse element ids.</summary>
 		public const int MouseX = 0, MouseY = 1, Wheel = 2, MouseLeft = 3, MouseRight = 4, MouseMiddle = 5;
 
-		static readonly string[] padNames = { "Left Stick X", "Left Stick Y", "Right Stick X", "Right Stick Y", "Left Trigger", "Right Trigger",
+		internal static readonly string[] padNames = { "Left Stick X", "Left Stick Y", "Right Stick X", "Right Stick Y", "Left Trigger", "Right Trigger",
 			"A", "B", "X", "Y", "Left Shoulder", "Right Shoulder", "Back", "Start", "Left Stick Button", "Right Stick Button",
 			"D-Pad Up", "D-Pad Down", "D-Pad Left", "D-Pad Right" };
 
@@ -23,13 +23,17 @@ namespace Host
 		public static void Define()
 		{
 			ClearMaps();
+			// Keyboard and mouse: player 1 (whom the menus hear) and the system player (the keyboard player of a match). The
+			// first pad goes to player 1 (the master), the next ones to players 2 and 3.
+			AssignKeyboardAndMouse(KeyboardPlayers);
+			ExcludeFromJoystickAutoAssignment(0);
 			if (baseName == null) baseName = ElementName;
 			ElementName = (c, id) => c.type == ControllerType.Joystick && id < padNames.Length ? padNames[id] : baseName(c, id);
 			foreach (string a in new[] { "MoveX", "MoveZ", "PanCameraX", "PanCameraY", "Boost", "UseWeaponLeft", "UseWeaponLeftSpecial",
 				"UseWeaponRight", "UseWeaponRightSpecial", "UseWeaponShoulder", "UseWeaponBack", "LockOn", "PrevTarget", "NextTarget", "OpenMenu" })
 				DefineAction(a);
 
-			// Gameplay: keyboard and mouse together form the "Keyboard" control layout. Every player holds them, as the
+			// Gameplay: keyboard and mouse together form the "Keyboard" control layout. Every player has these maps, as the
 			// game switches each human's maps by layout; they start enabled for player 1 and the system player only.
 			Binding[] keys = {
 				Bind("MoveX", KeyCode.D), Bind("MoveX", KeyCode.A, Pole.Negative), Bind("MoveZ", KeyCode.W), Bind("MoveZ", KeyCode.S, Pole.Negative),

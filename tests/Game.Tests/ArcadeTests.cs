@@ -1,6 +1,7 @@
 using System.Linq;
 using StandIn;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -34,6 +35,10 @@ namespace Game.Tests
 		{
 			TestGame.WaitForFight();
 			GameMain.Players.GetPlayerGameObject(win ? 2 : 1).GetComponent<PlayerHealth>().ApplyDamage(1e6f);
+			Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "ScenePostGameArcade"));
+			// Start pressed while the loading screen fades out (0.5 s to 1 s after the room appears) must not lock the room.
+			TestGame.Seconds(0.7f);
+			TestGame.Tap(KeyCode.Space);
 			TestGame.WaitForScene("ScenePostGameArcade");
 			return TestGame.Find<ScenePostGameArcade>();
 		}
@@ -54,6 +59,8 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.Escape);
 			Assert.True(arcade.mechMenu.activeSelf);
 			Assert.False(arcade.difficultyMenu.activeSelf);
+			// A pad was used, but the clicks make the mouse the last device: the keyboard player takes the ladder.
+			TestGame.Tap(RewiredInput.AddJoystick(), Host.InputMaps.X);
 			UIInput.Click(button);
 			UIInput.Click(arcade.difficultyButton[2].gameObject);
 			TestGame.WaitForScene("ScenePreGame");
@@ -65,6 +72,8 @@ namespace Game.Tests
 			Assert.Equal(matches[0].enemyMech.displayName, GameSession.Instance.GetMechProfile(2).name);
 			Assert.Same(matches[0].map, GameSession.Instance.mapData);
 			Assert.Equal(GameType.Arcade, GameSession.Instance.gameType);
+			Assert.Equal(RewiredInput.SystemPlayerId, GameSession.Instance.GetRewiredPlayer(1).id);
+			Assert.Equal("Keyboard", GameSession.Instance.GetControlLayout(1));
 		}
 
 		[Fact]

@@ -66,7 +66,9 @@ namespace Game.Tests
 			Screen.SetResolution(1920, 1080, true);
 			Preloader.Instance.LoadScene("SceneTitle");
 			TestGame.WaitForScene("SceneTitle");
+			// the title applies the saved settings, with no error from the hidden panel
 			Assert.Equal(2560, Screen.width);
+			Assert.DoesNotContain(TestGame.Log, l => l.StartsWith("Error"));
 			Click(GameObject.Find("OPTIONS"));
 			Click(TestGame.Find<OptionsPopup>().buttonGraphics);
 			g = TestGame.Find<GraphicsSettings>();
@@ -117,6 +119,9 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.RightArrow);
 			UIInput.Type(s.sliderEffects.inputField, "50");
 			Assert.Equal(0.45f, sfx.volume, 3);
+			// the menu music follows the music volume too
+			UIInput.Type(s.sliderMusic.inputField, "50");
+			Assert.Equal(0.45f, MenuBGM.Instance.GetComponent<AudioSource>().volume, 3);
 			Assert.Equal(0.9f, Profile.Instance.audio.masterVolume, 3);
 			Assert.Equal(0.5f, PlayerPrefs.GetFloat("Settings.sfxVolume"), 3);
 			Profile.Instance.audio.masterVolume = 1f;

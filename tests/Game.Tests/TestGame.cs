@@ -138,6 +138,15 @@ namespace Game.Tests
 			Frames(2);
 		}
 
+		/// <summary>Taps a pad button (host/InputMaps.cs element id): down two frames, then up two.</summary>
+		public static void Tap(Controller pad, int element)
+		{
+			RewiredInput.Press(pad, element);
+			Frames(2);
+			RewiredInput.Release(pad, element);
+			Frames(2);
+		}
+
 		/// <summary>One step of menu navigation from the selection, then a frame.</summary>
 		public static void Nav(MoveDirection dir)
 		{
