@@ -152,14 +152,12 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.Escape);
 			Assert.Equal("Paint", Selected.name);
 			Click("Rename");
-			TestGame.AssertNavigable(g.garageMechRenameMenu.gameObject);
+			// by keyboard the name field is all there is to it, edited at once (Return and Escape are OK and CANCEL)
+			Assert.True(Selected.GetComponent<InputField>().isFocused);
 			TestGame.Tap(KeyCode.Escape);
 			Assert.Equal("Rename", Selected.name);
-			Joystick pad = RewiredInput.AddJoystick("Gamepad", 1);
-			RewiredInput.Press(pad, Host.InputMaps.L3);
-			TestGame.Frames(2);
-			RewiredInput.Release(pad, Host.InputMaps.L3);
-			Click("Rename");
+			// by pad, the on-screen keyboard
+			TestGame.Tap(RewiredInput.AddJoystick(), Host.InputMaps.A);
 			TestGame.AssertNavigable(g.garageMechRenameMenu.gameObject);
 		}
 

@@ -147,11 +147,21 @@ namespace Game.Tests
 			Frames(2);
 		}
 
-		/// <summary>One step of menu navigation from the selection, then a frame.</summary>
+		/// <summary>One step of menu navigation from the selection: the d-pad of the pad used last, else the arrow keys
+		/// (Return first ends an edit, which keeps them).</summary>
 		public static void Nav(MoveDirection dir)
 		{
-			UIInput.Move(dir);
-			Frames(1);
+			Controller last = ReInput.controllers.GetLastActiveController();
+			int i = (int)dir;
+			if (last is Joystick)
+			{
+				Tap(last, new[] { Host.InputMaps.DLeft, Host.InputMaps.DUp, Host.InputMaps.DRight, Host.InputMaps.DDown }[i]);
+				return;
+			}
+			GameObject selected = EventSystem.current.currentSelectedGameObject;
+			InputField field = selected != null ? selected.GetComponent<InputField>() : null;
+			if (field != null && field.isFocused) Tap(KeyCode.Return);
+			Tap(new[] { KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow }[i]);
 		}
 
 		/// <summary>The menu under roots as it opens: something of it is selected, and navigation from each item reached
