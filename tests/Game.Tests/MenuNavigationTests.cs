@@ -123,7 +123,7 @@ namespace Game.Tests
 			TestGame.AssertNavigable(options.buttonBack.transform.parent.gameObject);
 			Click(options.buttonBack.gameObject);
 			Assert.Equal("Resume", Selected.name);
-			Click("Resume");
+			TestGame.Tap(KeyCode.Return);
 			Assert.True(Selected == null);
 			GameMain.Players.GetPlayerGameObject(2).GetComponent<PlayerHealth>().ApplyDamage(1e6f);
 			TestGame.WaitForScene("ScenePostGame");
