@@ -34,7 +34,7 @@ namespace Game.Tests
 			TestGame.StartSession(s, 1, 1, timeLimit: timeLimit);
 		}
 
-		static void StartMatch(float timeLimit = 0f)
+		internal static void StartMatch(float timeLimit = 0f)
 		{
 			CustomGame(timeLimit);
 			TestGame.WaitForFight(6f);

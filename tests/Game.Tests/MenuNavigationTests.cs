@@ -102,15 +102,7 @@ namespace Game.Tests
 		[Fact]
 		public void Match_PauseMenu_QuitConfirm_Options_PostGame()
 		{
-			TestGame.StartAt("SceneTitle");
-			PlayerPrefs.SetInt("Settings.indexSkipIntros", 1);
-			GameSession.New();
-			GameSession s = GameSession.Instance;
-			TestGame.SetPlayer(s, 1, "Keyboard", ReInput.players.GetSystemPlayer(), ComputerLevel.None, Profile.Instance.mechProfiles[0], 1);
-			TestGame.SetPlayer(s, 2, "None", null, ComputerLevel.Easy, Profile.Instance.mechProfiles[1], 2);
-			TestGame.StartSession(s, 1, 1);
-			TestGame.LoadMatch();
-			TestGame.WaitForFight(6f);
+			MatchTests.StartMatch();
 			TestGame.Tap(KeyCode.Escape);
 			UIPausePopup pause = TestGame.Find<UIPausePopup>();
 			TestGame.AssertNavigable(pause.panelMenu);

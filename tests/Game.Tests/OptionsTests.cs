@@ -213,15 +213,7 @@ namespace Game.Tests
 		[Fact]
 		public void FromPauseMenu_MusicVolume_ReachesTheMatchMusic()
 		{
-			TestGame.StartAt("SceneTitle");
-			PlayerPrefs.SetInt("Settings.indexSkipIntros", 1);
-			GameSession.New();
-			GameSession s = GameSession.Instance;
-			TestGame.SetPlayer(s, 1, "Keyboard", ReInput.players.GetSystemPlayer(), ComputerLevel.None, Profile.Instance.mechProfiles[0], 1);
-			TestGame.SetPlayer(s, 2, "None", null, ComputerLevel.Easy, Profile.Instance.mechProfiles[1], 2);
-			TestGame.StartSession(s, 1, 1);
-			TestGame.LoadMatch();
-			TestGame.WaitForFight(6f);
+			MatchTests.StartMatch();
 			TestGame.Tap(KeyCode.Escape);
 			Click(UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == "Options").gameObject);
 			popup = TestGame.Find<OptionsPopup>();
