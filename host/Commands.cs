@@ -74,7 +74,10 @@ namespace Host
 				if (e < 0) throw new FormatException("pad elements: " + string.Join(", ", names));
 				float value = w.Length == 4 ? Number(w, 3) : 1f;
 				Joystick pad = pads[n - 1] ?? (pads[n - 1] = RewiredInput.AddJoystick());
+				// the input manager also reads pad N's Start as its button StartN
+				if (e == InputMaps.Start) InputState.PressButton("Start" + n);
 				Element(pad, e, e <= InputMaps.RT, value, seconds);
+				if (e == InputMaps.Start) InputState.ReleaseButton("Start" + n);
 			}
 			else if (w[0] == "mouse" && (w.Length == 2 || w.Length == 3))
 			{

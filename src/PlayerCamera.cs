@@ -150,9 +150,9 @@ public class PlayerCamera : MonoBehaviour
         }
 
         var visibleTargets = GetVisibleTargets();
-        var currentTargetPosition = (Vector2)playerMovement.GetLockTarget().position;
+        var currentTargetPosition = playerMovement.GetLockTarget().position;
 
-        currentTargetPosition = (Vector2)playerGameCamera.mainCamera.WorldToScreenPoint(currentTargetPosition);
+        currentTargetPosition = playerGameCamera.mainCamera.WorldToScreenPoint(currentTargetPosition);
         foreach (var target in visibleTargets)
         {
             if (playerMovement.GetLockTarget() != target)
@@ -178,9 +178,9 @@ public class PlayerCamera : MonoBehaviour
         }
 
         var visibleTargets = GetVisibleTargets();
-        var currentTargetPosition = (Vector2)playerMovement.GetLockTarget().position;
+        var currentTargetPosition = playerMovement.GetLockTarget().position;
 
-        currentTargetPosition = (Vector2)playerGameCamera.mainCamera.WorldToScreenPoint(currentTargetPosition);
+        currentTargetPosition = playerGameCamera.mainCamera.WorldToScreenPoint(currentTargetPosition);
         foreach (var target in visibleTargets)
         {
             if (playerMovement.GetLockTarget() != target)

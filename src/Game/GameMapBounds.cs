@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Game
@@ -11,12 +12,28 @@ namespace Game
         public GameObject ringOutFX;
 
         /// <summary>
-        /// One shared set of flags for all players, so zone events from different players mix.
+        /// Each player's own set of zone flags.
         /// </summary>
-        private bool inHazard = false;
-        private bool inMap = true;
-        private bool inRing = true;
-        private bool inReturn = true;
+        private class ZoneState
+        {
+            public bool inHazard = false;
+            public bool inMap = true;
+            public bool inRing = true;
+            public bool inReturn = true;
+        }
+
+        private readonly Dictionary<LocalPlayer, ZoneState> zones = new Dictionary<LocalPlayer, ZoneState>();
+
+        private ZoneState Zone(LocalPlayer player)
+        {
+            ZoneState zone;
+            if (!zones.TryGetValue(player, out zone))
+            {
+                zone = new ZoneState();
+                zones[player] = zone;
+            }
+            return zone;
+        }
 
         public void SetEnabled(bool val)
         {
@@ -31,49 +48,49 @@ namespace Game
 
         public void OnEnterMap(LocalPlayer player)
         {
-            inMap = true;
+            Zone(player).inMap = true;
             Evaluate(player);
         }
 
         public void OnLeaveMap(LocalPlayer player)
         {
-            inMap = false;
+            Zone(player).inMap = false;
             Evaluate(player);
         }
 
         public void OnEnterHazard(LocalPlayer player)
         {
-            inHazard = true;
+            Zone(player).inHazard = true;
             Evaluate(player);
         }
 
         public void OnLeaveHazard(LocalPlayer player)
         {
-            inHazard = false;
+            Zone(player).inHazard = false;
             Evaluate(player);
         }
 
         public void OnEnterRing(LocalPlayer player)
         {
-            inRing = true;
+            Zone(player).inRing = true;
             Evaluate(player);
         }
 
         public void OnLeaveRing(LocalPlayer player)
         {
-            inRing = false;
+            Zone(player).inRing = false;
             Evaluate(player);
         }
 
         public void OnEnterReturn(LocalPlayer player)
         {
-            inReturn = true;
+            Zone(player).inReturn = true;
             Evaluate(player);
         }
 
         public void OnLeaveReturn(LocalPlayer player)
         {
-            inReturn = false;
+            Zone(player).inReturn = false;
             Evaluate(player);
         }
 		
@@ -87,25 +104,26 @@ namespace Game
             }
 
             UIGameWarningOverlay overlay = player.gameObject.GetComponentInChildren<UIGameWarningOverlay>();
+            ZoneState zone = Zone(player);
 
             // Hazard wins over every other zone state.
-            if (inHazard)
+            if (zone.inHazard)
             {
                 if (overlay != null)
                     overlay.FlashHazard();
 
                 RingOut(player);
             }
-            else if (inReturn)
+            else if (zone.inReturn)
             {
                 // Out of play zone, door closed
-                if (!inMap && inRing)
+                if (!zone.inMap && zone.inRing)
                 {
                     if (overlay != null)
                         overlay.FlashRingIn();
                 }
                 // Out of play zone, door open
-                else if (!inMap && !inRing)
+                else if (!zone.inMap && !zone.inRing)
                 {
                     if (overlay != null)
                         overlay.FlashRingOut();
@@ -113,7 +131,7 @@ namespace Game
                     RingOut(player);
                 }
                 // Back in play zone
-                else if (inMap && inRing)
+                else if (zone.inMap && zone.inRing)
                 {
                     if (overlay != null)
                         overlay.RemoveFlash();

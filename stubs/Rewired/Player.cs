@@ -92,7 +92,9 @@ namespace Rewired
             foreach (var l in listeners.ToArray())
             {
                 int a = ReInput.ActionId(l.action);
-                if (listeners.Contains(l) && Fires(l, a)) l.callback(new InputActionEventData(this, a, l.action, l.type, l.loop));
+                // an error in a handler is logged and the others still run, as Unity does for a script's error
+                try { if (listeners.Contains(l) && Fires(l, a)) l.callback(new InputActionEventData(this, a, l.action, l.type, l.loop)); }
+                catch (Exception e) { UnityEngine.Debug.LogException(e); }
             }
         }
 

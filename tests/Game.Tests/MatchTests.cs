@@ -53,8 +53,10 @@ namespace Game.Tests
 			Player(1).GetComponent<PlayerNetwork>().Engine.OnMeleeAttackConnect(Player(target), damage, 0f, 0f);
 		}
 
-		[Fact]
-		public void Intro_SkipsOnEscape_CountsDown_ThenStartsControlsAndComputers()
+		[Theory]
+		[InlineData("Escape")]
+		[InlineData("pad 1 Start")]  // the host's pad line: Rewired's element and the input manager's Start1
+		public void Intro_SkipsOnEscapeOrAPadsStart_CountsDown_ThenStartsControlsAndComputers(string skip)
 		{
 			CustomGame(skipIntro: false, gravity: -3f);
 			Assert.Equal(GameMain.GameState.Overview, GameMain.State);
@@ -63,7 +65,7 @@ namespace Game.Tests
 			GameObject view = human.GetComponent<PlayerCamera>().playerGameCamera.gameObject;
 			Assert.False(view.activeSelf);
 
-			TestGame.Tap(KeyCode.Escape);
+			Host.Commands.Run(skip);
 			Assert.True(TestGame.Until(() => GameMain.State == GameMain.GameState.PreGame, 2f));
 			Assert.True(GameMain.Interface.countdownPanel.activeSelf);
 			Assert.True(view.activeSelf);

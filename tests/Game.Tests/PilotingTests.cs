@@ -161,6 +161,15 @@ namespace Game.Tests
 			Assert.True(Hud(me).statsDisplay.enemyDisplayHealth.fillAmount < 0.6f);
 			TestGame.Seconds(1.5f);
 			Assert.True(Vector3.Angle(me.transform.forward, aside.transform.position - me.transform.position) < 5f);
+			// across the arena's middle, the side is still the side each target shows on the screen
+			Place(me, new Vector3(0, 2, 50));
+			Place(aside, new Vector3(10, 2, 100));
+			Place(ahead, new Vector3(30, 2, 100));
+			TestGame.Seconds(1.5f);
+			TestGame.Tap(KeyCode.C);
+			Assert.Same(ahead.transform, movement.GetLockTarget());
+			TestGame.Tap(KeyCode.Z);
+			Assert.Same(aside.transform, movement.GetLockTarget());
 
 			Hit(1, aside, float.PositiveInfinity);
 			TestGame.Frames(3);
@@ -270,10 +279,13 @@ namespace Game.Tests
 		[Fact]
 		public void Bounds_LeavingThePlayZoneWarns_ReturningClears_LeavingTheRingRingsOut()
 		{
-			Match(new[] { "Keyboard" });
+			Match(new[] { "Keyboard" }, 2);
 			GameMain.Players.SetComputerEnabled(false);
 			GameObject me = Mech(1);
 			UIGameWarningOverlay overlay = Hud(me).GetComponentInChildren<UIGameWarningOverlay>();
+			// another player's ring-out leaves this player's zones as they are
+			Place(Mech(3), new Vector3(0, 2, -200));
+			Assert.False(Mech(3).GetComponent<PlayerHealth>().Alive);
 			Place(me, new Vector3(0, 2, -155));
 			Dash(me, KeyCode.S);
 			Assert.True(overlay.root.activeSelf);
@@ -283,7 +295,7 @@ namespace Game.Tests
 			for (int i = 0; i < 4 && me.GetComponent<PlayerHealth>().Alive; i++) Dash(me, KeyCode.S);
 			Assert.False(me.GetComponent<PlayerHealth>().Alive);
 			Assert.Equal(overlay.ringOutMessage, overlay.textBigMessage.text);
-			Assert.Equal(new[] { 2 }, GameSession.Instance.endGame.winners);
+			Assert.Equal(new[] { 2, 3 }, GameSession.Instance.endGame.winners);  // the computers' team
 		}
 
 		[Fact]

@@ -105,6 +105,9 @@ namespace Game.Tests
 		{
 			TestGame.StartAt("SceneTitle");
 			UIInput.Click(Button("CREDITS"));
+			// the title's Cancel during the load meets no event system: the error is logged and the load goes on
+			TestGame.Tap(KeyCode.Escape);
+			Assert.Contains(TestGame.Log, l => l.StartsWith("Exception: System.NullReferenceException"));
 			TestGame.WaitForScene("SceneCredits");
 			Assert.Contains(Data.Instance.MechPresets.data, p => p.displayName == GameSession.Instance.GetMechProfile(1).name);
 		}
