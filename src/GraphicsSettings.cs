@@ -59,7 +59,7 @@ public class GraphicsSettings : MonoBehaviour
 
         // A fresh instance is used so the menu never writes into a preset or default asset.
         tempSettings = ScriptableObject.CreateInstance<GraphicsSettingsIndex>();
-        tempSettings.LoadFromPrefs();
+        LoadSettings();
         UpdateUI();
     }
 
@@ -176,7 +176,7 @@ public class GraphicsSettings : MonoBehaviour
     public void ApplySettingsDelayed(float delayTime)
     {
         // Controllers stay off until ApplySettings runs so no input lands while the save panel is
-        // shown; on the restart path they are not re-enabled.
+        // shown.
         foreach (Controller controller in ReInput.controllers.Controllers)
         {
             controller.enabled = false;
@@ -189,6 +189,11 @@ public class GraphicsSettings : MonoBehaviour
 
     public void ApplySettings()
     {
+        foreach (Controller controller in ReInput.controllers.Controllers)
+        {
+            controller.enabled = true;
+        }
+
         if (hasExpensiveChange)
         {
             SaveSettings();
@@ -213,11 +218,6 @@ public class GraphicsSettings : MonoBehaviour
 
             SaveSettings();
             panelSaveChanges.SetActive(false);
-
-            foreach (Controller controller in ReInput.controllers.Controllers)
-            {
-                controller.enabled = true;
-            }
 
             // Selection is restored after a frame so the UI has settled before focus moves; at
             // start-up (OptionsPopup.ApplySettings) the panel is hidden and nothing is selected.

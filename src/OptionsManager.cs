@@ -123,6 +123,7 @@ public class OptionsManager : MonoBehaviour
     #region Core
     public void EnablePanel(GameObject panel)
     {
+        Utility.SelectButton(null);
         for (int i = 0; i < panels.Length; i++)
         {
             panels[i].SetActive(false);

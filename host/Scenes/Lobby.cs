@@ -117,6 +117,9 @@ namespace Host
 		static void DemoTitle()
 		{
 			Transform canvas = Start();
+			// The demo starts here, not at the splash: its scene holds the Data and Profile its options read.
+			Object.Instantiate(Content.DataPrefab());
+			UI.New<Profile>("Profile");
 			PlayerInputUI input = UI.New<PlayerInputUI>("Input");
 			DemoMenu m = UI.New<DemoMenu>("DemoMenu");
 			Transform tabs = UI.Rect("Tabs", canvas).transform, pages = UI.Rect("Pages", canvas).transform;

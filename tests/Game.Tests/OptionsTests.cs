@@ -89,7 +89,8 @@ namespace Game.Tests
 			Assert.True(g.panelNeedsRestart.activeSelf);
 			Assert.Equal(4, QualitySettings.antiAliasing);
 			Assert.Equal(new[] { 2, 1 }, new[] { PlayerPrefs.GetInt("Settings.indexPreset"), PlayerPrefs.GetInt("Settings.indexAntiAliasing") });
-			Click(g.panelNeedsRestart.GetComponentInChildren<Button>().gameObject);
+			// keys work again on the message: Return presses its RESTART
+			TestGame.Tap(KeyCode.Return);
 			Assert.True(EngineLoop.QuitRequested);
 		}
 
@@ -189,13 +190,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TabbedOptions_PagesWrapBothWays_CancelClosesAndRestores_ClosedIgnoresPaging()
+		public void TabbedOptions_PagesWrapBothWays_OnlyTheShownPageChanges_CancelClosesAndRestores_ClosedIgnoresPaging()
 		{
 			TestGame.StartAt("SceneDemoTitle");
 			Click(GameObject.Find("OptionsTab"));
 			OptionsManager m = TestGame.Find<OptionsManager>();
 			GameObject gameplay = m.transform.Find("Gameplay").gameObject, controls = m.transform.Find("Controls").gameObject;
 			Assert.Null(GameObject.Find("Tabs"));
+			// SKIP INTROS on; then a row of each next page moves, not the hidden one
+			Move(MoveDirection.Down);
+			TestGame.Tap(KeyCode.RightArrow);
+			TestGame.Tap(KeyCode.E);
+			var g = m.GetComponentInChildren<GraphicsSettings>();
+			// first run: the default preset at the native resolution
+			Assert.Equal("HIGH 1920 X 1080", g.optionPreset.text.text + " " + g.optionResolution.text.text);
+			TestGame.Tap(KeyCode.RightArrow);
+			TestGame.Tap(KeyCode.E);
+			// the sound page reads the profile, held by the demo's own scene
+			TestGame.Tap(KeyCode.RightArrow);
+			Assert.Equal(0.9f, Profile.Instance.audio.masterVolume, 3);
+			Assert.Equal("2560 X 1440", g.optionResolution.text.text);
+			TestGame.Tap(KeyCode.E);
+			TestGame.Tap(KeyCode.E);
+			Assert.True(gameplay.activeSelf);
+			Assert.Equal("ON", gameplay.GetComponent<GameplaySettings>().optionSkipIntros.text.text);
+			Assert.Equal(1, PlayerPrefs.GetInt("Settings.indexSkipIntros"));
 			TestGame.Tap(KeyCode.Q);
 			Assert.True(controls.activeSelf);
 			Assert.False(gameplay.activeSelf);

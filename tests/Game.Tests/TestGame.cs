@@ -38,10 +38,17 @@ namespace Game.Tests
 				t.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
-		/// <summary>Boots through the splash (which creates the profile and data) to the title, then loads scene through the Preloader.</summary>
+		/// <summary>Boots through the splash (which creates the profile and data) to the title, then loads scene through the Preloader;
+		/// the demo build's first scene is loaded at once, as the demo start does.</summary>
 		public static void StartAt(string scene)
 		{
 			Boot();
+			if (scene == Host.GameHost.DemoFirstScene)
+			{
+				SceneManager.LoadScene(scene);
+				WaitForScene(scene);
+				return;
+			}
 			SceneManager.LoadScene("SceneSplash");
 			WaitForScene("SceneTitle");
 			if (scene != "SceneTitle")
