@@ -50,21 +50,19 @@ public class MultiplayerRoomList : Photon.PunBehaviour
 	void PopulateList()
 	{
 		RoomInfo[] roomInfos = PhotonNetwork.GetRoomList();
-		// An empty list clears the old items and shows the empty placeholder.
+		while ( roomListItems.Count > 0 ) 
+		{
+			Destroy( roomListItems[ 0 ] );
+			roomListItems.RemoveAt( 0 );
+		}
+
+		// An empty list shows the empty placeholder.
 		if ( roomInfos.Length == 0 )
 		{
-			while ( roomListItems.Count > 0 ) 
-			{
-				Destroy( roomListItems[ 0 ] );
-				roomListItems.RemoveAt( 0 );
-			}
-
 			roomListEmptyItemPrefab.SetActive( true );
 		}
 		else
 		{
-			// The items already shown are not removed on this path, so each update adds a second
-			// row for a room that is still listed.
 			foreach ( RoomInfo roomInfo in roomInfos ) 
 			{
 				GameObject roomObject = Instantiate( roomListItemPrefab ) as GameObject;

@@ -51,6 +51,10 @@ namespace Game.Tests
 			Assert.Equal(new[] { "ALPHA", "ELIMINATION", "DOJO", "3 / 4" },
 				new[] { item.textGameName, item.textGameMode, item.textMapName, item.textPlayerCount }.Select(t => t.text));
 			Assert.False(lobby.roomListEmptyItemPrefab.activeSelf);
+			// a second room opens, full: the list shows each room once
+			PhotonServer.AddRoom("r2", 2, new Hashtable { { "name", "BRAVO" } }, 2);
+			TestGame.Frames(2);
+			Assert.Equal(new[] { "ALPHA", "BRAVO" }, lobby.roomList.GetComponentsInChildren<RoomListItem>().Select(i => i.textGameName.text));
 			Assert.Equal("42ms", TestGame.Find<UINetworkDetails>().displayPing.text);
 			Click("QuickMatch");
 			Assert.Equal("r1", PhotonNetwork.room.Name);
