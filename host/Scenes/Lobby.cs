@@ -106,7 +106,8 @@ namespace Host
 				Button createRoom = UI.Button(cp, "CreateRoom", c.DoCreateRoom, "CREATE");
 				Button cancel = UI.Button(cp, "Cancel", l.ClosePopupCreateLobby, "CANCEL");
 				UI.Chain(false, c.textGameName, choose[0], choose[1], choose[2], createRoom, cancel);
-				UI.Focus(c.textGameName.gameObject, c.textGameName);
+				// Opens on the first item a pad can leave: the name field, once selected, holds every pad button.
+				UI.Focus(choose[0].gameObject, choose[0]);
 				UI.SelectsOnClick(createRoom, create);
 				UI.SelectsOnClick(cancel, create);
 			});

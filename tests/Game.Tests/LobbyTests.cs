@@ -1,8 +1,10 @@
 using System.Linq;
 using StandIn;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Host.InputMaps;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 namespace Game.Tests
@@ -89,6 +91,19 @@ namespace Game.Tests
 			Assert.Equal(4, room.MaxPlayers);
 			Assert.Equal("MY ROOM", room.CustomProperties["name"]);
 			Assert.Equal("DOJO", room.CustomProperties["map"]);
+
+			// After a restart, one pad alone: the popup opens on MODE, which the pad can leave, and the pad creates the room.
+			Load<MultiplayerRoomList>("SceneMultiplayerLobby");
+			TestGame.Frames(3);
+			var pad = RewiredInput.AddJoystick("Pad1", 1);
+			TestGame.Tap(pad, A);
+			Assert.Equal("ChooseMode", EventSystem.current.currentSelectedGameObject.name);
+			// each list's second entry: TEAM ELIMINATION, DOJO, 4; then CREATE
+			for (int i = 0; i < 3; i++)
+				foreach (int button in new[] { A, DDown, A, DDown }) TestGame.Tap(pad, button);
+			TestGame.Tap(pad, A);
+			Assert.Equal(4, PhotonNetwork.room.MaxPlayers);
+			Assert.Equal("TEAM ELIMINATION", PhotonNetwork.room.CustomProperties["mode"]);
 		}
 
 		[Fact]
