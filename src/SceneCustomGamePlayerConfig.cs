@@ -207,6 +207,7 @@ public class SceneCustomGamePlayerConfig : MonoBehaviour {
     }
 
     public void RemovePlayer(CustomGamePlayerData playerData) {
+        shouldWaitForPlayers = true;
         if (playerData.isHuman) {
             if (controlsUsed.Contains(playerData.rewiredPlayer.id)) {
                 controlsUsed.Remove(playerData.rewiredPlayer.id);

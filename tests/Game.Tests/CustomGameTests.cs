@@ -102,6 +102,16 @@ namespace Game.Tests
 			Assert.Equal(Pos(slots[3]), players.pointer.anchoredPosition);
 			Tap(pad1, RB);
 			Assert.Equal(Pos(slots[0]), players.pointer.anchoredPosition);
+
+			// A fourth player takes the slot player 2 leaves, so all four are full; it leaves (B) and joins again.
+			Joystick pad3 = RewiredInput.AddJoystick("Pad3", 3);
+			Tap(pad2, B);
+			Tap(pad3, A);
+			Assert.Equal(3, slots[1].playerData.rewiredPlayer.id);
+			Tap(pad3, B);
+			Assert.False(slots[1].isOccupied);
+			Tap(pad3, A);
+			Assert.Equal(3, slots[1].playerData.rewiredPlayer.id);
 		}
 
 		[Fact]
