@@ -99,9 +99,9 @@ public class SceneCustomGame : MonoBehaviour
         GameSession.Instance.computerPlayers = panelPlayerConfig.GetComputerPlayersCount();
         GameSession.Instance.mpType = MultiplayerType.MultiplayerSplitScreen;
         GameSession.Instance.gameMode = panelGameConfig.currentGameMode;
-        // With no track chosen, Random.Range(int, int) excludes its upper bound, so for 5 tracks
-        // the pick is index 1, 2 or 3; index 0 and the last index are never chosen.
-        GameSession.Instance.bgm = panelGameConfig.currentBgm != null ? panelGameConfig.currentBgm : panelGameConfig.bgms[Random.Range(1, panelGameConfig.bgms.Length - 1)];
+        // With no track chosen, Random.Range(int, int) excludes its upper bound, so the pick is
+        // any index but 0, the RANDOM entry.
+        GameSession.Instance.bgm = panelGameConfig.currentBgm != null ? panelGameConfig.currentBgm : panelGameConfig.bgms[Random.Range(1, panelGameConfig.bgms.Length)];
 
         // Set Custom Game or Spectate Game
         if (GameSession.Instance.humanPlayers == 0)

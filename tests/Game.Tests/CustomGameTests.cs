@@ -210,6 +210,7 @@ namespace Game.Tests
 			Open();
 			Pick(config.buttonMap, "RANDOM");
 			Pick(config.buttonTime, "60 SECONDS");
+			Pick(config.buttonMusic, "RANDOM");
 			TestGame.Tap(KeyCode.Space);
 			Joystick pad = RewiredInput.AddJoystick("Pad1", 1);
 			CustomGameMenuItem[] keys = players.playerSlots[1].panelSettings.menuItems;
@@ -258,6 +259,25 @@ namespace Game.Tests
 				Assert.Equal(mechs[p - 1].body.torso.name, Mech(p).GetComponent<PlayerBodyParts>().colorTorso.name);
 			}
 			Assert.True(TestGame.Find<GameTimer>().isTimed);
+
+			// RANDOM music: the pad player quits to the custom game and launches again, with a computer, until every track has played.
+			var played = new System.Collections.Generic.HashSet<string> { GameMain.Instance.bgmSource.clip.name };
+			for (int i = 0; i < 12 && played.Count < 3; i++)
+			{
+				TestGame.WaitForFight();
+				Tap(pad, Start);
+				foreach (string button in new[] { "Quit", "Yes" })
+					UIInput.Click(Object.FindObjectsOfType<Button>().First(b => b.name == button).gameObject);
+				TestGame.WaitForScene("SceneCustomGame");
+				config = TestGame.Find<SceneCustomGameConfig>();
+				Pick(config.buttonMusic, "RANDOM");
+				TestGame.Tap(KeyCode.Space);
+				// joins, adds a computer in the next slot, back to its own and ready
+				foreach (int button in new[] { A, RB, A, LB, Start }) Tap(pad, button);
+				WaitForMatch();
+				played.Add(GameMain.Instance.bgmSource.clip.name);
+			}
+			Assert.Equal(new[] { "bgm1", "bgm2", "bgm3" }, played.OrderBy(n => n));
 		}
 	}
 }
