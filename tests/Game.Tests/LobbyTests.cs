@@ -1,8 +1,10 @@
 using System.Linq;
 using StandIn;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Host.InputMaps;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 namespace Game.Tests
@@ -51,6 +53,10 @@ namespace Game.Tests
 			Assert.Equal(new[] { "ALPHA", "ELIMINATION", "DOJO", "3 / 4" },
 				new[] { item.textGameName, item.textGameMode, item.textMapName, item.textPlayerCount }.Select(t => t.text));
 			Assert.False(lobby.roomListEmptyItemPrefab.activeSelf);
+			// a second room opens, full: the list shows each room once
+			PhotonServer.AddRoom("r2", 2, new Hashtable { { "name", "BRAVO" } }, 2);
+			TestGame.Frames(2);
+			Assert.Equal(new[] { "ALPHA", "BRAVO" }, lobby.roomList.GetComponentsInChildren<RoomListItem>().Select(i => i.textGameName.text));
 			Assert.Equal("42ms", TestGame.Find<UINetworkDetails>().displayPing.text);
 			Click("QuickMatch");
 			Assert.Equal("r1", PhotonNetwork.room.Name);
@@ -85,6 +91,19 @@ namespace Game.Tests
 			Assert.Equal(4, room.MaxPlayers);
 			Assert.Equal("MY ROOM", room.CustomProperties["name"]);
 			Assert.Equal("DOJO", room.CustomProperties["map"]);
+
+			// After a restart, one pad alone: the popup opens on MODE, which the pad can leave, and the pad creates the room.
+			Load<MultiplayerRoomList>("SceneMultiplayerLobby");
+			TestGame.Frames(3);
+			var pad = RewiredInput.AddJoystick("Pad1", 1);
+			TestGame.Tap(pad, A);
+			Assert.Equal("ChooseMode", EventSystem.current.currentSelectedGameObject.name);
+			// each list's second entry: TEAM ELIMINATION, DOJO, 4; then CREATE
+			for (int i = 0; i < 3; i++)
+				foreach (int button in new[] { A, DDown, A, DDown }) TestGame.Tap(pad, button);
+			TestGame.Tap(pad, A);
+			Assert.Equal(4, PhotonNetwork.room.MaxPlayers);
+			Assert.Equal("TEAM ELIMINATION", PhotonNetwork.room.CustomProperties["mode"]);
 		}
 
 		[Fact]
