@@ -83,7 +83,7 @@ public class GarageMechEquipMenu : MonoBehaviour {
 		statsDisplay.SetState(GarageMechStatsDisplay.State.Weapons);
 		controlDisplay.SetState(GarageControlDisplay.State.CustomizeWeapon);
 
-		LoadList(MenuType.WeaponLeft);
+		LoadList(MenuType.WeaponLeft, true);
 	}
 
 	public void ShowBodyParts() {
@@ -96,7 +96,7 @@ public class GarageMechEquipMenu : MonoBehaviour {
 		statsDisplay.SetState(GarageMechStatsDisplay.State.BodyPart);
 		controlDisplay.SetState(GarageControlDisplay.State.CustomizeBodyPart);
 
-		LoadList(MenuType.BodyHead);
+		LoadList(MenuType.BodyHead, true);
 	}
 
 	/// <summary>

@@ -99,6 +99,13 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.Escape);
 			Assert.True(g.menuMechCustomize.activeSelf);
 			Assert.False(menu.gameObject.activeSelf);
+			// BODY opened on another slot lists that slot's parts
+			Click(g, "BodyParts");
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.Tap(KeyCode.E);
+			TestGame.Tap(KeyCode.E);
+			Click(g, "BodyParts");
+			Assert.True(Marked(Listed(g, Mech(2).body.head)));
 		}
 
 		[Fact]
@@ -131,6 +138,13 @@ namespace Game.Tests
 			Assert.False(PlayerPrefs.HasKey("mechWeaponInternal0-" + (max - 1)));
 			Assert.All(Listed(g), b => Assert.True(b.GetComponent<Button>().interactable));
 			Assert.Same(menu.internalDotOff, menu.internalDots[max - 1].overrideSprite);
+			// ARMAMENTS opened on another slot shows its weapon equipped and its internals
+			for (int i = 0; i < 4; i++) TestGame.Tap(KeyCode.Q);
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.Tap(KeyCode.E);
+			Click(g, "Armaments");
+			Assert.True(Marked(Listed(g, Mech(1).weapons.left)));
+			Assert.Equal(Mech(1).weapons.internalsCount, menu.internalDots.Count(d => d.overrideSprite == menu.internalDotOn));
 		}
 
 		[Fact]
