@@ -79,6 +79,7 @@ public class GarageMechColorMenu : MonoBehaviour {
     public PlayerInputUI playerInput;
 
     private GameObject firstItem;
+    private bool loadingColor;
 
     /* ---------- FIELDS (PROPERTIES) ---------- */
     /// <summary>
@@ -209,7 +210,9 @@ public class GarageMechColorMenu : MonoBehaviour {
     /// Applies the color.
     /// </summary>
     public void ApplyColor () {
-        ApplyColor(targetColor);
+        if (!loadingColor) {
+            ApplyColor(targetColor);
+        }
     }
 
     /// <summary>
@@ -226,10 +229,12 @@ public class GarageMechColorMenu : MonoBehaviour {
     public void LoadColor () {
         Color color = colorEvaluator.GetTargetColor();
 
-        // Setting the slider values may fire their value-changed events.
+        // Setting the slider values fires their value-changed events; loadingColor keeps them from applying.
+        loadingColor = true;
         sliderR.value = color.r;
         sliderG.value = color.g;
         sliderB.value = color.b;
+        loadingColor = false;
 
         ColorProfile colorProfile = colorEvaluator.GetTargetColorProfile();
         // The five previews show the selected part (the torso for Overall), independent of the

@@ -12,11 +12,11 @@ namespace Game.Tests
 	public class GarageTests
 	{
 		/// <summary>A fresh game (the test-run resume is static, as in the game) at the garage, on a slot's customize menu if given.</summary>
-		static SceneGarage Open(int slot = -1, string from = null)
+		static SceneGarage Open(int slot = -1, string from = null, bool restart = false)
 		{
 			SceneGarage.WasTestingMech = false;
 			SceneGarage.TestMechIndex = -1;
-			if (from == null) TestGame.StartAt("SceneGarage");
+			if (from == null) TestGame.StartAt("SceneGarage", restart);
 			else
 			{
 				TestGame.StartAt(from);
@@ -241,6 +241,19 @@ namespace Game.Tests
 			Assert.Equal(swatch.image.color.r, menu.sliderR.value);
 			Assert.Equal(swatch.image.color, menu.colorSecondaryPreview.color);
 			Assert.Single(menu.presetPicker.GetComponentsInChildren<ColorSwatch>(), s => s.transform.Find("Selected").gameObject.activeSelf);
+			Assert.Equal(torso, PlayerPrefs.GetString("mechBodyTorsoColor0"));
+			// The head's primary painted on its own stays after paging OVERALL and back, and after a restart.
+			Click(menu.channelTabs[0]);
+			Click(swatch);
+			string painted = PlayerPrefs.GetString("mechBodyHeadColor0");
+			TestGame.Tap(KeyCode.Q);
+			TestGame.Tap(KeyCode.E);
+			Assert.Equal(swatch.image.color, menu.colorPrimaryPreview.color);
+			Assert.Equal(painted, PlayerPrefs.GetString("mechBodyHeadColor0"));
+			g = Open(0, restart: true);
+			Click(g, "Paint");
+			TestGame.Tap(KeyCode.Tab);
+			Assert.Equal(painted, PlayerPrefs.GetString("mechBodyHeadColor0"));
 			Assert.Equal(torso, PlayerPrefs.GetString("mechBodyTorsoColor0"));
 		}
 

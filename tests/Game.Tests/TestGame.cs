@@ -22,12 +22,14 @@ namespace Game.Tests
 	{
 		public static readonly List<string> Log = new List<string>();
 
-		/// <summary>Fresh engine, empty saved data, no session left from another test.</summary>
-		public static void Boot()
+		/// <summary>Fresh engine, empty saved data (with restart: the player quits and the saved data stays), no session
+		/// left from another test.</summary>
+		public static void Boot(bool restart = false)
 		{
 			Log.Clear();
+			if (restart) Application.Quit();
 			Host.GameHost.Boot(Log.Add, Path.Combine(Path.GetTempPath(), "mech-arena-test-prefs.txt"));
-			PlayerPrefs.DeleteAll();
+			if (!restart) PlayerPrefs.DeleteAll();
 			// the same random picks on every run
 			UnityEngine.Random.InitState(1);
 			GameSession.Instance = null;
@@ -39,9 +41,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>Boots through the splash (which creates the profile and data) to the title, then loads scene through the Preloader.</summary>
-		public static void StartAt(string scene)
+		public static void StartAt(string scene, bool restart = false)
 		{
-			Boot();
+			Boot(restart);
 			SceneManager.LoadScene("SceneSplash");
 			WaitForScene("SceneTitle");
 			if (scene != "SceneTitle")
