@@ -49,12 +49,22 @@ namespace Host
 			var summary = preview.statsDisplay = Labels(Panel<GarageMechStatsSummary>("Summary", canvas));
 			summary.mechPreview = preview;
 			var controls = Panel<GarageControlDisplay>("Controls", canvas);
-			GameObject[] Hint(string text) { return new[] { UI.Text(controls.transform, text, text).gameObject }; }
-			controls.controlsMechSelect = Hint("ENTER CUSTOMIZE  ESC BACK");
-			controls.controlsCustomize = Hint("Q/E MECH  ENTER SELECT  ESC BACK");
-			controls.controlsCustomizeWeapon = controls.controlsCustomizeBodyPart = Hint("Q/E SLOT  TAB STATS  ESC BACK");
-			controls.controlsColorBasic = Hint("TAB CUSTOM  ESC BACK");
-			controls.controlsColorAdvance = Hint("Q/E PART  TAB PRESETS  ESC BACK");
+			// Each hint group shows its keyboard or pad text by the device used last, as the title's prompts do.
+			var listener = logic.AddComponent<ControlListener>();
+			GameObject[] Hint(string keys, string pad)
+			{
+				return new[] { UI.New<ControlDisplay>(keys, controls.transform, d =>
+				{
+					d.controlListener = listener;
+					d.displayKeyboard = new[] { UI.Text(d.transform, keys, keys).gameObject };
+					d.displayGamepad = new[] { UI.Text(d.transform, pad, pad).gameObject };
+				}).gameObject };
+			}
+			controls.controlsMechSelect = Hint("ENTER CUSTOMIZE  ESC BACK", "A CUSTOMIZE  B BACK");
+			controls.controlsCustomize = Hint("Q/E MECH  ENTER SELECT  ESC BACK", "LB/RB MECH  A SELECT  B BACK");
+			controls.controlsCustomizeWeapon = controls.controlsCustomizeBodyPart = Hint("Q/E SLOT  TAB STATS  ESC BACK", "LB/RB SLOT  Y STATS  B BACK");
+			controls.controlsColorBasic = Hint("TAB CUSTOM  ESC BACK", "Y CUSTOM  B BACK");
+			controls.controlsColorAdvance = Hint("Q/E PART  TAB PRESETS  ESC BACK", "LB/RB PART  Y PRESETS  B BACK");
 
 			// Mech select: one button per saved slot; the preview follows the highlight. It opens on its first slot (once
 			// SceneGarage shows it).

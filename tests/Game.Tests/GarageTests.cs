@@ -270,6 +270,8 @@ namespace Game.Tests
 			Assert.Equal("REX 7", PlayerPrefs.GetString("mechName0"));
 			Assert.Equal("REX 7", g.garageMechNameDisplay.nameDisplay[0].text);
 			Assert.True(g.menuMechCustomize.activeSelf);
+			string Hint() { return g.garageControlDisplay.controlsCustomize[0].GetComponentsInChildren<Text>().Single().text; }
+			Assert.Equal("Q/E MECH  ENTER SELECT  ESC BACK", Hint());
 
 			// A click is mouse use: typed again. The pad's B cancels, its A presses the Rename button the click selected.
 			Rewired.Joystick pad = RewiredInput.AddJoystick("Gamepad", 1);
@@ -277,6 +279,7 @@ namespace Game.Tests
 			Assert.True(menu.panelButtons.activeSelf);
 			TestGame.Tap(pad, InputMaps.B);
 			Assert.True(g.menuMechCustomize.activeSelf);
+			Assert.Equal("LB/RB MECH  A SELECT  B BACK", Hint());
 			TestGame.Tap(pad, InputMaps.A);
 			Assert.True(menu.panelKeyboard.activeSelf);
 			Click(menu.panelKeyboard.transform.Find("KeyA"));
