@@ -12,11 +12,11 @@ namespace Game.Tests
 	public class GarageTests
 	{
 		/// <summary>A fresh game (the test-run resume is static, as in the game) at the garage, on a slot's customize menu if given.</summary>
-		static SceneGarage Open(int slot = -1, string from = null)
+		static SceneGarage Open(int slot = -1, string from = null, bool restart = false)
 		{
 			SceneGarage.WasTestingMech = false;
 			SceneGarage.TestMechIndex = -1;
-			if (from == null) TestGame.StartAt("SceneGarage");
+			if (from == null) TestGame.StartAt("SceneGarage", restart);
 			else
 			{
 				TestGame.StartAt(from);
@@ -99,6 +99,13 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.Escape);
 			Assert.True(g.menuMechCustomize.activeSelf);
 			Assert.False(menu.gameObject.activeSelf);
+			// BODY opened on another slot lists that slot's parts
+			Click(g, "BodyParts");
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.Tap(KeyCode.E);
+			TestGame.Tap(KeyCode.E);
+			Click(g, "BodyParts");
+			Assert.True(Marked(Listed(g, Mech(2).body.head)));
 		}
 
 		[Fact]
@@ -131,6 +138,13 @@ namespace Game.Tests
 			Assert.False(PlayerPrefs.HasKey("mechWeaponInternal0-" + (max - 1)));
 			Assert.All(Listed(g), b => Assert.True(b.GetComponent<Button>().interactable));
 			Assert.Same(menu.internalDotOff, menu.internalDots[max - 1].overrideSprite);
+			// ARMAMENTS opened on another slot shows its weapon equipped and its internals
+			for (int i = 0; i < 4; i++) TestGame.Tap(KeyCode.Q);
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.Tap(KeyCode.E);
+			Click(g, "Armaments");
+			Assert.True(Marked(Listed(g, Mech(1).weapons.left)));
+			Assert.Equal(Mech(1).weapons.internalsCount, menu.internalDots.Count(d => d.overrideSprite == menu.internalDotOn));
 		}
 
 		[Fact]
@@ -228,6 +242,19 @@ namespace Game.Tests
 			Assert.Equal(swatch.image.color, menu.colorSecondaryPreview.color);
 			Assert.Single(menu.presetPicker.GetComponentsInChildren<ColorSwatch>(), s => s.transform.Find("Selected").gameObject.activeSelf);
 			Assert.Equal(torso, PlayerPrefs.GetString("mechBodyTorsoColor0"));
+			// The head's primary painted on its own stays after paging OVERALL and back, and after a restart.
+			Click(menu.channelTabs[0]);
+			Click(swatch);
+			string painted = PlayerPrefs.GetString("mechBodyHeadColor0");
+			TestGame.Tap(KeyCode.Q);
+			TestGame.Tap(KeyCode.E);
+			Assert.Equal(swatch.image.color, menu.colorPrimaryPreview.color);
+			Assert.Equal(painted, PlayerPrefs.GetString("mechBodyHeadColor0"));
+			g = Open(0, restart: true);
+			Click(g, "Paint");
+			TestGame.Tap(KeyCode.Tab);
+			Assert.Equal(painted, PlayerPrefs.GetString("mechBodyHeadColor0"));
+			Assert.Equal(torso, PlayerPrefs.GetString("mechBodyTorsoColor0"));
 		}
 
 		[Fact]
@@ -243,6 +270,8 @@ namespace Game.Tests
 			Assert.Equal("REX 7", PlayerPrefs.GetString("mechName0"));
 			Assert.Equal("REX 7", g.garageMechNameDisplay.nameDisplay[0].text);
 			Assert.True(g.menuMechCustomize.activeSelf);
+			string Hint() { return g.garageControlDisplay.controlsCustomize[0].GetComponentsInChildren<Text>().Single().text; }
+			Assert.Equal("Q/E MECH  ENTER SELECT  ESC BACK", Hint());
 
 			// A click is mouse use: typed again. The pad's B cancels, its A presses the Rename button the click selected.
 			Rewired.Joystick pad = RewiredInput.AddJoystick("Gamepad", 1);
@@ -250,6 +279,7 @@ namespace Game.Tests
 			Assert.True(menu.panelButtons.activeSelf);
 			TestGame.Tap(pad, InputMaps.B);
 			Assert.True(g.menuMechCustomize.activeSelf);
+			Assert.Equal("LB/RB MECH  A SELECT  B BACK", Hint());
 			TestGame.Tap(pad, InputMaps.A);
 			Assert.True(menu.panelKeyboard.activeSelf);
 			Click(menu.panelKeyboard.transform.Find("KeyA"));

@@ -27,13 +27,6 @@ namespace Game.Tests
 			TestGame.Frames(2);
 		}
 
-		/// <summary>The player quits, and the host starts again on the same saved-data file.</summary>
-		static void Restart()
-		{
-			Application.Quit();
-			Host.GameHost.Boot(TestGame.Log.Add, PlayerPrefs.FilePath);
-		}
-
 		[Fact]
 		public void Connect_FailsThenRetries_ListsRoomsWithPing_QuickMatchJoinsOpenRoom()
 		{
@@ -130,7 +123,7 @@ namespace Game.Tests
 			Assert.Equal(2, PhotonNetwork.room.MaxPlayers);
 			PhotonServer.JoinOtherPlayer();
 			TestGame.WaitForScene("Arena1", 5f);
-			Restart();
+			TestGame.Boot(restart: true);
 			Assert.Equal(PhotonServer.Address + ":" + PhotonServer.Port, PlayerPrefs.GetString("demoIpAddress") + ":" + PlayerPrefs.GetInt("demoPort"));
 		}
 
@@ -172,7 +165,7 @@ namespace Game.Tests
 			Assert.True(TestGame.Find<DemoMenu>().menuObjects[0].activeSelf);
 			Click("OnlineLobby");
 			TestGame.WaitForScene("SceneMultiplayerLobby");
-			Restart();
+			TestGame.Boot(restart: true);
 			Assert.False(PlayerPrefs.HasKey("Settings.indexVsync"));
 		}
 	}
