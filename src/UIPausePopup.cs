@@ -169,7 +169,7 @@ public class UIPausePopup : MonoBehaviour
         }
         else
         {
-            optionPopupObj.SetActive(true);
+            optionPopupObj.GetComponent<OptionsPopup>().Show(playerNumber);
         }
     }
 

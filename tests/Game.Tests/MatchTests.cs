@@ -157,6 +157,16 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.Escape);
 			TestGame.Tap(KeyCode.Escape);
 			Assert.True(TestGame.Find<UIPausePopup>().panelMenu.activeSelf);
+			// opened again in the same pause, the options take the keys again
+			TestGame.Tap(KeyCode.DownArrow);
+			TestGame.Tap(KeyCode.DownArrow);
+			TestGame.Tap(KeyCode.Return);
+			TestGame.Tap(KeyCode.Return);
+			TestGame.Tap(KeyCode.RightArrow);
+			Assert.Equal("OFF", TestGame.Find<OptionsPopup>().panelGameplay.GetComponent<GameplaySettings>().optionSubtitles.text.text);
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.Tap(KeyCode.Escape);
+			Assert.True(TestGame.Find<UIPausePopup>().panelMenu.activeSelf);
 			Assert.Equal(GameMain.GameState.Paused, GameMain.State);
 			Click("Resume");
 			TestGame.Seconds(0.2f);
