@@ -57,7 +57,7 @@ namespace Host
 			s.popupOptions = OptionsPrefabs.OptionsPopup(canvas);
 			s.popupQuit = UI.Rect("PopupQuit", canvas, false);
 			Prompts(canvas);
-			AudioSource sfx = UI.New<AudioSource>("Sfx");
+			AudioSource sfx = UI.New<AudioSourceControlled>("Sfx").audioSource;
 			Transform menu = UI.Rect("Menu", canvas).transform;
 			Button first = MenuButton(menu, "ARCADE", () => loader.LoadScene("SceneArcade"), sfx);
 			MenuButton(menu, "GARAGE", () => loader.LoadScene("SceneGarage"), sfx);
@@ -85,7 +85,7 @@ namespace Host
 			PlayerInputUI input = UI.New<PlayerInputUI>("Input");
 			SceneLoader loader = UI.New<SceneLoader>("SceneLoader", null, l => l.playerInput = input);
 			Prompts(canvas);
-			AudioSource sfx = UI.New<AudioSource>("Sfx");
+			AudioSource sfx = UI.New<AudioSourceControlled>("Sfx").audioSource;
 			RectTransform view = Sized(UI.Rect("Scroll", canvas), 400f, 300f);
 			RectTransform content = Sized(UI.Rect("Content", view), 400f, 1000f);
 			content.pivot = new Vector2(0.5f, 1f);
@@ -122,7 +122,7 @@ namespace Host
 			PlayerInputUI input = UI.New<PlayerInputUI>("Input");
 			SceneLoader loader = UI.New<SceneLoader>("SceneLoader", null, l => l.playerInput = input);
 			Prompts(canvas);
-			AudioSource sfx = UI.New<AudioSource>("Sfx");
+			AudioSource sfx = UI.New<AudioSourceControlled>("Sfx").audioSource;
 			GameObject Panel(string name, string header)
 			{
 				GameObject panel = UI.Rect(name, canvas, false);

@@ -119,6 +119,8 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.RightArrow);
 			UIInput.Type(s.sliderEffects.inputField, "50");
 			Assert.Equal(0.45f, sfx.volume, 3);
+			// the title's button sounds follow the effects volume too
+			Assert.Equal(0.45f, GameObject.Find("ARCADE").GetComponent<ButtonSounds>().audioSource.volume, 3);
 			// the menu music follows the music volume too
 			UIInput.Type(s.sliderMusic.inputField, "50");
 			Assert.Equal(0.45f, MenuBGM.Instance.GetComponent<AudioSource>().volume, 3);
