@@ -213,7 +213,7 @@ namespace Host
 			Selectable row = Row<Selectable>(panel, label);
 			SliderInputFieldCombo c = row.gameObject.AddComponent<SliderInputFieldCombo>();
 			c.slider = UI.New<Slider>("Slider", row.transform);
-			c.inputField = UI.New<InputField>("Value", row.transform);
+			c.inputField = UI.New<InputField>(label + " Value", row.transform, f => f.textComponent = UI.Text(f.transform, "Text"));
 			c.slider.navigation = c.inputField.navigation = new Navigation { mode = Navigation.Mode.None };
 			c.useWholeNumbers = true;
 			c.incrementValue = 0.1f;

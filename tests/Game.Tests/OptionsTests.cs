@@ -117,6 +117,10 @@ namespace Game.Tests
 			AudioSource sfx = popup.GetComponentInChildren<AudioSourceControlled>().audioSource;
 			Assert.Equal(0.8f, sfx.volume, 3);
 			TestGame.Tap(KeyCode.RightArrow);
+			Assert.Equal("90", s.sliderMaster.inputField.textComponent.text);
+			// a click on the field starts its edit
+			Click(s.sliderEffects.inputField.gameObject);
+			Assert.True(s.sliderEffects.inputField.isFocused);
 			UIInput.Type(s.sliderEffects.inputField, "50");
 			Assert.Equal(0.45f, sfx.volume, 3);
 			// the title's button sounds follow the effects volume too

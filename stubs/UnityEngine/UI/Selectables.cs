@@ -153,6 +153,7 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         [SerializeField] int m_CharacterLimit;
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] Text m_TextComponent;
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         [field: NonSerialized] public bool isFocused { get; private set; }
 
@@ -162,7 +163,10 @@ namespace UnityEngine.UI
             set { m_CharacterLimit = Math.Max(0, value); text = m_Text; }
         }
 
-        // Cut to characterLimit (0 = no limit).
+        // The Text that shows the field's text.
+        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; text = m_Text; } }
+
+        // Cut to characterLimit (0 = no limit); shown on the textComponent.
         public string text
         {
             get => m_Text;
@@ -170,8 +174,8 @@ namespace UnityEngine.UI
             {
                 string v = value ?? "";
                 if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
-                if (v == m_Text) return;
                 m_Text = v;
+                if (m_TextComponent != null) m_TextComponent.text = v;
             }
         }
 
@@ -197,12 +201,20 @@ namespace UnityEngine.UI
         public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();
         public virtual void OnSubmit(BaseEventData eventData) => ActivateInputField();
 
+        // A press selects the field whatever its navigation, and starts the edit.
+        public override void OnPointerDown(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            EventSystem.current.SetSelectedGameObject(gameObject, eventData);
+            OnSelect(eventData);
+        }
+
         // While editing, the field takes the keys (the input module then sends no move or submit): Return ends the
         // edit, Escape ends it with the text it had on focus.
         public virtual void OnUpdateSelected(BaseEventData eventData)
         {
             if (!isFocused) return;
-            if (Input.GetKeyDown(KeyCode.Escape)) m_Text = m_OriginalText;
+            if (Input.GetKeyDown(KeyCode.Escape)) text = m_OriginalText;
             if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)) DeactivateInputField();
             eventData.Use();
         }
