@@ -124,11 +124,10 @@ namespace Host
 			gs.optionAntiAliasing = Trigger(g, "ANTI-ALIASING", input, new[] { "OFF", "2X", "4X", "8X" }, new[] { 0, 2, 4, 8 });
 			gs.optionVsync = Trigger(g, "VSYNC", input, OffOn, ZeroOne);
 			gs.optionSoftParticles = Trigger(g, "SOFT PARTICLES", input, OffOn, ZeroOne);
-			gs.buttonApply = UI.Rect("Apply", root, false);
+			gs.buttonApply = UI.Rect("ApplyPanel", root, false);
 			Button apply = PersistentClick.Add(gs.buttonApply.transform, "Apply", gs, "ApplySettings");
 			gs.selectableApply = apply.gameObject;
 			UI.Stack(gs.optionSoftParticles.GetComponent<Selectable>(), apply);
-			UI.Add<OptionsTriggerButton>(apply.gameObject, b => { b.button = apply; b.playerInputUI = input; });
 			gs.panelSaveChanges = UI.Rect("SavingChanges", root, false);
 			UI.Text(gs.panelSaveChanges.transform, "Message", "SAVING CHANGES...");
 			gs.panelNeedsRestart = UI.Rect("NeedsRestart", root, false);

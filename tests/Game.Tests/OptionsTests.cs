@@ -84,12 +84,15 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.LeftArrow);
 			Assert.Equal("MEDIUM", g.optionPreset.text.text);
 			Assert.Equal("2X", g.optionAntiAliasing.text.text);
-			TestGame.Tap(KeyCode.Space);
-			TestGame.Seconds(0.6f);
+			// one press on APPLY shows the message with RESTART selected; the next press restarts
+			Move(MoveDirection.Down, 11);
+			TestGame.Tap(KeyCode.Return);
 			Assert.True(g.panelNeedsRestart.activeSelf);
+			Assert.Equal("Restart", EventSystem.current.currentSelectedGameObject.name);
+			Assert.False(EngineLoop.QuitRequested);
 			Assert.Equal(4, QualitySettings.antiAliasing);
 			Assert.Equal(new[] { 2, 1 }, new[] { PlayerPrefs.GetInt("Settings.indexPreset"), PlayerPrefs.GetInt("Settings.indexAntiAliasing") });
-			Click(g.panelNeedsRestart.GetComponentInChildren<Button>().gameObject);
+			TestGame.Tap(KeyCode.Return);
 			Assert.True(EngineLoop.QuitRequested);
 		}
 
