@@ -75,8 +75,10 @@ namespace Game.Tests
 			Assert.Equal("2560 X 1440 CUSTOM", g.optionResolution.text.text + " " + g.optionPreset.text.text);
 		}
 
-		[Fact]
-		public void Graphics_PresetChangeNeedsRestart_SavedButNotApplied()
+		[Theory]
+		[InlineData(KeyCode.Space)]  // Start applies
+		[InlineData(KeyCode.Return)]  // on APPLY
+		public void Graphics_PresetChangeNeedsRestart_SavedButNotApplied(KeyCode apply)
 		{
 			Open(p => p.buttonGraphics);
 			var g = popup.panelGraphics.GetComponent<GraphicsSettings>();
@@ -84,9 +86,13 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.LeftArrow);
 			Assert.Equal("MEDIUM", g.optionPreset.text.text);
 			Assert.Equal("2X", g.optionAntiAliasing.text.text);
-			TestGame.Tap(KeyCode.Space);
+			// one press shows the message with RESTART selected; the next press restarts
+			if (apply == KeyCode.Return) Move(MoveDirection.Down, 11);
+			TestGame.Tap(apply);
 			TestGame.Seconds(0.6f);
 			Assert.True(g.panelNeedsRestart.activeSelf);
+			Assert.Equal("Restart", EventSystem.current.currentSelectedGameObject.name);
+			Assert.False(EngineLoop.QuitRequested);
 			Assert.Equal(4, QualitySettings.antiAliasing);
 			Assert.Equal(new[] { 2, 1 }, new[] { PlayerPrefs.GetInt("Settings.indexPreset"), PlayerPrefs.GetInt("Settings.indexAntiAliasing") });
 			// keys work again on the message: Return presses its RESTART
@@ -118,8 +124,14 @@ namespace Game.Tests
 			AudioSource sfx = popup.GetComponentInChildren<AudioSourceControlled>().audioSource;
 			Assert.Equal(0.8f, sfx.volume, 3);
 			TestGame.Tap(KeyCode.RightArrow);
+			Assert.Equal("90", s.sliderMaster.inputField.textComponent.text);
+			// a click on the field starts its edit
+			Click(s.sliderEffects.inputField.gameObject);
+			Assert.True(s.sliderEffects.inputField.isFocused);
 			UIInput.Type(s.sliderEffects.inputField, "50");
 			Assert.Equal(0.45f, sfx.volume, 3);
+			// the title's button sounds follow the effects volume too
+			Assert.Equal(0.45f, GameObject.Find("ARCADE").GetComponent<ButtonSounds>().audioSource.volume, 3);
 			// the menu music follows the music volume too
 			UIInput.Type(s.sliderMusic.inputField, "50");
 			Assert.Equal(0.45f, MenuBGM.Instance.GetComponent<AudioSource>().volume, 3);
