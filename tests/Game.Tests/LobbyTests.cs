@@ -85,7 +85,7 @@ namespace Game.Tests
 			Assert.Equal("MY ROOM", room.CustomProperties["name"]);
 			Assert.Equal("DOJO", room.CustomProperties["map"]);
 
-			// After a restart, one pad alone: the popup opens on MODE, which the pad can leave, and the pad creates the room.
+			// In a fresh game, one pad alone: the popup opens on MODE, which the pad can leave, and the pad creates the room.
 			Load<MultiplayerRoomList>("SceneMultiplayerLobby");
 			TestGame.Frames(3);
 			var pad = RewiredInput.AddJoystick("Pad1", 1);
