@@ -92,6 +92,11 @@ public class Preloader : MonoBehaviour
 		// Activate before the tween so the canvas is visible while it fades in.
 		gameObject.SetActive( true );
 
+		// A fade-out still running from the last load would hide the screen before this load starts;
+		// the callback it would run belongs to the scene being left.
+		LeanTween.cancel( canvasForeground.gameObject );
+		onPreloaderFinished = null;
+
 		// Loading starts only once the fade-in has finished.
 		LeanTween.alphaCanvas( canvasForeground, 1f, 0.5f ).setOnComplete( ()=>
 		{

@@ -68,9 +68,8 @@ public class ScenePostGameArcade : MonoBehaviour {
     // Both buttons are disabled at once so a second press cannot start a second scene load.
     buttonNextMatch.interactable = false;
     buttonLobby.interactable = false;
-    // Last match is checked first, so a final win goes to SceneEndGame even though isWinner is
-    // also true.
-    if (GameArcadeSession.Instance.isLastMatch) {
+    // A final win goes to SceneEndGame; a lost final match is tried again as any loss.
+    if (GameArcadeSession.Instance.isLastMatch && GameArcadeSession.Instance.isWinner) {
       sceneLoader.LoadScene("SceneEndGame");
     }
     else if (GameArcadeSession.Instance.isWinner) {
@@ -88,8 +87,8 @@ public class ScenePostGameArcade : MonoBehaviour {
   }
 
   public void ReturnToTitle() {
-    // Returning to the title is blocked after the last match, where the lobby button is hidden.
-    if (!GameArcadeSession.Instance.isLastMatch) {
+    // Returning to the title is blocked after a final win, where the lobby button is hidden.
+    if (!(GameArcadeSession.Instance.isLastMatch && GameArcadeSession.Instance.isWinner)) {
       buttonNextMatch.interactable = false;
       buttonLobby.interactable = false;
       sceneLoader.LoadScene("SceneTitle");

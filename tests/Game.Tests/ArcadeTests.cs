@@ -31,13 +31,19 @@ namespace Game.Tests
 			return Decide(win);
 		}
 
-		static ScenePostGameArcade Decide(bool win)
+		/// <summary>Ends the match; the result room is shown while the loading screen still fades out (0.5 s to 1 s after it appears).</summary>
+		static void End(bool win)
 		{
 			TestGame.WaitForFight();
 			GameMain.Players.GetPlayerGameObject(win ? 2 : 1).GetComponent<PlayerHealth>().ApplyDamage(1e6f);
 			Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "ScenePostGameArcade"));
-			// Start pressed while the loading screen fades out (0.5 s to 1 s after the room appears) must not lock the room.
 			TestGame.Seconds(0.7f);
+		}
+
+		static ScenePostGameArcade Decide(bool win)
+		{
+			End(win);
+			// Start pressed while the loading screen fades out must not lock the room.
 			TestGame.Tap(KeyCode.Space);
 			TestGame.WaitForScene("ScenePostGameArcade");
 			return TestGame.Find<ScenePostGameArcade>();
@@ -132,16 +138,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ResultRoom_LossRetriesTheMap_CancelReturnsToTitle()
+		public void ResultRoom_LossRetriesTheMap_EvenTheFinal_CancelReturnsToTitle()
 		{
 			StartLadder(0);
+			Play(true);
+			TestGame.Tap(KeyCode.Space);
+			TestGame.WaitForScene("ScenePreGame");
 			string map = GameSession.Instance.mapScene;
 			ScenePostGameArcade room = Play(false);
 			Assert.Equal("DEFEAT", room.textHeader.text);
 			Assert.Equal("TRY AGAIN", room.textNextMatch.text);
+			Assert.True(room.buttonLobby.gameObject.activeSelf);
 			TestGame.Tap(KeyCode.Space);
 			TestGame.WaitForScene(map);
-			Assert.Equal(1, GameArcadeSession.Instance.matchNumber);
+			Assert.Equal(2, GameArcadeSession.Instance.matchNumber);
+			// TRY AGAIN submitted while the loading screen fades out reloads the map; the room left behind then hears no Start.
+			End(false);
+			TestGame.Tap(KeyCode.Return);
+			TestGame.WaitForScene(map);
+			TestGame.Tap(KeyCode.Space);
+			Assert.False(Preloader.Instance.isActive);
 			Decide(false);
 			TestGame.Tap(KeyCode.Escape);
 			TestGame.WaitForScene("SceneTitle");

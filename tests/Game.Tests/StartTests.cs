@@ -110,6 +110,13 @@ namespace Game.Tests
 			Assert.Contains(TestGame.Log, l => l.StartsWith("Exception: System.NullReferenceException"));
 			TestGame.WaitForScene("SceneCredits");
 			Assert.Contains(Data.Instance.MechPresets.data, p => p.displayName == GameSession.Instance.GetMechProfile(1).name);
+			// Back at the title, a press while the loading screen still fades out loads the next scene.
+			TestGame.Tap(KeyCode.Escape);
+			Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "SceneTitle"));
+			TestGame.Seconds(0.75f);
+			Assert.InRange(Preloader.Instance.canvasForeground.alpha, 0.1f, 0.9f);
+			TestGame.Tap(KeyCode.Return);
+			TestGame.WaitForScene("SceneArcade");
 		}
 
 		[Fact]
@@ -119,8 +126,8 @@ namespace Game.Tests
 			Preloader p = Preloader.Instance;
 			SceneTitle title = TestGame.Find<SceneTitle>();
 			int finished = 0;
-			p.onPreloaderFinished += () => finished++;
 			UIInput.Click(Button("ARCADE"));
+			p.onPreloaderFinished += () => finished++;
 			Assert.True(p.isActive);
 			Assert.Null(EventSystem.current);
 			Assert.Equal("SceneTitle", SceneTracker.Instance.lastLoadedLevel);
