@@ -18,6 +18,7 @@ public class Missile : MonoBehaviour
     private bool canHoming;
     private bool isIgnited;
     private bool withinProximity;
+    private bool isExploded;
     
     private float ignitionTime;
     private float ignitionDelay;
@@ -154,6 +155,13 @@ public class Missile : MonoBehaviour
 
     private void FixedUpdate()
     {
+        // Destroy is deferred to the end of the frame, so an exploded missile can still get more
+        // physics steps; it does nothing in them.
+        if (isExploded)
+        {
+            return;
+        }
+
         Vector3 velocity = transform.position - previousPos;
         RaycastHit hit;
 
@@ -173,10 +181,11 @@ public class Missile : MonoBehaviour
 
         previousPos = transform.position;
 
-        // Destroy is deferred, so the rest of this step still runs after this call.
+        // The rest of this step reads the target, which is gone.
         if (lockTarget == null)
         {
             Explode();
+            return;
         }
 
         if (!isIgnited)
@@ -332,6 +341,12 @@ public class Missile : MonoBehaviour
 
     private void Explode()
     {
+        if (isExploded)
+        {
+            return;
+        }
+        isExploded = true;
+
         // The blast does not exclude the firing player if they are inside the radius.
         if (missileProjectile.missileIsBlast)
         {
@@ -365,6 +380,12 @@ public class Missile : MonoBehaviour
 
     private void Explode(RaycastHit hit)
     {
+        if (isExploded)
+        {
+            return;
+        }
+        isExploded = true;
+
         if (missileProjectile.missileIsBlast)
         {
             Collider[] colliders = Physics.OverlapSphere(hit.point, missileProjectile.missileBlastRadius);

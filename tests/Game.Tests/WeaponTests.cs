@@ -116,6 +116,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MissilesHitOnceAtALowFrameRate()
+		{
+			Match("RIFLE", "AEGIS", "AEGIS", "HORNET", null, 20);
+			// the same volley at 60 frames a second, then at 10 (five physics steps a frame, while a missile that hit
+			// lasts until the frame ends)
+			float[] lost = new float[2];
+			for (int i = 0; i < 2; i++)
+			{
+				float before = Health(foe), frame = i == 0 ? Host.GameHost.FrameTime : 0.1f;
+				RewiredInput.Press(KeyCode.F);
+				EngineLoop.RunFor(1.5f, frame);
+				RewiredInput.Release(KeyCode.F);
+				EngineLoop.RunFor(2f, frame);
+				lost[i] = before - Health(foe);
+				TestGame.Seconds(1f);
+			}
+			Assert.True(lost[0] > 0);
+			Assert.Equal(lost[0], lost[1], 2);
+		}
+
+		[Fact]
 		public void ShieldsBashDashAndBlockUntilTheGuardBreaks()
 		{
 			Match("RAM SHIELD", "CHARGER", "BROADSWORD");
