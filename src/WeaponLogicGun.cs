@@ -52,7 +52,7 @@ public class WeaponLogicGun : WeaponLogic {
 				playerAnimation.PlayAnimation(triggerAnim);
 			}
 			isIdle = false;
-			StartCoroutine(Cooldown());
+			StartCoroutine("Cooldown");
 		} else {
 			UI_TriggerError();
 		}
@@ -72,7 +72,7 @@ public class WeaponLogicGun : WeaponLogic {
 		isOnCooldown = true;
 		cooldownTimer = 0f;
 		while (progress < 1f) {
-			yield return new WaitForSeconds(Time.deltaTime);
+			yield return null;
 			cooldownTimer += Time.deltaTime;
 			progress = cooldownTimer / this.Get<WeaponProjectile>().shotCooldown;
 			UpdateCooldown(progress);
@@ -89,8 +89,8 @@ public class WeaponLogicGun : WeaponLogic {
 	}
 
 	public virtual void StopCooldown() {
-		// Stops by method name, which only matches coroutines that were started by name; the ones
-		// started in Trigger use an IEnumerator.
+		// Stops by method name, which only matches coroutines that were started by name, as Trigger
+		// starts it.
 		StopCoroutine("Cooldown");
 		isOnCooldown = false;
 		UpdateCooldown(1f);

@@ -234,6 +234,11 @@ namespace Game.Tests
 			TestGame.Seconds(1f);
 			Assert.Equal("11", hud.weaponRight.ammoTextCurrent.text);
 			Assert.Equal(Color.white, gauge.imageFill.color);
+			// the cooldown lasts the shot's cooldown: a press just after it ends fires
+			Strike(Mouse, MouseRight, 0.05f, rifle.Get<WeaponProjectile>().shotCooldown);
+			Strike(Mouse, MouseRight, 0.05f, 0.2f);
+			Assert.Equal("9", hud.weaponRight.ammoTextCurrent.text);
+			Assert.True(TestGame.Until(() => foe.GetComponent<PlayerAnimation>().canBlendAnimations, 5));  // the foe gets over the hits
 
 			// a held weapon (the foe's gatling) counts down on its slot shot by shot
 			WeaponAmmunition gatling = foe.GetComponent<PlayerWeapon>().weaponRight.Get<WeaponAmmunition>();
