@@ -119,15 +119,14 @@ public class WeaponChargeGauge : WeaponComponent
 
         if (onValueChanged != null)
         {
-            onValueChanged(currentCharge);
+            onValueChanged(Remaining);
         }
     }
 
     private void UpdateUI()
     {
-        if (!initialized) return;
+        if (!initialized || weaponUI == null) return;
 
-        // weaponUI comes from Get; if the weapon has no WeaponUI this throws.
         WeaponUIGauge uiGauge = weaponUI.GetElement<WeaponUIGauge>();
 
         /* Gauge Update */

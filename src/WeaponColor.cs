@@ -135,6 +135,9 @@ public class WeaponColor : WeaponComponent
 
             for (int i = 0; i < renderers.Count; i++)
             {
+                if (renderers[i] == null)
+                    continue;
+
                 for (int j = 0; j < renderers[i].materials.Length; j++)
                 {
                     Material mat = renderers[i].materials[j];
@@ -150,6 +153,9 @@ public class WeaponColor : WeaponComponent
 
         for (int i = 0; i < renderers.Count; i++)
         {
+            if (renderers[i] == null)
+                continue;
+
             for (int j = 0; j < renderers[i].materials.Length; j++)
             {
                 Material mat = renderers[i].materials[j];

@@ -32,25 +32,25 @@ public class WeaponUI : WeaponComponent
             targetUI = Instantiate(displayPrefab);
             targetUI.transform.SetParent(this.weaponUIRoot, false);
             targetUI.transform.SetAsFirstSibling();
-        }
 
-        // Allow all the UI elements to init
-        WeaponUIElement[] elements = targetUI.GetComponentsInChildren<WeaponUIElement>();
-        foreach (WeaponUIElement e in elements)
-            e.Initialize(this);
+            // Allow all the UI elements to init
+            WeaponUIElement[] elements = targetUI.GetComponentsInChildren<WeaponUIElement>();
+            foreach (WeaponUIElement e in elements)
+                e.Initialize(this);
+        }
     }
 
     /// <summary>
-    /// Searches the display on every call.
+    /// Searches the display on every call; without a display there is no element.
     /// </summary>
     public T GetElement<T>()
     {
-        return targetUI.GetComponentInChildren<T>();
+        return targetUI != null ? targetUI.GetComponentInChildren<T>() : default(T);
     }
 
     public void Trigger()
     {
-        // Without a WeaponUIAnimation in the display, these calls do nothing.
+        // Without a display, or a WeaponUIAnimation in it, these calls do nothing.
         WeaponUIAnimation anim = GetElement<WeaponUIAnimation>();
         if (anim != null)
         {
