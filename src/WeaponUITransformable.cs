@@ -42,7 +42,7 @@ public class WeaponUITransformable : WeaponUI
             foreach (WeaponBase mode in transformable.modes)
             {
                 WeaponUI ui = mode.Get<WeaponUI>();
-                if (ui != null)
+                if (ui != null && ui.targetUI != null)
                 {
                     ui.targetUI.SetActive(ui.targetUI == targetUI);
                 }
