@@ -144,9 +144,7 @@ public class GarageMechEquipEvaluator : MonoBehaviour {
         if (targetProfile == null) return;
 
         EquippableWeapon weapon = equippable as EquippableWeapon;
-        // The check covers every weapon slot, so picking a weapon equipped elsewhere empties the
-        // shoulder rather than moving it there.
-        if (targetProfile.weapons.IsEquipped(equippable)) {
+        if (IsEquippedAt(GarageMechEquipMenu.MenuType.WeaponShoulder, equippable)) {
             targetProfile.weapons.shoulder = null;
         } else {
             targetProfile.weapons.shoulder = weapon;
@@ -163,7 +161,7 @@ public class GarageMechEquipEvaluator : MonoBehaviour {
         if (targetProfile == null) return;
 
         EquippableWeapon weapon = equippable as EquippableWeapon;
-        if (targetProfile.weapons.IsEquipped(equippable)) {
+        if (IsEquippedAt(GarageMechEquipMenu.MenuType.WeaponBack, equippable)) {
             targetProfile.weapons.back = null;
         } else {
             targetProfile.weapons.back = weapon;
