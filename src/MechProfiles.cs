@@ -552,7 +552,7 @@ public static class MechStatsCalculator {
 
     private static void CalculateStability(MechProfile mechProfile, ref CalculatedStats calculatedStats) {
         calculatedStats.stability = ((calculatedStats.armorBase + calculatedStats.strengthBase) / 2) * MechStatsCalculator.SPEED_MIN_FACTOR;
-        calculatedStats.stabilityThreshold = calculatedStats.stabilityThreshold * MechStatsCalculator.STAB_THRESHOLD_FACTOR;
+        calculatedStats.stabilityThreshold = calculatedStats.stability * MechStatsCalculator.STAB_THRESHOLD_FACTOR;
     }
 
     private static void CalculateBonusStability(MechProfile mechProfile, ref CalculatedStats calculatedStats) {
