@@ -27,6 +27,8 @@ public class OptionsTrigger : MonoBehaviour, ISelectHandler, IDeselectHandler, I
     public System.Action<int, int> onChangeValue;
 
     private int selectedIndex;
+    private bool selected;
+    private bool hovered;
 
     /// <summary>
     /// Engine value for the current choice, not the list position.
@@ -40,7 +42,9 @@ public class OptionsTrigger : MonoBehaviour, ISelectHandler, IDeselectHandler, I
     private void Subscribe()
     {
         // Left/right input is tied to the buttons only while this control is selected or hovered,
-        // so one move never changes several options.
+        // so one move never changes several options. Removed first, so a control both selected
+        // and hovered is tied once.
+        Unsubscribe();
         if (previous != null) playerInputUI.onMoveLeft += previous.onClick.Invoke;
         if (next != null) playerInputUI.onMoveRight += next.onClick.Invoke;
     }
@@ -99,25 +103,29 @@ public class OptionsTrigger : MonoBehaviour, ISelectHandler, IDeselectHandler, I
     // Called when selected (click or navigation).
     public void OnSelect(BaseEventData eventData)
     {
+        selected = true;
         Subscribe();
     }
 
     // Called when unfocused.
     public void OnDeselect(BaseEventData eventData)
     {
-        Unsubscribe();
+        selected = false;
+        if (!hovered) Unsubscribe();
     }
 
     // Called when the mouse cursor enters the selectable area.
     public void OnPointerEnter(PointerEventData eventData)
     {
+        hovered = true;
         Subscribe();
     }
 
     // Called when the mouse cursor exits the selectable area.
     public void OnPointerExit(PointerEventData eventData)
     {
-        Unsubscribe();
+        hovered = false;
+        if (!selected) Unsubscribe();
     }
     #endregion
 }

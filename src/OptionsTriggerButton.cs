@@ -14,13 +14,17 @@ public class OptionsTriggerButton : MonoBehaviour, ISelectHandler, IDeselectHand
     [Header("Input")]
     public PlayerInputUI playerInputUI;
 
+    private bool selected;
+    private bool hovered;
+
     #region Subscriptions
     /// <summary>
-    /// Select and pointer enter can both fire, each adding one handler; the matching exits remove
-    /// them one at a time.
+    /// Select and pointer enter can both fire; the handler is removed first, so it is added once,
+    /// and it stays until the button is neither selected nor hovered.
     /// </summary>
     private void Subscribe()
     {
+        Unsubscribe();
         playerInputUI.onSubmit += Submit;
     }
 
@@ -39,25 +43,29 @@ public class OptionsTriggerButton : MonoBehaviour, ISelectHandler, IDeselectHand
     // Called when selected (click or navigation).
     public void OnSelect(BaseEventData eventData)
     {
+        selected = true;
         Subscribe();
     }
 
     // Called when unfocused.
     public void OnDeselect(BaseEventData eventData)
     {
-        Unsubscribe();
+        selected = false;
+        if (!hovered) Unsubscribe();
     }
 
     // Called when the mouse cursor enters the selectable area.
     public void OnPointerEnter(PointerEventData eventData)
     {
+        hovered = true;
         Subscribe();
     }
 
     // Called when the mouse cursor exits the selectable area.
     public void OnPointerExit(PointerEventData eventData)
     {
-        Unsubscribe();
+        hovered = false;
+        if (!selected) Unsubscribe();
     }
     #endregion
 }

@@ -106,7 +106,10 @@ namespace Game.Tests
 			var button = Open(p => p.buttonGameplay);
 			var g = popup.panelGameplay.GetComponent<GameplaySettings>();
 			Move(MoveDirection.Down);
+			// with the mouse resting on the selected row too, one press is still one step
+			UIInput.Hover(g.optionSkipIntros.gameObject);
 			TestGame.Tap(KeyCode.RightArrow);
+			UIInput.Hover(null);
 			Move(MoveDirection.Down, 2);
 			TestGame.Tap(KeyCode.RightArrow);
 			Assert.Equal("OFF ON ON ON", string.Join(" ", new[] { g.optionSubtitles, g.optionSkipIntros, g.optionAutoLockOnStart, g.optionAlternateCameraOffset }.Select(t => t.text.text)));
@@ -166,9 +169,12 @@ namespace Game.Tests
 			OptionsTriggerKeyboard boost = popup.GetComponentsInChildren<OptionsTriggerKeyboard>().First(k => k.textLabel.text == "BOOST");
 			Assert.Equal("SPACE", boost.textValue.text);
 			Move(MoveDirection.Down, 6);
+			// the mouse resting on the selected row too: one Return starts one wait, its message shown while it counts down
+			UIInput.Hover(boost.gameObject);
 			TestGame.Tap(KeyCode.Return);
 			Assert.Equal("PRESS A KEY OR MOUSE BUTTON FOR BOOST", poll.textMessage.text);
 			TestGame.Seconds(1f);
+			Assert.True(poll.gameObject.activeSelf);
 			Assert.InRange(poll.timer.localScale.x, 0.7f, 0.85f);
 			TestGame.Tap(KeyCode.Escape);
 			TestGame.Seconds(0.2f);
