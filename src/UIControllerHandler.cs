@@ -332,6 +332,8 @@ public class UIControllerHandler : MonoBehaviour
         Get_Button_Input("Y1");
         Get_Button_Input("Back1");
         Get_Button_Input("Start1");
+        Get_Button_Input("LeftBumper1");
+        Get_Button_Input("RightBumper1");
 
         //--DPAD--
         Get_Axis_Input("DpadX1");
