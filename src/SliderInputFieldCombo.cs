@@ -44,15 +44,15 @@ public class SliderInputFieldCombo : MonoBehaviour, ISelectHandler, IDeselectHan
 		float f = 0;
 		if ( val.Length > 0 ) 
 		{
-            // Throws on text that is not a number and is culture-dependent.
-            f = float.Parse( val );
+            // Text that is not a number reads as 0, as an empty field does; culture-dependent.
+            float.TryParse( val, out f );
 		}
 
-		// The text is read as a percentage whatever useWholeNumbers is set to.
-		slider.value = f / 100f;
+		// In whole-number mode the text is read as a percentage, otherwise as the slider value.
+		slider.value = ( useWholeNumbers ) ? f / 100f : f;
 		// Writing slider.value above has already fired OnSliderValueChanged, so this overwrite is
 		// the text that stays.
-		inputField.text = FormatRaw( f );
+		inputField.text = ( useWholeNumbers ) ? FormatRaw( f ) : FormatValue( f );
 
 		OnChangeValue();
     }
