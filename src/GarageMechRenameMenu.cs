@@ -24,6 +24,8 @@ public class GarageMechRenameMenu : MonoBehaviour {
     /// </summary>
     private string tempName;
 
+    private bool subscribedJoystick;
+
     public void Show() {
         // Starts from the stored name so on-screen keys append to it instead of starting empty.
         tempName = mechPreview.targetProfile.name;
@@ -74,9 +76,9 @@ public class GarageMechRenameMenu : MonoBehaviour {
     }
 
     private void Subscribe() {
-        // Unsubscribe checks the controller type again, so the controller in use must be the same
-        // on Show and Hide or handlers stay attached.
-        if (Rewired.ReInput.controllers.GetLastActiveControllerType() == Rewired.ControllerType.Joystick) {
+        // Unsubscribe removes the set added here, even when another controller was used since.
+        subscribedJoystick = Rewired.ReInput.controllers.GetLastActiveControllerType() == Rewired.ControllerType.Joystick;
+        if (subscribedJoystick) {
             // On a gamepad the select button acts as backspace, and submit is left to the focused
             // keyboard key.
             playerInput.onSelect += RemoveCharacter;
@@ -90,7 +92,7 @@ public class GarageMechRenameMenu : MonoBehaviour {
     }
 
     private void Unsubscribe() {
-        if (Rewired.ReInput.controllers.GetLastActiveControllerType() == Rewired.ControllerType.Joystick) {
+        if (subscribedJoystick) {
             playerInput.onSelect -= RemoveCharacter;
             playerInput.onCancel -= buttonCancel.onClick.Invoke;
             playerInput.onStart -= buttonAccept.onClick.Invoke;

@@ -273,15 +273,18 @@ namespace Game.Tests
 			string Hint() { return g.garageControlDisplay.controlsCustomize[0].GetComponentsInChildren<Text>().Single().text; }
 			Assert.Equal("Q/E MECH  ENTER SELECT  ESC BACK", Hint());
 
-			// A click is mouse use: typed again. The pad's B cancels, its A presses the Rename button the click selected.
+			// A click is mouse use: typed again. The pad's B cancels the typed name, its A presses the Rename button the click
+			// selected (and not the hidden menu's OK as well, which would save the cancelled name).
 			Rewired.Joystick pad = RewiredInput.AddJoystick("Gamepad", 1);
 			Click(g, "Rename");
 			Assert.True(menu.panelButtons.activeSelf);
+			UIInput.Type(menu.nameInput, "zed");
 			TestGame.Tap(pad, InputMaps.B);
 			Assert.True(g.menuMechCustomize.activeSelf);
 			Assert.Equal("LB/RB MECH  A SELECT  B BACK", Hint());
 			TestGame.Tap(pad, InputMaps.A);
 			Assert.True(menu.panelKeyboard.activeSelf);
+			Assert.Equal("REX 7", PlayerPrefs.GetString("mechName0"));
 			Click(menu.panelKeyboard.transform.Find("KeyA"));
 			Click(menu.panelKeyboard.transform.Find("KeyB"));
 			Assert.Equal("REX 7AB", menu.nameInput.text);
