@@ -29,6 +29,8 @@ public class AnimatedMessagePopup : MonoBehaviour
 
 	public void PlayAnimation()
 	{
+		// A second play slides in from the start again, not from where the last one ended.
+		slidingObject.transform.position = startSlidePos.position;
 		AnimateScaleUp();
 	}
 
