@@ -59,19 +59,20 @@ public class AudioSourceControlled : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The volume argument is a fraction of the saved music volume: 0.8 with 0.25 ends at 0.2.
+	/// The volume argument is a fraction of the saved music volume (times the inspector volume):
+	/// 0.8 with 0.25 ends at 0.2.
 	/// </summary>
 	public void FadeOut(float duration, float volume)
 	{
 		if (Profile.Instance.audio.bgmEnabled)
-			LeanTween.value(Profile.Instance.audio.bgmVolume,Profile.Instance.audio.bgmVolume*volume,duration).setOnUpdate(LoopFadeOut);
+			LeanTween.value(originalVolume*Profile.Instance.audio.bgmVolume,originalVolume*Profile.Instance.audio.bgmVolume*volume,duration).setOnUpdate(LoopFadeOut);
 	}
 	
 	public void ResetVolume()
 	{
 		if (audioSource != null)
 		{
-			audioSource.volume = Profile.Instance.audio.bgmVolume;
+			audioSource.volume = originalVolume*Profile.Instance.audio.bgmVolume;
 		}
 	}
 	

@@ -12,6 +12,7 @@ public class ControlDisplay : MonoBehaviour {
 	public GameObject[] displayKeyboard;
 
 	private ControllerType controlType;
+	private bool disabled;
 	
 	/// <summary>
 	/// Subscribes in Start, so switches raised before the first frame are not received here.
@@ -33,6 +34,7 @@ public class ControlDisplay : MonoBehaviour {
 	/// Hides both sets but keeps the stored type so Enable can restore it.
 	/// </summary>
 	public void Disable () {
+		disabled = true;
 		if (displayGamepad != null) {
 			SetActive (displayGamepad,false);
 		}
@@ -42,6 +44,7 @@ public class ControlDisplay : MonoBehaviour {
 	}
 
 	public void Enable () {
+		disabled = false;
 		OnSwitchControlType (controlType);
 	}
 
@@ -51,6 +54,8 @@ public class ControlDisplay : MonoBehaviour {
 	void OnSwitchControlType (ControllerType controlType) {
 		CursorControl.Activate ();
 		this.controlType = controlType;
+		// While disabled the type is kept for Enable, and both sets stay hidden.
+		if (disabled) return;
 		if (controlType == ControllerType.Joystick) {
 			if (displayGamepad != null ) {
 				SetActive (displayGamepad,true);

@@ -42,9 +42,8 @@ public class GarageMechStatsSimple : MonoBehaviour {
 			Compare(ref gradeStats, textStrength, cachedStats.strengthBase, stats.strengthBase);
 			Compare(ref gradeStats, textArmor, cachedStats.armorTotal, stats.armorTotal);
 			Compare(ref gradeStats, textSpeed, cachedStats.speedTotal, stats.speedTotal);
-			// Compared on raw weight against the load grade, not on the same ratio that is
-			// displayed.
-			Compare(ref gradeWeight, textLoad, cachedStats.weight, stats.weight);
+			// Compared on the same ratio that is displayed.
+			Compare(ref gradeWeight, textLoad, cachedStats.weightPercent, stats.weightPercent);
 		} else {
 			textStrength.color = colorNeutral;
 			textArmor.color = colorNeutral;

@@ -13,6 +13,8 @@ public class NavigationTab : MonoBehaviour, ISelectHandler, IDeselectHandler, IP
 	/// This is the state that deselect and pointer exit go back to.
 	/// </summary>
 	bool currentState;
+	bool selected;
+	bool hovered;
 
 	public Button button
 	{
@@ -36,6 +38,7 @@ public class NavigationTab : MonoBehaviour, ISelectHandler, IDeselectHandler, IP
 
     public void OnSelect( BaseEventData eventData )
     {
+		selected = true;
 		if (pointerIndicator != null) 
 		{
 			pointerIndicator.SetActive( false );
@@ -44,14 +47,16 @@ public class NavigationTab : MonoBehaviour, ISelectHandler, IDeselectHandler, IP
 
 	public void OnDeselect( BaseEventData eventData )
 	{
+		selected = false;
 		if ( pointerIndicator != null )
 		{
-			pointerIndicator.SetActive( currentState );
+			pointerIndicator.SetActive( currentState && !hovered );
 		}
 	}
 
 	public void OnPointerEnter( PointerEventData eventData )
 	{
+		hovered = true;
 		if ( pointerIndicator != null )
 		{
 			pointerIndicator.SetActive( false );
@@ -60,9 +65,10 @@ public class NavigationTab : MonoBehaviour, ISelectHandler, IDeselectHandler, IP
 
 	public void OnPointerExit( PointerEventData eventData )
 	{
+		hovered = false;
 		if ( pointerIndicator != null )
 		{
-			pointerIndicator.SetActive( currentState );
+			pointerIndicator.SetActive( currentState && !selected );
 		}
 	}
 }
