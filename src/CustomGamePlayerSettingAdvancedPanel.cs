@@ -62,11 +62,11 @@ public class CustomGamePlayerSettingAdvancedPanel : MonoBehaviour
     {
         menuIndex = 0;
         activeMenuItem = null;
-        ApplyFromSetting();
-        // The stored advanced values are reset after the rows are refreshed from them, so the rows
-        // show the old indices until the next ApplyFromSetting.
+        // The stored advanced values are reset before the rows are refreshed from them, so the rows
+        // show the defaults.
         AdvancedSetting advSetting = GameSession.Instance.GetAdvancedSetting(playerSlot.playerData.playerId);
         advSetting.Reset();
+        ApplyFromSetting();
     }
 
     public void ApplyFromSetting()
