@@ -60,11 +60,12 @@ public class CustomGamePlayerSettingPanel : MonoBehaviour
         gameObject.SetActive(true);
         Refresh();
         // A human without master control cannot change the control type, so its arrows are hidden
-        // and the cursor moves off row 0.
-        if(!IsMasterControl() && playerSlot.playerData.isHuman)
+        // and the cursor moves from row 0 to the first row it may use.
+        if(playerSlot.playerData.isHuman && !IsMasterControl())
         {
             prevControlButton.SetActive(false);
             nextControlButton.SetActive(false);
+            menuIndex = 0;
             NextSetting();
         }
         else

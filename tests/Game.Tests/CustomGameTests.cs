@@ -143,8 +143,9 @@ namespace Game.Tests
 			Tap(pad1, DLeft);
 			Assert.Equal("RANDOM PRESET", own.mechText.text);
 
+			// The other player starts on its first row it may use, the team; up skips the control row.
 			Assert.False(other.prevControlButton.activeSelf);
-			Tap(pad2, DUp);
+			Assert.Equal(1, other.menuIndex);
 			Tap(pad2, DUp);
 			Assert.Equal(3, other.menuIndex);
 			Tap(pad2, DRight);
