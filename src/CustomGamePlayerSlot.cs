@@ -62,8 +62,7 @@ public class CustomGamePlayerSlot : MonoBehaviour
         // Do nothing if no player control is assigned
         if (playerData.rewiredPlayer == null)
         {
-            // Slots without a Rewired player get no input component, so later calls to playerInput
-            // on them fail.
+            // Slots without a Rewired player get no input component.
             return;
         }
         // Create unique input from old code (force init)
@@ -168,8 +167,13 @@ public class CustomGamePlayerSlot : MonoBehaviour
         panelReady.SetActive(false);
         panelSettings.gameObject.SetActive(false);
         mechPreview.gameObject.SetActive(false);
-        // Expects playerInput to be set; it stays null for slots joined without a Rewired player.
-        playerInput.SetEnabled(false);
+        // Slots joined without a Rewired player have no input; any other is released, as the next
+        // join creates its own.
+        if (playerInput != null)
+        {
+            playerInput.SetEnabled(false);
+            Destroy(playerInput);
+        }
         SetPointerTarget(null);
     }
 
