@@ -60,9 +60,13 @@ public class DemoLobby : Photon.PunBehaviour {
 	}
 	
 	public void SaveIp () {
+		int newPort;
+		// A port that is not a number leaves the panel open and nothing changed.
+		if (!int.TryParse (inputPort.text, out newPort)) {
+			return;
+		}
 		ipAddress = inputIp.text;
-		// int.Parse throws on non-numeric input, leaving the panel open and nothing saved.
-		port = int.Parse (inputPort.text);
+		port = newPort;
 		panelIp.SetActive (false);
 		SaveSettings ();
 		Connect ();

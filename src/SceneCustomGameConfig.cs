@@ -222,6 +222,7 @@ public class SceneCustomGameConfig : MonoBehaviour {
 		// Runs after the value is stored so the summary text is current when the main panel
 		// reappears.
 		CloseCurrentMenu();
+		menuPhase = MenuPhase.None;
 	}
 
     void UpdateGameInfo() {

@@ -441,13 +441,16 @@ public class SceneCustomGamePlayerConfig : MonoBehaviour {
         if (GetHumanPlayersCount() == 1 && GetComputerPlayersCount() == 0) {
             promptStartGame.SetActive(false);
             promptOnePlayer.SetActive(true);
+            promptOneTeam.SetActive(false);
         }
         else if (GetHumanPlayersCount() == 0 && GetComputerPlayersCount() == 1) {
             promptStartGame.SetActive(false);
             promptOnePlayer.SetActive(true);
+            promptOneTeam.SetActive(false);
         }
         else if (GetTeamCount() == 1) {
             promptStartGame.SetActive(false);
+            promptOnePlayer.SetActive(false);
             promptOneTeam.SetActive(true);
         }
         else {
