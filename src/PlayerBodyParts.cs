@@ -251,11 +251,11 @@ public class PlayerBodyParts : MonoBehaviour
     {
         string emptyName = hand.parent.name;
 
-        for (int i = 0; i < skin.bones.Length; i++)
+        for (int i = 0; skin != null && i < skin.bones.Length; i++)
         {
             // Hand holders are matched by their parent name against the renderer's bone names; an
             // unmatched hand stays put.
-            if (skin.bones[i].name == emptyName)
+            if (skin.bones[i] != null && skin.bones[i].name == emptyName)
             {
                 hand.SetParent(skin.bones[i], false);
                 return;
