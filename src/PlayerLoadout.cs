@@ -413,9 +413,11 @@ public class PlayerLoadout : MonoBehaviour {
     }
 
     /// <summary>
-    /// weaponColors is not reset here, so each call appends to whatever list is already assigned.
+    /// The list is rebuilt on every call, as in ColorizeParts, so it keeps no destroyed parts.
     /// </summary>
     public void ColorizeDummyParts() {
+        weaponColors = new List<WeaponColor>();
+
         ColorizePart(playerBody.colorHead, mechProfile.body.headColor);
         ColorizePart(playerBody.colorTorso, mechProfile.body.torsoColor);
         ColorizePart(playerBody.colorArms, mechProfile.body.armsColor);
@@ -439,10 +441,12 @@ public class PlayerLoadout : MonoBehaviour {
     }
 
     /// <summary>
-    /// Null parts are still added to the list, which Hit then iterates.
+    /// Only parts with a WeaponColor are added to the list, which Hit then iterates.
     /// </summary>
     private void ColorizePart(WeaponColor weaponColor, ColorProfile colorProfile) {
-        weaponColors.Add(weaponColor);
+        if (weaponColor != null) {
+            weaponColors.Add(weaponColor);
+        }
 
         //light booster
         if (weaponColor != null) {
@@ -589,7 +593,7 @@ public class PlayerLoadout : MonoBehaviour {
     }
 
     public void Hit() {
-        // Every entry gets Hit, so the list must hold no null entries when this runs.
+        // Every entry gets Hit; ColorizePart adds no null entries.
         for(int i = 0; i < weaponColors.Count; i++) {
             weaponColors[i].Hit(); 
         }
