@@ -425,8 +425,8 @@ public class PlayerWeapon : MonoBehaviour
 		if(!allowInput) return;
 		if(playerHealth.Depleted) return;
 		// A hold-and-release weapon that is still busy blocks new presses from every slot. This
-		// reads the current active weapon, not the one pressed, and fails if no slot is active.
-		if(GetActiveWeapon().Get<WeaponControl>().controlType == WeaponControl.Type.HoldAndRelease)
+		// reads the current active weapon, not the one pressed; an active slot with no weapon blocks nothing.
+		if(GetActiveWeapon() != null && GetActiveWeapon().Get<WeaponControl>().controlType == WeaponControl.Type.HoldAndRelease)
 			if(!GetActiveWeapon().Get<WeaponLogic>().isIdle) return;
 
 		// When the buffer takes the press, the trigger is left to the buffer and the active slot
@@ -584,17 +584,17 @@ public class PlayerWeapon : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A ranged weapon with no WeaponAmmunition does not count as having ammo here, but the next
-	/// method counts it as usable.
+	/// A ranged weapon with no WeaponAmmunition counts as having ammo here, as the next method
+	/// counts it as usable.
 	/// </summary>
 	public bool AI_HasAnyAmmoLeft ()
 	{
 		bool result = false;
 		for(int i = 0; i < rangedWeaponPool.Count; i++)
 		{
-			if(rangedWeaponPool[i].GetComponent<WeaponAmmunition>() != null)
-				if(!rangedWeaponPool[i].GetComponent<WeaponAmmunition>().Empty)
-					result = true;
+			if(rangedWeaponPool[i].GetComponent<WeaponAmmunition>() == null ||
+				!rangedWeaponPool[i].GetComponent<WeaponAmmunition>().Empty)
+				result = true;
 		}
 		return result;
 	}
