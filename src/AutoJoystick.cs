@@ -104,6 +104,9 @@ public class AutoJoystick : MonoBehaviour
         else
         {
             wasValidTouch = false;
+            // No finger on the screen: the joystick reads as no input.
+            joyDist = 0;
+            joystickDir = Vector3.zero;
         }
 
         JoystickUpdate();

@@ -16,6 +16,11 @@ public class CameraTest : MonoBehaviour {
     player.AddInputEventDelegate(OnBoostStart, UpdateLoopType.Update, InputActionEventType.AxisRawPositive, "Boost", threshold);
   }
 
+  void OnDestroy() {
+    player.RemoveInputEventDelegate(OnQuickboost);
+    player.RemoveInputEventDelegate(OnBoostStart);
+  }
+
   void OnQuickboost(InputActionEventData data) {
     if (boosting) {
       Debug.Log("Boost End");
