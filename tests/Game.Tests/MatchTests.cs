@@ -114,6 +114,37 @@ namespace Game.Tests
 			Assert.Equal(health.maxValue, health.Current);
 		}
 
+		/// <summary>Parts shaped otherwise than the content's: arms whose skin carries a bone the rig lacks (that slot stays
+		/// empty) before the bone their hand hangs from, and a head with an attachment point but no skinned mesh.</summary>
+		[Fact]
+		public void Arcade_SpawnsAMechWhosePartsHaveUnmatchedBonesOrNoSkin_HandsOnTheRigsBones()
+		{
+			TestGame.StartAt("SceneTitle");
+			MechProfile mine = Profile.Instance.mechProfiles[0];
+			GameObject arms = EngineLoop.NewPrefab("CLAW ARMS"), head = EngineLoop.NewPrefab("BARE HEAD");
+			GameObject skin = Host.UI.Obj("Skin", arms.transform), bare = Host.UI.Obj("Mesh", head.transform);
+			var renderer = skin.AddComponent<SkinnedMeshRenderer>();
+			Host.Content.Colors(skin, renderer);
+			Host.Content.Colors(bare);
+			Transform elbow = Host.UI.Obj("Elbow_bone", arms.transform).transform, hand = Host.UI.Obj("HandL_bone", arms.transform).transform;
+			renderer.bones = new[] { elbow, hand };
+			BodyPart claw = arms.AddComponent<BodyPart>(), antenna = head.AddComponent<BodyPart>();
+			claw.bodyPartObject = skin;
+			claw.handL = Host.UI.Obj("Claw", hand).transform;
+			antenna.bodyPartObject = bare;
+			antenna.handR = Host.UI.Obj("Antenna", bare.transform).transform;
+			mine.body.arms.equippablePrefab = arms;
+			mine.body.head.equippablePrefab = head;
+			GameArcadeSession.New(Host.Content.ArcadeLadders[0], ComputerLevel.Easy);
+			GameArcadeSession.Instance.StartLadder(mine);
+			TestGame.LoadMatch();
+
+			PlayerBodyParts body = Player(1).GetComponent<PlayerBodyParts>();
+			Assert.Same(body.GetBone("HandL_bone"), body.handL.parent);
+			Assert.Equal("Mesh", body.handR.parent.name);
+			Assert.NotNull(Player(1).GetComponent<PlayerWeapon>().weaponLeft);
+		}
+
 		[Fact]
 		public void Elimination_LastTeamStandingWins_SlowMotion_ResultPanel_PostGame()
 		{
