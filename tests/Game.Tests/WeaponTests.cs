@@ -14,10 +14,12 @@ namespace Game.Tests
 		static Joystick pad;
 		static GameObject me, foe;
 
-		/// <summary>Both players set up as the custom game does, the foe placed `distance` ahead once the fight starts.</summary>
-		static void Match(string right, string left, string foeRight, string shoulder = null, string back = null, float distance = 4f)
+		/// <summary>Both players set up as the custom game does (after `content` changed the game's data, if given), the foe
+		/// placed `distance` ahead once the fight starts.</summary>
+		static void Match(string right, string left, string foeRight, string shoulder = null, string back = null, float distance = 4f, System.Action content = null)
 		{
 			TestGame.StartAt("SceneTitle");
+			if (content != null) content();
 			PlayerPrefs.SetInt("Settings.indexSkipIntros", 1);
 			GameSession.New();
 			GameSession s = GameSession.Instance;
@@ -90,6 +92,14 @@ namespace Game.Tests
 			Assert.True(Strike(Keys, (int)KeyCode.Q, 0.05f, 1.5f) > 0);
 		}
 
+		[Fact]
+		public void MeleeHitsAMechWhoseWeaponHasNoColours()
+		{
+			Match("BROADSWORD", "DOMINUS", "RIFLE", content: () => Object.DestroyImmediate(TestGame.Weapon("RIFLE").equippablePrefab.GetComponent<WeaponColor>()));
+			Assert.Null(foe.GetComponent<PlayerWeapon>().weaponRight.Get<WeaponColor>());
+			Assert.True(Strike(Mouse, MouseRight) > 0);
+		}
+
 		[Theory]
 		[InlineData("RIFLE", "SHOTGUN", "HORNET", "NOVA")]
 		[InlineData("GATLING", "BEAM CANNON", null, "SWARM")]
@@ -113,6 +123,15 @@ namespace Game.Tests
 			if (back != null) Assert.True(Strike(Keys, (int)KeyCode.R, 1.5f, 2f) > 0, back);
 			WeaponAmmunition ammo = Mine.weaponRight.Get<WeaponAmmunition>();
 			Assert.True(ammo.Remaining < ammo.ammoMax);
+		}
+
+		/// <summary>With no default hand weapon, an empty left hand stays empty: the slot active at the start holds nothing.</summary>
+		[Fact]
+		public void AGunFiresWhileTheActiveSlotIsAnEmptyHand()
+		{
+			Match("RIFLE", null, "AEGIS", null, null, 20, () => Data.Instance.defaultLeftHand = null);
+			Assert.Null(Mine.weaponLeft);
+			Assert.True(Strike(Mouse, MouseRight, 0.05f, 1.5f) > 0);
 		}
 
 		[Fact]
