@@ -74,6 +74,25 @@ namespace Game.Tests
 			Assert.False(TestGame.Until(() => bot.Current < bot.maxValue, 30f));
 		}
 
+		/// <summary>The charge blade also counts as ranged, with no ammunition to run out of: a computer set on ranged
+		/// attacks uses it from beyond its melee distance.</summary>
+		[Fact]
+		public void Computer_OnRanged_UsesAWeaponWithoutAmmunition_FromAfar()
+		{
+			LoadMatch("", 0f, 1f, 0, "DOMINUS,AEGIS");
+			AIVariableReference.AIType hard = GameMain.Players.aiReference.aiTypes[(int)ComputerLevel.Hard];
+			hard.rangedChance = 1f;
+			hard.trickChance = 0f;
+			TestGame.WaitForFight(6f);
+			GameObject me = Player(1), bot = Player(2);
+			Collider blade = bot.GetComponent<PlayerWeapon>().weaponLeft.Get<WeaponLogicMelee>().colliders[0].collider;
+			Assert.True(TestGame.Until(() =>
+			{
+				bot.transform.position = me.transform.position + me.transform.forward * (hard.preferredMeleeDistance + 15f);
+				return blade.enabled;
+			}, 10f));
+		}
+
 		[Fact]
 		public void Computer_IsHitFromAfar_DodgesAwayFromABlast_RaisesItsShieldAgainstASwing()
 		{
