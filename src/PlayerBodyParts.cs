@@ -239,8 +239,11 @@ public class PlayerBodyParts : MonoBehaviour
                     {
                         thrusters[j].transform.SetParent(attachBone, false);
                         playerParticle.boosterParticles.Add(thrusters[j]);
-                        // Assumes the part's object carries a WeaponColor when thrusters match.
-                        weaponColor.particles.Add(thrusters[j]);
+                        // A part's object without a WeaponColor leaves its thrusters uncoloured.
+                        if (weaponColor != null)
+                        {
+                            weaponColor.particles.Add(thrusters[j]);
+                        }
                     }
                 }
             }

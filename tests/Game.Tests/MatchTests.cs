@@ -114,8 +114,9 @@ namespace Game.Tests
 			Assert.Equal(health.maxValue, health.Current);
 		}
 
-		/// <summary>Parts shaped otherwise than the content's: arms whose skin carries a bone the rig lacks (that slot stays
-		/// empty) before the bone their hand hangs from, and a head with an attachment point but no skinned mesh.</summary>
+		/// <summary>Parts shaped otherwise than the content's: uncoloured arms whose skin carries a bone the rig lacks (that
+		/// slot stays empty) before the bone their hand and thruster hang from, and a head with an attachment point but no
+		/// skinned mesh.</summary>
 		[Fact]
 		public void Arcade_SpawnsAMechWhosePartsHaveUnmatchedBonesOrNoSkin_HandsOnTheRigsBones()
 		{
@@ -124,13 +125,13 @@ namespace Game.Tests
 			GameObject arms = EngineLoop.NewPrefab("CLAW ARMS"), head = EngineLoop.NewPrefab("BARE HEAD");
 			GameObject skin = Host.UI.Obj("Skin", arms.transform), bare = Host.UI.Obj("Mesh", head.transform);
 			var renderer = skin.AddComponent<SkinnedMeshRenderer>();
-			Host.Content.Colors(skin, renderer);
 			Host.Content.Colors(bare);
 			Transform elbow = Host.UI.Obj("Elbow_bone", arms.transform).transform, hand = Host.UI.Obj("HandL_bone", arms.transform).transform;
 			renderer.bones = new[] { elbow, hand };
 			BodyPart claw = arms.AddComponent<BodyPart>(), antenna = head.AddComponent<BodyPart>();
 			claw.bodyPartObject = skin;
 			claw.handL = Host.UI.Obj("Claw", hand).transform;
+			Host.UI.Obj("Thruster", hand).AddComponent<ParticleSystem>();
 			antenna.bodyPartObject = bare;
 			antenna.handR = Host.UI.Obj("Antenna", bare.transform).transform;
 			mine.body.arms.equippablePrefab = arms;
@@ -141,6 +142,8 @@ namespace Game.Tests
 
 			PlayerBodyParts body = Player(1).GetComponent<PlayerBodyParts>();
 			Assert.Same(body.GetBone("HandL_bone"), body.handL.parent);
+			ParticleSystem thruster = Player(1).GetComponent<BoosterParticle>().boosterParticles.Single(p => p.name == "Thruster");
+			Assert.Same(body.GetBone("HandL_bone"), thruster.transform.parent);
 			Assert.Equal("Mesh", body.handR.parent.name);
 			Assert.NotNull(Player(1).GetComponent<PlayerWeapon>().weaponLeft);
 		}
