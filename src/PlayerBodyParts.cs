@@ -239,8 +239,11 @@ public class PlayerBodyParts : MonoBehaviour
                     {
                         thrusters[j].transform.SetParent(attachBone, false);
                         playerParticle.boosterParticles.Add(thrusters[j]);
-                        // Assumes the part's object carries a WeaponColor when thrusters match.
-                        weaponColor.particles.Add(thrusters[j]);
+                        // A part's object without a WeaponColor leaves its thrusters uncoloured.
+                        if (weaponColor != null)
+                        {
+                            weaponColor.particles.Add(thrusters[j]);
+                        }
                     }
                 }
             }
@@ -251,11 +254,11 @@ public class PlayerBodyParts : MonoBehaviour
     {
         string emptyName = hand.parent.name;
 
-        for (int i = 0; i < skin.bones.Length; i++)
+        for (int i = 0; skin != null && i < skin.bones.Length; i++)
         {
             // Hand holders are matched by their parent name against the renderer's bone names; an
             // unmatched hand stays put.
-            if (skin.bones[i].name == emptyName)
+            if (skin.bones[i] != null && skin.bones[i].name == emptyName)
             {
                 hand.SetParent(skin.bones[i], false);
                 return;
