@@ -37,10 +37,10 @@ public class UIGameHitPanel : MonoBehaviour {
 			return;
 		}
 		
-		// Vector3.Angle returns only 0 to 180, so the down panel is never picked; the left panel
-		// also needs exactly 180.
-		float angle = Vector3.Angle (targetGameObject.transform.position,direction);
-		if ((angle >= 315 && angle <= 180) || (angle >= 0 && angle <= 45)) {
+		// The side the hit came from, in the player's own frame: 0 right, 90 ahead, 180 left, 270 behind.
+		Vector3 from = targetGameObject.transform.InverseTransformDirection (-direction);
+		float angle = Mathf.Repeat (Mathf.Atan2 (from.z, from.x) * Mathf.Rad2Deg, 360f);
+		if ((angle >= 315 && angle <= 360) || (angle >= 0 && angle <= 45)) {
 			StartCoroutine (FadePanel (panelRight,1));
 		}
 		else if ((angle >= 45 && angle <= 135)) {

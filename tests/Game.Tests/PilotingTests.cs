@@ -246,6 +246,7 @@ namespace Game.Tests
 			Assert.NotEqual(1f, flicker.alpha);
 			Assert.NotEqual(Vector2.zero, shake.anchoredPosition);
 			Assert.Single(panels, p => p.activeSelf);
+			Assert.True(hud.hitPanelDisplay.panelUp.activeSelf);  // from ahead
 			Assert.True(poise.Current < poise.maxValue);
 			TestGame.Seconds(0.5f);
 			Assert.Equal(1f, flicker.alpha);
@@ -253,6 +254,12 @@ namespace Game.Tests
 			Assert.Equal(health.CurrentPercent, hud.statsDisplay.displayHealth.fillAmount);
 			TestGame.Seconds(1f);
 			Assert.Empty(panels.Where(p => p.activeSelf));
+			// a hit from behind shows the lower panel
+			Place(foe, me.transform.position - me.transform.forward * 4);
+			Hit(2, me, 1);
+			Assert.Single(panels, p => p.activeSelf);
+			Assert.True(hud.hitPanelDisplay.panelDown.activeSelf);
+			TestGame.Seconds(1.5f);
 
 			// poise below its threshold staggers, regenerating once that is over; at zero it knocks back and refills
 			Hit(2, me, 0, poise.Current - poise.threshold + 1, 5);
