@@ -197,13 +197,20 @@ public class GameMain : MonoBehaviour
 	
 	public void UnpauseGame()
 	{
-        _state = GameState.InGame;
+		// A quit match stays over: the menu closing on the way out does not resume it.
+		if (_state != GameState.PostGame)
+		{
+			_state = GameState.InGame;
+		}
 		Time.timeScale = 1;
 		// Controls come back after 0.1 s so the button that closed the menu is not read as game
-		// input.
+		// input, and only to a match still running then.
 		LeanTween.delayedCall(0.1f, ()=>
 		{
-        	_players.SetControlsEnabled(true);
+			if (_state == GameState.InGame)
+			{
+				_players.SetControlsEnabled(true);
+			}
 		});
 
 		CursorControl.Activate(false);

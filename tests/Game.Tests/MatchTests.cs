@@ -203,6 +203,10 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.Escape);
 			Click("Quit");
 			Click("Yes");
+			// while the loading screen comes in, the match stays over and its controls stay off
+			TestGame.Seconds(0.3f);
+			Assert.Equal(GameMain.GameState.PostGame, GameMain.State);
+			Assert.False(Player(1).GetComponent<PlayerMovement>().enabled);
 			Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == scene, 5f));
 			Assert.Contains(TestGame.Log, l => l.Contains("Match: completed=False"));
 		}
