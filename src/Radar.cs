@@ -48,7 +48,11 @@ public class Radar : MonoBehaviour
         {
             if (radObjects[i].owner == o)
             {
-                Destroy(radObjects[i].icon);
+                // The whole cloned icon goes; one already gone with the HUD it sat on is skipped.
+                if (radObjects[i].icon != null)
+                {
+                    Destroy(radObjects[i].icon.gameObject);
+                }
             }
             else
             {
