@@ -27,11 +27,12 @@ public class UIGameWeapon : MonoBehaviour
     private bool initialized;
 
     /// <summary>
-    /// Passing null clears the icon and ammo display. Event handlers are never unhooked here, so
-    /// calling this again for a different weapon leaves the old weapon's events still attached.
+    /// Passing null clears the icon and ammo display. The weapon shown before is let go first, so
+    /// its events no longer reach this display.
     /// </summary>
     public void Initialize(WeaponBase linkedWeapon)
     {
+        Unlink();
         weapon = linkedWeapon;
 
         if(weapon != null)
@@ -133,8 +134,11 @@ public class UIGameWeapon : MonoBehaviour
             }
             else
             {
-                // The count starts at the magazine maximum, not at the ammo remaining.
-                ammoTextCurrent.text = weaponAmmo.ammoMax.ToString();
+                // Shown again after an empty slot or an infinite weapon had hidden it.
+                ammoBar.SetActive(true);
+                ammoTextRoot.SetActive(true);
+                ammoTextCurrent.gameObject.SetActive(true);
+                ammoTextCurrent.text = weaponAmmo.Remaining.ToString();
             }
         }
         // Clear UI completely
@@ -145,6 +149,28 @@ public class UIGameWeapon : MonoBehaviour
         }
     }
     #endregion
+
+    private void OnDestroy()
+    {
+        Unlink();
+    }
+
+    private void Unlink()
+    {
+        if(weaponLogic != null)
+        {
+            weaponLogic.onCooldownTick -= OnReloadUpdate;
+            weaponLogic.onCooldownFinish -= OnReloadFinish;
+        }
+        if(weaponTransformable != null)
+        {
+            weaponTransformable.onTransform -= OnWeaponTransform;
+        }
+        if(weaponAmmo != null)
+        {
+            weaponAmmo.onConsume -= OnReloadFinish;
+        }
+    }
 
     private void OnWeaponTransform()
     {
