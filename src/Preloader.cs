@@ -59,8 +59,8 @@ public class Preloader : MonoBehaviour
 
 	void OnEnable()
 	{
-		// Also runs on the SetActive(true) in LoadScene, so the subtitle and tip are picked twice
-		// per load.
+		// Runs on the SetActive(true) in LoadScene, so a hidden screen picks its subtitle and tip
+		// here, once per load.
 		DisplaySubtitle();
 		DisplayTips();
 	}
@@ -82,8 +82,12 @@ public class Preloader : MonoBehaviour
 			EventSystem.current.enabled = false;
 		}	
 
-		DisplaySubtitle();
-		DisplayTips();
+		// A screen still showing gets no OnEnable, so it picks them here.
+		if ( isActive )
+		{
+			DisplaySubtitle();
+			DisplayTips();
+		}
 		
 		progressBar.fillAmount = 0f;
 		controlsOverlay.SetActive( showControls );
