@@ -29,8 +29,8 @@ public class UIGameCanvas : MonoBehaviour {
 
 	public void ApplyCanvasViewportScaling (float x, float y) {
 		Debug.Log("ApplyCanvasViewportScaling x:" + x + " y:" + y);
-		// Vector2 to Vector3 sets z scale to 0.
-		scalableCanvas.localScale = new Vector2(x,y);
+		// Depth keeps its scale of 1.
+		scalableCanvas.localScale = new Vector3(x,y,1f);
 	}
 
 	void OnHealthChanged (float val) {
