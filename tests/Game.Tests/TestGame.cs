@@ -38,6 +38,8 @@ namespace Game.Tests
 			SceneGarage.TestMechIndex = -1;
 			foreach (Type t in new[] { typeof(Analytics), typeof(SceneTracker) })
 				t.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			// a fresh game's first load keeps the loading screen's own subtitle
+			typeof(Preloader).GetField("firstTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
 		}
 
 		/// <summary>Boots through the splash (which creates the profile and data) to the title, then loads scene through the Preloader;
