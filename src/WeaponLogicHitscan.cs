@@ -71,7 +71,9 @@ public class WeaponLogicHitscan : WeaponLogicGun {
 	}
 
 	protected override void TriggerRelease() {
-		if (this.Get<WeaponProjectile>().isFiring) {
+		// The loop animation fires a burst on each of its events, so a release between two bursts
+		// also stows.
+		if (this.Get<WeaponProjectile>().isFiring || weaponAnimation.animation.IsPlaying(animWeaponLoop)) {
 			base.TriggerRelease();
 			PlayStow();
 			this.Get<WeaponProjectile>().FireStop();
@@ -111,6 +113,8 @@ public class WeaponLogicHitscan : WeaponLogicGun {
 		playerAnimation.PlayAnimation(triggerAnimEnd);
 		playerAnimation.EnableAnimation();
 
+		// A stow that cuts the start animation short also drops its pending PlayLoop.
+		weaponAnimation.onAnimationFinish -= PlayLoop;
 		weaponAnimation.onAnimationFinish += OnStow;
 		weaponAnimation.PlayAnimation(animWeaponEnd);
 	}

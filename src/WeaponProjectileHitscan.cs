@@ -64,6 +64,7 @@ public class WeaponProjectileHitscan : WeaponProjectile
 
         while (renderedLines.Count > 0)
         {
+            Destroy(renderedLines[0].GetComponent<LineRenderer>().material);
             Destroy(renderedLines[0]);
 
             renderedLines.RemoveAt(0);
@@ -75,33 +76,30 @@ public class WeaponProjectileHitscan : WeaponProjectile
         // Ammo is consumed once per burst, regardless of how many rays the burst fires.
         if (Get<WeaponAmmunition>() != null) Get<WeaponAmmunition>().ConsumeAmmo();
 
-        // Each origin gets its full burst in turn, but FireProjectile itself casts from every
-        // origin, so N origins produce N bursts of N rays.
-        for (int i = 0; i < projectileOrigin.Count; i++)
+        // FireProjectile itself casts from every origin, so the burst runs once and each step
+        // flashes every origin.
+        if (durationBased)
         {
-            if (durationBased)
+            // Yielding a float just waits one frame; a 1.0 second duration at 60 fps fires
+            // about 61 times, one per frame.
+            for (float ii = 0.0f; ii <= duration; ii+=Time.deltaTime)
             {
-                // Yielding a float just waits one frame; a 1.0 second duration at 60 fps fires
-                // about 61 times, one per frame.
-                for (float ii = 0.0f; ii <= duration; ii+=Time.deltaTime)
-                {
-                    projectileParticle[i].Play();
+                for (int i = 0; i < projectileOrigin.Count; i++) projectileParticle[i].Play();
 
-                    FireProjectile();
+                FireProjectile();
 
-                    yield return ii;
-                }
+                yield return ii;
             }
-            else
+        }
+        else
+        {
+            for (int ii = 0; ii < projectilePerShot; ii++)
             {
-                for (int ii = 0; ii < projectilePerShot; ii++)
-                {
-                    projectileParticle[i].Play();
+                for (int i = 0; i < projectileOrigin.Count; i++) projectileParticle[i].Play();
 
-                    FireProjectile();
+                FireProjectile();
 
-                    yield return new WaitForSeconds(shotInterval);
-                }
+                yield return new WaitForSeconds(shotInterval);
             }
         }
 
@@ -132,10 +130,9 @@ public class WeaponProjectileHitscan : WeaponProjectile
 
                 RaycastHit hit;
 
-                // Not normalized, so the miss line below ends at the target distance times
-                // (distanceMax - 10), far past the target.
-                Vector3 relativeTargetVector = Get<WeaponLogic>().lockTarget.transform.position -
-                                               projectileOrigin[i].position;
+                // Normalized, so the miss line below ends distanceMax - 10 from the origin.
+                Vector3 relativeTargetVector = (Get<WeaponLogic>().lockTarget.transform.position -
+                                               projectileOrigin[i].position).normalized;
 
                 if (Physics.Raycast(projectileOrigin[i].position, relativeTargetVector, out hit, distanceMax - 10.0f))
                 {
@@ -154,11 +151,10 @@ public class WeaponProjectileHitscan : WeaponProjectile
                                 damageFX, hit.point,
                                 playerRoot.transform.rotation);
 
-                            // Colorize is applied to the damageFX prefab, not to the spawned
-                            // effect, so the color carries over to later instances.
-                            if (damageFX.GetComponent<WeaponColor>())
+                            // The spawned effect, not the damageFX prefab, takes the weapon's colors.
+                            if (effect.GetComponent<WeaponColor>())
                             {
-                                damageFX.GetComponent<WeaponColor>()
+                                effect.GetComponent<WeaponColor>()
                                     .Colorize(baseWeapon.gameObject.GetComponent<WeaponColor>().colorScheme);
                             }
                         }
@@ -177,9 +173,9 @@ public class WeaponProjectileHitscan : WeaponProjectile
                             damageFX, hit.point,
                             playerRoot.transform.rotation);
 
-                        if (damageFX.GetComponent<WeaponColor>())
+                        if (effect.GetComponent<WeaponColor>())
                         {
-                            damageFX.GetComponent<WeaponColor>()
+                            effect.GetComponent<WeaponColor>()
                                 .Colorize(baseWeapon.gameObject.GetComponent<WeaponColor>().colorScheme);
                         }
                     }
@@ -228,9 +224,9 @@ public class WeaponProjectileHitscan : WeaponProjectile
                                 damageFX, hit.point,
                                 playerRoot.transform.rotation);
 
-                            if (damageFX.GetComponent<WeaponColor>())
+                            if (effect.GetComponent<WeaponColor>())
                             {
-                                damageFX.GetComponent<WeaponColor>()
+                                effect.GetComponent<WeaponColor>()
                                     .Colorize(baseWeapon.gameObject.GetComponent<WeaponColor>().colorScheme);
                             }
                         }
@@ -249,9 +245,9 @@ public class WeaponProjectileHitscan : WeaponProjectile
                             damageFX, hit.point,
                             playerRoot.transform.rotation);
 
-                        if (damageFX.GetComponent<WeaponColor>())
+                        if (effect.GetComponent<WeaponColor>())
                         {
-                            damageFX.GetComponent<WeaponColor>()
+                            effect.GetComponent<WeaponColor>()
                                 .Colorize(baseWeapon.gameObject.GetComponent<WeaponColor>().colorScheme);
                         }
                     }
@@ -370,6 +366,7 @@ public class WeaponProjectileHitscan : WeaponProjectile
         lineRenderer.material.SetColor("_TintColor", targetColor);
 
         renderedLines.Remove(line);
+        Destroy(lineRenderer.material);
         Destroy(line);
 
         if (onProjectileDestroyed != null)
@@ -435,6 +432,7 @@ public class WeaponProjectileHitscan : WeaponProjectile
         lineRenderer.material.SetColor("_TintColor", targetColor);
 
         renderedLines.Remove(line);
+        Destroy(lineRenderer.material);
         Destroy(line);
 
         if (onProjectileDestroyed != null)

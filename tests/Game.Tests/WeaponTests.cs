@@ -115,6 +115,55 @@ namespace Game.Tests
 			Assert.True(ammo.Remaining < ammo.ammoMax);
 		}
 
+		/// <summary>Held, the beam cannon fires a burst on each beat of its loop: let go of between two bursts, it stows and
+		/// stops; let go of during a burst, too. Its shot lines go with their own materials.</summary>
+		[Fact]
+		public void BeamLetGoOfBetweenBurstsStops_ItsLinesLeaveNoMaterialBehind()
+		{
+			Match("RIFLE", "BEAM CANNON", "AEGIS", null, null, 20);
+			WeaponProjectile beam = Mine.weaponLeft.Get<WeaponProjectile>();
+			var materials = new System.Collections.Generic.List<Material>();
+			System.Func<bool> bursting = () =>
+			{
+				foreach (LineRenderer line in Object.FindObjectsOfType<LineRenderer>())
+					if (!materials.Contains(line.material)) materials.Add(line.material);
+				return beam.isFiring;
+			};
+			RewiredInput.Press(Mouse, MouseLeft);
+			Assert.True(TestGame.Until(bursting, 2));
+			Assert.True(TestGame.Until(() => !bursting(), 2));  // the first burst is over, the loop plays on
+			RewiredInput.Release(Mouse, MouseLeft);
+			TestGame.Seconds(0.5f);
+			float after = Health(foe);
+			TestGame.Seconds(1.5f);
+			Assert.Equal(after, Health(foe));
+
+			RewiredInput.Press(Mouse, MouseLeft);
+			Assert.True(TestGame.Until(bursting, 2));
+			for (int i = 0; i < 6; i++) { TestGame.Frames(1); bursting(); }
+			RewiredInput.Release(Mouse, MouseLeft);
+			TestGame.Seconds(0.5f);
+			Assert.True(materials.Count > 3);
+			Assert.All(materials, m => Assert.True(m == null));
+		}
+
+		/// <summary>A railgun with a second muzzle casts from both at once: one shot, one hit.</summary>
+		[Fact]
+		public void TwinMuzzledRailgunHitsOncePerShot()
+		{
+			Match("RAILGUN", "BROADSWORD", "AEGIS", null, null, 20);
+			float single = Strike(Mouse, MouseRight, 0.05f, 1.5f);
+			Assert.True(single > 0);
+			WeaponProjectile rail = Mine.weaponRight.Get<WeaponProjectile>();
+			Transform muzzle = Object.Instantiate(rail.projectileOrigin[0].gameObject).transform;
+			muzzle.SetParent(rail.transform, false);
+			muzzle.localPosition = rail.projectileOrigin[0].localPosition + Vector3.right * 0.5f;
+			rail.projectileOrigin.Add(muzzle);
+			rail.projectileParticle.Add(muzzle.GetComponentInChildren<ParticleSystem>());
+			TestGame.Seconds(3f);  // past the cooldown
+			Assert.InRange(Strike(Mouse, MouseRight, 0.05f, 1.5f), single * 0.95f, single * 1.05f);
+		}
+
 		[Fact]
 		public void ShieldsBashDashAndBlockUntilTheGuardBreaks()
 		{
