@@ -16,6 +16,7 @@ public class WeaponLogicMegaLaser : WeaponLogicAutoMissile {
 
 	public override void Initialize(WeaponBase baseWeapon) {
 		base.Initialize(baseWeapon);
+		realHeatPerTick = heatPerTick;
 		var ui = this.Get<WeaponUI>();
 		if (ui != null) {
 			uiGauge = ui.GetElement<WeaponUIGauge>();
@@ -34,14 +35,15 @@ public class WeaponLogicMegaLaser : WeaponLogicAutoMissile {
 	}
 
 	/// <summary>
-	/// Heat rises while firing and falls otherwise at heatPerTick per second, clamped to the range
-	/// 0 to overheatThreshold; with defaults 5 and 100 a full overheat takes 20 seconds of firing.
+	/// Heat rises while firing at heatPerTick per second and falls otherwise at realHeatPerTick
+	/// (heatPerTick, times overheatCooldownPenalty while overheated), clamped to the range 0 to
+	/// overheatThreshold; with defaults 5 and 100 a full overheat takes 20 seconds of firing.
 	/// </summary>
 	private void Tick() {
 		if (isFiring) {
 			heat += heatPerTick * Time.deltaTime;
 		} else {
-			heat -= heatPerTick * Time.deltaTime;
+			heat -= realHeatPerTick * Time.deltaTime;
 		}
 
 		heat = Mathf.Clamp(heat, 0f, overheatThreshold);

@@ -164,6 +164,19 @@ namespace Game.Tests
 			Assert.InRange(Strike(Mouse, MouseRight, 0.05f, 1.5f), single * 0.95f, single * 1.05f);
 		}
 
+		/// <summary>The mega laser shuts down when held until it overheats, and then cools at half its rate: still too hot
+		/// after the time its heat took to build, ready again in twice that.</summary>
+		[Fact]
+		public void MegaLaserOverheatedCoolsAtHalfRate()
+		{
+			Match("RIFLE", "BROADSWORD", "AEGIS", null, "MEGA LASER", 20);
+			Assert.True(Strike(Keys, (int)KeyCode.R, 5f, 0.5f) > 0);  // 100 heat at 25 a second: overheated after 4 s of fire
+			TestGame.Seconds(4f);
+			Assert.Equal(0, Strike(Keys, (int)KeyCode.R, 1f, 0.5f));
+			TestGame.Seconds(3f);
+			Assert.True(Strike(Keys, (int)KeyCode.R, 1.5f, 1f) > 0);
+		}
+
 		[Fact]
 		public void ShieldsBashDashAndBlockUntilTheGuardBreaks()
 		{
