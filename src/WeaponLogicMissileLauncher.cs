@@ -25,11 +25,8 @@ public class WeaponLogicMissileLauncher : WeaponLogicGun {
 		if (CanTrigger()) {
 			UI_Trigger();
 
-			// In neutral mode no shot is fired here; the base gun's animation event path is not
-			// used either, because this Trigger plays no animation.
-			if (this.Get<WeaponControl>().controlType == WeaponControl.Type.HoldAndRelease) {
-				this.Get<WeaponProjectile>().Fire();
-			}
+			// Fired in both modes: in neutral mode the projectile stops by itself after its bursts.
+			this.Get<WeaponProjectile>().Fire();
 			isIdle = false;
 			StartCoroutine(Cooldown());
 		} else {

@@ -56,6 +56,7 @@ namespace Host
 			shell.missileIsBlast = true;
 			shell.missileBlastRadius = 5;
 			shell.missileBlastHealthDamage = shell.missileBlastStabilityDamage = 30;
+			PlayerPrefab.Set(nova.GetComponent<WeaponControl>(), "_controlType", CT.OneShot);  // one shell a press
 			list.backWeapons.AddRange(new[]
 			{
 				Item(401, "SWARM", 250, Swarm(missile), "Missiles stream out while held."),
