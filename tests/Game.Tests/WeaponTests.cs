@@ -155,6 +155,68 @@ namespace Game.Tests
 			Assert.Equal(lost[0], lost[1], 2);
 		}
 
+		/// <summary>Held, the beam cannon fires a burst on each beat of its loop: let go of between two bursts, it stows and
+		/// stops; let go of during a burst, too. Its shot lines go with their own materials.</summary>
+		[Fact]
+		public void BeamLetGoOfBetweenBurstsStops_ItsLinesLeaveNoMaterialBehind()
+		{
+			Match("RIFLE", "BEAM CANNON", "AEGIS", null, null, 20);
+			WeaponProjectile beam = Mine.weaponLeft.Get<WeaponProjectile>();
+			var materials = new System.Collections.Generic.List<Material>();
+			System.Func<bool> bursting = () =>
+			{
+				foreach (LineRenderer line in Object.FindObjectsOfType<LineRenderer>())
+					if (!materials.Contains(line.material)) materials.Add(line.material);
+				return beam.isFiring;
+			};
+			RewiredInput.Press(Mouse, MouseLeft);
+			Assert.True(TestGame.Until(bursting, 2));
+			Assert.True(TestGame.Until(() => !bursting(), 2));  // the first burst is over, the loop plays on
+			RewiredInput.Release(Mouse, MouseLeft);
+			TestGame.Seconds(0.5f);
+			float after = Health(foe);
+			TestGame.Seconds(1.5f);
+			Assert.Equal(after, Health(foe));
+
+			RewiredInput.Press(Mouse, MouseLeft);
+			Assert.True(TestGame.Until(bursting, 2));
+			for (int i = 0; i < 6; i++) { TestGame.Frames(1); bursting(); }
+			RewiredInput.Release(Mouse, MouseLeft);
+			TestGame.Seconds(0.5f);
+			Assert.True(materials.Count > 3);
+			Assert.All(materials, m => Assert.True(m == null));
+		}
+
+		/// <summary>A railgun with a second muzzle casts from both at once: one shot, one hit.</summary>
+		[Fact]
+		public void TwinMuzzledRailgunHitsOncePerShot()
+		{
+			Match("RAILGUN", "BROADSWORD", "AEGIS", null, null, 20);
+			float single = Strike(Mouse, MouseRight, 0.05f, 1.5f);
+			Assert.True(single > 0);
+			WeaponProjectile rail = Mine.weaponRight.Get<WeaponProjectile>();
+			Transform muzzle = Object.Instantiate(rail.projectileOrigin[0].gameObject).transform;
+			muzzle.SetParent(rail.transform, false);
+			muzzle.localPosition = rail.projectileOrigin[0].localPosition + Vector3.right * 0.5f;
+			rail.projectileOrigin.Add(muzzle);
+			rail.projectileParticle.Add(muzzle.GetComponentInChildren<ParticleSystem>());
+			TestGame.Seconds(3f);  // past the cooldown
+			Assert.InRange(Strike(Mouse, MouseRight, 0.05f, 1.5f), single * 0.95f, single * 1.05f);
+		}
+
+		/// <summary>The mega laser shuts down when held until it overheats, and then cools at half its rate: still too hot
+		/// after the time its heat took to build, ready again in twice that.</summary>
+		[Fact]
+		public void MegaLaserOverheatedCoolsAtHalfRate()
+		{
+			Match("RIFLE", "BROADSWORD", "AEGIS", null, "MEGA LASER", 20);
+			Assert.True(Strike(Keys, (int)KeyCode.R, 5f, 0.5f) > 0);  // 100 heat at 25 a second: overheated after 4 s of fire
+			TestGame.Seconds(4f);
+			Assert.Equal(0, Strike(Keys, (int)KeyCode.R, 1f, 0.5f));
+			TestGame.Seconds(3f);
+			Assert.True(Strike(Keys, (int)KeyCode.R, 1.5f, 1f) > 0);
+		}
+
 		[Fact]
 		public void ShieldsBashDashAndBlockUntilTheGuardBreaks()
 		{
