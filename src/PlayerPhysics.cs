@@ -42,6 +42,7 @@ public class PlayerPhysics : MonoBehaviour
     //
     PlayerBoost playerBoost;
     PlayerAnimation playerAnim;
+    int velocityLock;
 
     //
     // functions
@@ -60,7 +61,13 @@ public class PlayerPhysics : MonoBehaviour
     {
         rigidbody.useGravity = false;
         canUpdateVelocity = false;
+        // Only the latest lock lifts: a later boost or knockback, or ForceGravityOff, takes over.
+        int id = ++velocityLock;
         yield return new WaitForSeconds(playerAnim.GetClipLength("qbForward"));
+        if (id != velocityLock)
+        {
+            yield break;
+        }
         canUpdateVelocity = true;
         rigidbody.useGravity = true;
     }
@@ -302,5 +309,6 @@ public class PlayerPhysics : MonoBehaviour
         rigidbody.useGravity = false;
         rigidbody.velocity = UnityEngine.Vector3.zero;
         canUpdateVelocity = false;
+        velocityLock++;
     }
 }

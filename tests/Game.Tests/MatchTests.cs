@@ -118,9 +118,15 @@ namespace Game.Tests
 		public void Elimination_LastTeamStandingWins_SlowMotion_ResultPanel_PostGame()
 		{
 			StartMatch();
+			// the winner, won in the middle of a jump, stays where the match ended it: the jump's end lets no gravity back in
+			GameMain.Players.SetComputerEnabled(false);
+			TestGame.Tap(KeyCode.Space);
 			Hit(2, float.PositiveInfinity);
+			float height = Player(1).transform.position.y;
 			Assert.Equal(0.25f, Time.timeScale);
 			Assert.Equal(new[] { 1 }, GameSession.Instance.endGame.winners);
+			TestGame.Seconds(2f);
+			Assert.Equal(height, Player(1).transform.position.y, 2);
 			Assert.Equal("PLAYER 1 WINS", GameSession.Instance.endGame.winMessage);
 			Assert.True(TestGame.Until(() => GameMain.Interface.matchPanel.activeSelf, 4f));
 			Assert.Equal(1f, Time.timeScale);
