@@ -147,9 +147,9 @@ public class PlayerAnimation : MonoBehaviour
 
         animator.ForceStateNormalizedTime(0);
         animator.Play(animationName);
-        // Blending stays disabled for exactly the clip length; an unknown name has length 0, so
-        // the lock lifts on the next frame. extraDelay is not used.
-        yield return new WaitForSeconds(GetClipLength(animationName));
+        // Blending stays disabled for the clip length plus extraDelay; an unknown name has length
+        // 0, so with no extra delay the lock lifts on the next frame.
+        yield return new WaitForSeconds(GetClipLength(animationName) + extraDelay);
         EnableAnimation();
 
         if (OnFinishAnimation != null)
@@ -185,9 +185,8 @@ public class PlayerAnimation : MonoBehaviour
         // settle the vertical weight while grounded
         if (isGrounded)
         {
-            // Interpolates from weightZ, not weightY; at 60 fps the factor is about 0.17 per frame
-            // toward 0.5.
-            weightY = Mathf.Lerp(weightZ, 0.5f, Time.deltaTime * 10);
+            // At 60 fps the factor is about 0.17 per frame toward 0.5.
+            weightY = Mathf.Lerp(weightY, 0.5f, Time.deltaTime * 10);
         }
 
         else

@@ -103,6 +103,9 @@ namespace Game.Tests
 			Assert.True(TestGame.Until(() => me.transform.position.y > 5f, 1f));
 			Assert.False(physics.grounded);
 			Assert.True(TestGame.Until(() => physics.grounded, 5f));
+			// landed and standing, the air pose eases down to the ground pose's half weight
+			TestGame.Seconds(1f);
+			Assert.Equal(0.5f, me.GetComponent<PlayerAnimation>().weightY, 2);  // the animator's yMove
 
 			// holding boosts (speed lines on) and drains the gauge until it overloads
 			RewiredInput.Press(KeyCode.Space);
