@@ -108,8 +108,8 @@ public class PlayerBoost : MonoBehaviour
             OnValueChanged(Current);
         }
 
-        // Each update at or below zero restarts the overload and its timer.
-        if (Depleted)
+        // An update at or below zero starts the overload and its timer, unless one is running.
+        if (Depleted && !Overloaded)
         {
             Overload();
         }
@@ -185,7 +185,7 @@ public class PlayerBoost : MonoBehaviour
         maxValue = Mathf.Floor(maxValue);
 
         // Update boost bar
-        Current = maxValue;
+        UpdateValue(maxValue);
     }    
 
     private void Overload()
@@ -268,11 +268,12 @@ public class PlayerBoost : MonoBehaviour
         }
         else
         {
-            Overloaded = (bool)stream.ReceiveNext();
+            bool overloaded = (bool)stream.ReceiveNext();
             float current = (float)stream.ReceiveNext();
-            // UpdateValue runs the local overload check on the received value, so a zero restarts
-            // the overload timer here.
+            // UpdateValue runs the local overload check on the received value, so the first zero
+            // starts the overload timer here; the sender's flag is taken after it.
             UpdateValue(current);
+            Overloaded = overloaded;
         }
     }
     #endregion
