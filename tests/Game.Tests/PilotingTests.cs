@@ -166,8 +166,8 @@ namespace Game.Tests
 			Assert.True(Vector3.Angle(me.transform.forward, aside.transform.position - me.transform.position) < 5f);
 			// across the arena's middle, the side is still the side each target shows on the screen
 			Place(me, new Vector3(0, 2, 50));
-			Place(aside, new Vector3(10, 2, 100));
-			Place(ahead, new Vector3(30, 2, 100));
+			Place(aside, new Vector3(-10, 2, 100));
+			Place(ahead, new Vector3(10, 2, 100));
 			TestGame.Seconds(1.5f);
 			TestGame.Tap(KeyCode.C);
 			Assert.Same(ahead.transform, movement.GetLockTarget());
