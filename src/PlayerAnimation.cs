@@ -147,9 +147,9 @@ public class PlayerAnimation : MonoBehaviour
 
         animator.ForceStateNormalizedTime(0);
         animator.Play(animationName);
-        // Blending stays disabled for the clip length plus extraDelay; an unknown name has length
-        // 0, so with no extra delay the lock lifts on the next frame.
-        yield return new WaitForSeconds(GetClipLength(animationName) + extraDelay);
+        // Blending stays disabled for exactly the clip length; an unknown name has length 0, so
+        // the lock lifts on the next frame. extraDelay is not used.
+        yield return new WaitForSeconds(GetClipLength(animationName));
         EnableAnimation();
 
         if (OnFinishAnimation != null)

@@ -64,9 +64,8 @@ namespace Game.Tests
 			TestGame.Frames(2);
 			Assert.Equal(Player(1).transform, Player(2).GetComponent<PlayerMovement>().GetLockTarget());
 			Vector3 start = Player(2).transform.position;
-			float moved = 0f;  // the farthest it went from its start: its dodges may bring it back
-			Assert.True(TestGame.Until(() => { moved = Mathf.Max(moved, Vector3.Distance(start, Player(2).transform.position)); return Health(1).Current < Health(1).maxValue; }, 20f));
-			Assert.True(moved > 2f);
+			Assert.True(TestGame.Until(() => Health(1).Current < Health(1).maxValue, 20f));
+			Assert.True(Vector3.Distance(start, Player(2).transform.position) > 2f);
 
 			// the human holds out (a negative health handicap makes it invulnerable); the computer's dodges, climbs and
 			// keeping its distance never take it out of the ring: never hit, it stays whole

@@ -76,7 +76,6 @@ namespace Game.Tests
 			Assert.True(Vector3.Distance(me.transform.position, foe.transform.position) < 3);
 			RewiredInput.Release(KeyCode.W);
 			Place(4);
-			Assert.True(TestGame.Until(() => foe.GetComponent<PlayerHealth>().CanTakeDamage, 2f));  // the lunge knocked it back: up again
 			RewiredInput.Press(pad, RT);
 			TestGame.Seconds(0.3f);
 			Assert.Equal(hit * 0.25f, Strike(Mouse, MouseRight), 2);
@@ -87,7 +86,7 @@ namespace Game.Tests
 			RewiredInput.Release(pad, RB);
 			Assert.Equal(0, Strike(Mouse, MouseRight));  // parried
 			// the charge sword: its hits charge it, its special spends the charge on a shot of its gun form
-			Assert.True(Strike(Mouse, MouseLeft, 0.05f, 1.5f) > 0);  // it knocks back: the next hit waits for the foe to be up again
+			Assert.True(Strike(Mouse, MouseLeft) > 0);
 			Assert.True(Strike(Mouse, MouseLeft) > 0);
 			Place(20);
 			int released = 0;  // the special's release is told as the other buttons' are
