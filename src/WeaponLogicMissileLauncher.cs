@@ -28,7 +28,7 @@ public class WeaponLogicMissileLauncher : WeaponLogicGun {
 			// Fired in both modes: in neutral mode the projectile stops by itself after its bursts.
 			this.Get<WeaponProjectile>().Fire();
 			isIdle = false;
-			StartCoroutine(Cooldown());
+			StartCoroutine("Cooldown");
 		} else {
 			UI_TriggerError();
 		}

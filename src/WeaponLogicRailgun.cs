@@ -32,7 +32,7 @@ public class WeaponLogicRailgun : WeaponLogicGun {
 			weaponAnimation.onAnimationFinish += PlayLoop;
 			weaponAnimation.PlayAnimation(animWeaponStart);
 
-			StartCoroutine(Cooldown());
+			StartCoroutine("Cooldown");
 		} else {
 			UI_TriggerError();
 		}
