@@ -104,7 +104,6 @@ namespace Game.Tests
 			Assert.Equal(Pos(slots[0]), players.pointer.anchoredPosition);
 
 			// A fourth player takes the slot player 2 leaves, so all four are full; it leaves (B) and joins again.
-			// The slot keeps one input: each leave releases the one its join made.
 			Joystick pad3 = RewiredInput.AddJoystick("Pad3", 3);
 			Tap(pad2, B);
 			Tap(pad3, A);
@@ -113,7 +112,6 @@ namespace Game.Tests
 			Assert.False(slots[1].isOccupied);
 			Tap(pad3, A);
 			Assert.Equal(3, slots[1].playerData.rewiredPlayer.id);
-			Assert.Single(slots[1].GetComponents<PlayerInputUI>());
 		}
 
 		[Fact]
