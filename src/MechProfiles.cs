@@ -545,9 +545,7 @@ public static class MechStatsCalculator {
         // the floor below then lifts speed to 10% of base.
         weightOverStrengthFactor = Mathf.Clamp(weightOverStrengthFactor, 0f, Mathf.Infinity);
 
-        const float speedMinFactor = MechStatsCalculator.SPEED_MIN_FACTOR;
-        float kalc0 = calculatedStats.speedBase * weightOverStrengthFactor;
-        calculatedStats.speedTotal = Mathf.Clamp(kalc0, calculatedStats.speedBase * speedMinFactor, Mathf.Infinity);
+        calculatedStats.speedTotal = Mathf.Clamp(calculatedStats.speedBase * weightOverStrengthFactor, calculatedStats.speedBase * MechStatsCalculator.SPEED_MIN_FACTOR, Mathf.Infinity);
     }
 
     private static void CalculateStability(MechProfile mechProfile, ref CalculatedStats calculatedStats) {
