@@ -586,9 +586,9 @@ public static class MechStatsCalculator {
     private static void CalculateDeflection(MechProfile mechProfile, ref CalculatedStats calculatedStats) {
         // Example: speed 100 and armour 9900 give 5000 / 25000 = 0.2. Any average of 6250 or more
         // hits the 0.25 cap.
-        float k = ((calculatedStats.speedBase + calculatedStats.armorBase) / 2) / MechStatsCalculator.DEFLECTION_CONSTANT;
-        k = Mathf.Clamp(k, 0f, MechStatsCalculator.DEFLECTION_MAX);
-        calculatedStats.deflection = k;
+        float deflection = ((calculatedStats.speedBase + calculatedStats.armorBase) / 2) / MechStatsCalculator.DEFLECTION_CONSTANT;
+        deflection = Mathf.Clamp(deflection, 0f, MechStatsCalculator.DEFLECTION_MAX);
+        calculatedStats.deflection = deflection;
     }
 
     private static void CalculateMeleeDamageBonus(MechProfile mechProfile, ref CalculatedStats calculatedStats) {
