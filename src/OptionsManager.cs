@@ -16,7 +16,7 @@ public class OptionsManager : MonoBehaviour
     [SerializeField] private GameObject[] tempDisable;
 
     [Header("Data")]
-    [SerializeField] private GameplaySettings gmply;
+    [SerializeField] private GameplaySettings gameplaySettings;
     [SerializeField] private FocusOnEnable[] focusChildren;
     [SerializeField] private OptionsTrigger[] optionTriggers;
 

@@ -74,7 +74,7 @@ namespace Host
 			PlayerPrefab.Set(m, "navTabs", tabs);
 			PlayerPrefab.Set(m, "backButton", back);
 			PlayerPrefab.Set(m, "tempDisable", hide);
-			PlayerPrefab.Set(m, "gmply", panels[0].GetComponent<GameplaySettings>());
+			PlayerPrefab.Set(m, "gameplaySettings", panels[0].GetComponent<GameplaySettings>());
 			PlayerPrefab.Set(m, "focusChildren", root.GetComponentsInChildren<FocusOnEnable>(true));
 			PlayerPrefab.Set(m, "optionTriggers", root.GetComponentsInChildren<OptionsTrigger>(true));
 			return m;
