@@ -156,8 +156,7 @@ public class GraphicsSettings : MonoBehaviour
         if (tempSettings.indexPreset != CustomPresetIndex)
         {
             // The preset index must be within presets; only Custom is excluded from this lookup.
-            GraphicsSettingsIndex presetIndex = presets[tempSettings.indexPreset];
-            tempSettings.CopyValues(presetIndex);
+            tempSettings.CopyValues(presets[tempSettings.indexPreset]);
         }
 
         optionPreset.SetIndex(tempSettings.indexPreset);
