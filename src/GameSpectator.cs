@@ -21,7 +21,7 @@ public class GameSpectator : MonoBehaviour
     {
         // Initialize must run before any input callback fires, since every handler dereferences
         // spectatorCamera.
-        GameObject cam = Instantiate(cameraPrefab) as GameObject;
+        GameObject cam = Instantiate(cameraPrefab);
         spectatorCamera = cam.GetComponent<SpectatorCamera>();
         spectatorPanel.SetActive(true);
 

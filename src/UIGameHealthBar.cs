@@ -22,7 +22,7 @@ public class UIGameHealthBar : MonoBehaviour {
 			if (lerpValue > 1) {
 				break;
 			}
-			GameObject newDivider = Instantiate (dividerPrefab) as GameObject;
+			GameObject newDivider = Instantiate (dividerPrefab);
 			newDivider.transform.SetParent (root,false);
 			RectTransform rect = (newDivider.transform as RectTransform);
 			Vector2 newPosition = Vector2.zero;

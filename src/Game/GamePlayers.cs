@@ -261,7 +261,7 @@ public class GamePlayers : MonoBehaviour
 		// A spawn point is taken from the player's team group.
 		Transform spawnLocation = spawnPoints.GetFreeSlot(teamNumber);
 		
-		GameObject go = Instantiate(spawnPrefab, spawnLocation.position, spawnLocation.rotation) as GameObject;
+		GameObject go = Instantiate(spawnPrefab, spawnLocation.position, spawnLocation.rotation);
 		PlayerNetwork playerNetwork = go.GetComponent<PlayerNetwork>();
 		// Only sets the number; registration happens later through RegisterPlayer.
 		playerNetwork.playerNumber = playerNumber;
