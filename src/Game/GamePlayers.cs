@@ -243,7 +243,7 @@ public class GamePlayers : MonoBehaviour
 	
 	private void SpawnPlayers()
 	{
-		for (int i=0; i < 4; i++)
+		for (int i=0; i < GameSession.MaxPlayers; i++)
 		{
 			// Player numbers are 1 to 4; slots with no mech profile are skipped.
 			SpawnPlayer(i+1);
