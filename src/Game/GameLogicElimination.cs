@@ -21,7 +21,7 @@ namespace Game
 			float max = float.MinValue;
 			List<int> winningTeams = new List<int>();
 			// Teams are numbered 1 to 4; empty teams are skipped.
-			for (int team = 1; team <= 4; team ++)
+			for (int team = 1; team <= GameSession.MaxPlayers; team ++)
 			{
 				int membersCount = GameMain.Players.GetTeamMembersCount(team);
 				if (membersCount > 0)
@@ -50,7 +50,7 @@ namespace Game
 		public override List<int> GetLivingTeams()
 		{
 			List<int> living = new List<int>();
-			for (int team = 1; team <= 4; team ++)
+			for (int team = 1; team <= GameSession.MaxPlayers; team ++)
 			{
 				int membersCount = GameMain.Players.GetLivingTeamMembersCount(team);
 				if (membersCount > 0)
