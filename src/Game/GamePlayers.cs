@@ -243,7 +243,7 @@ public class GamePlayers : MonoBehaviour
 	
 	private void SpawnPlayers()
 	{
-		for (int i=0; i < 4; i++)
+		for (int i=0; i < GameSession.MaxPlayers; i++)
 		{
 			// Player numbers are 1 to 4; slots with no mech profile are skipped.
 			SpawnPlayer(i+1);
@@ -261,7 +261,7 @@ public class GamePlayers : MonoBehaviour
 		// A spawn point is taken from the player's team group.
 		Transform spawnLocation = spawnPoints.GetFreeSlot(teamNumber);
 		
-		GameObject go = Instantiate(spawnPrefab, spawnLocation.position, spawnLocation.rotation) as GameObject;
+		GameObject go = Instantiate(spawnPrefab, spawnLocation.position, spawnLocation.rotation);
 		PlayerNetwork playerNetwork = go.GetComponent<PlayerNetwork>();
 		// Only sets the number; registration happens later through RegisterPlayer.
 		playerNetwork.playerNumber = playerNumber;
