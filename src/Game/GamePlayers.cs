@@ -122,8 +122,8 @@ public class GamePlayers : MonoBehaviour
 	public float GetTotalHealthTeam(int teamNumber)
 	{
 		float max = 0;
-		List<LocalPlayer> athletes = GetTeamMembers(teamNumber);
-		foreach (LocalPlayer player in athletes)
+		List<LocalPlayer> teamMembers = GetTeamMembers(teamNumber);
+		foreach (LocalPlayer player in teamMembers)
 		{
 			PlayerHealth health = player.GetComponent<PlayerHealth>();
 			if (health != null)
@@ -138,8 +138,8 @@ public class GamePlayers : MonoBehaviour
 	public float GetCurrentHealthTeam(int teamNumber)
 	{
 		float value = 0;
-		List<LocalPlayer> athletes = GetTeamMembers(teamNumber);
-		foreach (LocalPlayer player in athletes)
+		List<LocalPlayer> teamMembers = GetTeamMembers(teamNumber);
+		foreach (LocalPlayer player in teamMembers)
 		{
 			PlayerHealth health = player.GetComponent<PlayerHealth>();
 			if (health != null)
@@ -154,14 +154,14 @@ public class GamePlayers : MonoBehaviour
 	{
 		List<LocalPlayer> members = new List<LocalPlayer>();
 		
-		List<LocalPlayer> athletes = GetTeamMembers(teamNumber);
+		List<LocalPlayer> teamMembers = GetTeamMembers(teamNumber);
 		
-		foreach (LocalPlayer athlete in athletes)
+		foreach (LocalPlayer player in teamMembers)
 		{
-			PlayerHealth health = athlete.GetComponent<PlayerHealth>();
+			PlayerHealth health = player.GetComponent<PlayerHealth>();
 			if (health != null && health.Alive)
 			{
-				members.Add(athlete);
+				members.Add(player);
 			}
 		}
 		
