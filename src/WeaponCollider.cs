@@ -202,9 +202,9 @@ public class WeaponCollider : WeaponComponent
         if (playerAnimation == null || targetAnimation == null)
             return;
 
-        // 0.033333335 is one frame at 30 fps, so 3 frames is about 0.1 s and 5 frames about 0.167
-        // s.
-        playerAnimation.PlayHitLag(0.033333335f * durationInFrames, false);
-        targetAnimation.PlayHitLag(0.033333335f * durationInFrames, false);
+        // PlayerAnimation.FPS is one frame at 30 fps, so 3 frames is about 0.1 s and 5 frames about
+        // 0.167 s.
+        playerAnimation.PlayHitLag(PlayerAnimation.FPS * durationInFrames, false);
+        targetAnimation.PlayHitLag(PlayerAnimation.FPS * durationInFrames, false);
     }
 }
