@@ -21,7 +21,7 @@ public class ProjectileBoomerang : Projectile
 
     public override void Initialize(WeaponLogic weaponLogic, WeaponProjectile projectile)
     {
-        base.Initialize(weaponLogic, projectile as WeaponProjectile);
+        base.Initialize(weaponLogic, projectile);
 
         weaponProjectile = projectile as WeaponProjectileBoomerang;
 

@@ -172,7 +172,7 @@ public class WeaponCollider : WeaponComponent
     //show effects of when my hitbox collides with another player's hitbox
     void ShowFX(GameObject fx, Transform tf)
     {
-        GameObject x = (GameObject)GameObject.Instantiate(fx, tf.position, Quaternion.identity);
+        GameObject x = GameObject.Instantiate(fx, tf.position, Quaternion.identity);
         x.transform.parent = tf;
         x.transform.forward = -tf.forward;
     }

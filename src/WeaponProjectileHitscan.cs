@@ -147,7 +147,7 @@ public class WeaponProjectileHitscan : WeaponProjectile
                         {
                             StartCoroutine(RenderLine(projectileOrigin[i].position, hit.point, lineFadeDuration));
 
-                            GameObject effect = (GameObject) Instantiate(
+                            GameObject effect = Instantiate(
                                 damageFX, hit.point,
                                 playerRoot.transform.rotation);
 
@@ -169,7 +169,7 @@ public class WeaponProjectileHitscan : WeaponProjectile
                     {
                         StartCoroutine(RenderLine(projectileOrigin[i].position, hit.point, lineFadeDuration));
 
-                        GameObject effect = (GameObject) Instantiate(
+                        GameObject effect = Instantiate(
                             damageFX, hit.point,
                             playerRoot.transform.rotation);
 
@@ -220,7 +220,7 @@ public class WeaponProjectileHitscan : WeaponProjectile
                         {
                             StartCoroutine(RenderLine(projectileOrigin[i].position, hit.point, lineFadeDuration));
 
-                            GameObject effect = (GameObject) Instantiate(
+                            GameObject effect = Instantiate(
                                 damageFX, hit.point,
                                 playerRoot.transform.rotation);
 
@@ -241,7 +241,7 @@ public class WeaponProjectileHitscan : WeaponProjectile
                     {
                         StartCoroutine(RenderLine(projectileOrigin[i].position, hit.point, lineFadeDuration));
 
-                        GameObject effect = (GameObject) Instantiate(
+                        GameObject effect = Instantiate(
                             damageFX, hit.point,
                             playerRoot.transform.rotation);
 
@@ -322,7 +322,7 @@ public class WeaponProjectileHitscan : WeaponProjectile
         // Tracked so FireStop can destroy lines whose coroutine was stopped early.
         renderedLines.Add(line);
 
-        LineRenderer lineRenderer = line.AddComponent<LineRenderer>() as LineRenderer;
+        LineRenderer lineRenderer = line.AddComponent<LineRenderer>();
 
         ColorizeLine(lineRenderer);
 
@@ -386,7 +386,7 @@ public class WeaponProjectileHitscan : WeaponProjectile
 
         renderedLines.Add(line);
 
-        LineRenderer lineRenderer = line.AddComponent<LineRenderer>() as LineRenderer;
+        LineRenderer lineRenderer = line.AddComponent<LineRenderer>();
 
         ColorizeLine(lineRenderer);
 

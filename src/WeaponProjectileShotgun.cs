@@ -63,7 +63,7 @@ public class WeaponProjectileShotgun : WeaponProjectile
                 direction = projectileOrigin[i];
             }
 
-            GameObject projectileObject = (GameObject)Instantiate(
+            GameObject projectileObject = Instantiate(
                 projectilePrefab, projectileOrigin[i].position, projectileOrigin[i].rotation);
 
             // Apply spread
