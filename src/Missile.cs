@@ -94,20 +94,17 @@ public class Missile : MonoBehaviour
 
     private void SetAsArcingMissile()
     {
-        Vector3 newForward = playerObject.transform.up;
-        transform.forward = newForward;
+        transform.forward = playerObject.transform.up;
     }
 
     private void SetAsLinearMissile()
     {
-        Vector3 newForward = playerObject.transform.forward;
-        transform.forward = newForward;
+        transform.forward = playerObject.transform.forward;
     }
 
     private void SetAsHybridMissile()
     {
-        Vector3 newForward = (playerObject.transform.forward + playerObject.transform.up).normalized;
-        transform.forward = newForward;
+        transform.forward = (playerObject.transform.forward + playerObject.transform.up).normalized;
     }
 
     private Vector3 GetHomingVector()
@@ -367,7 +364,7 @@ public class Missile : MonoBehaviour
             }
         }
 
-        GameObject fx = Instantiate(missileExplosion, transform.position, Quaternion.identity);
+        Instantiate(missileExplosion, transform.position, Quaternion.identity);
 
         // Unparented so the trail is not destroyed with the missile.
         if (missileTrail != null)
@@ -411,7 +408,7 @@ public class Missile : MonoBehaviour
             }
         }
 
-        GameObject fx = Instantiate(missileExplosion, hit.point, Quaternion.identity);
+        Instantiate(missileExplosion, hit.point, Quaternion.identity);
 
         if (missileTrail != null)
         {
