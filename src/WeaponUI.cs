@@ -21,10 +21,7 @@ public class WeaponUI : WeaponComponent
     {
         base.Initialize(baseWeapon);
 
-        UIGamePlayerWeapons weaponUIRoot = 
-            playerRoot.GetComponentInChildren<UIGamePlayerWeapons>();
-
-        this.weaponUIRoot = weaponUIRoot.weaponUIRoot;
+        this.weaponUIRoot = playerRoot.GetComponentInChildren<UIGamePlayerWeapons>().weaponUIRoot;
 
         // Create our own UI element, make sure it is the first sibling too
         if (displayPrefab != null)

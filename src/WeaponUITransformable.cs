@@ -24,10 +24,7 @@ public class WeaponUITransformable : WeaponUI
         // is created.
         this.baseWeapon = baseWeapon;
 
-        UIGamePlayerWeapons weaponUIRoot =
-            playerRoot.GetComponentInChildren<UIGamePlayerWeapons>();
-
-        this.weaponUIRoot = weaponUIRoot.weaponUIRoot;
+        this.weaponUIRoot = playerRoot.GetComponentInChildren<UIGamePlayerWeapons>().weaponUIRoot;
 
         transformable = Utility.GetComponent<WeaponLogicTransformable>(gameObject);
     }
