@@ -328,6 +328,6 @@ public class CustomGamePlayerSettingPanel : MonoBehaviour
     public bool IsMasterControl()
     {
         // A Rewired player id of 9999999 is also given master control.
-        return playerSlot.playerData.rewiredPlayer.id == root.masterInput.rewiredPlayer.id || playerSlot.playerData.rewiredPlayer.id == 9999999;
+        return playerSlot.playerData.rewiredPlayer.id == root.masterInput.rewiredPlayer.id || playerSlot.playerData.rewiredPlayer.id == PlayerInput.RewiredKeyboardId;
     }
 }

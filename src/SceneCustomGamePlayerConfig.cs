@@ -214,7 +214,7 @@ public class SceneCustomGamePlayerConfig : MonoBehaviour {
             }
             // That id marks the keyboard player, so removing it frees the keyboard for
             // OnAddPlayerClick.
-            if (playerData.rewiredPlayer.id == 9999999) {
+            if (playerData.rewiredPlayer.id == PlayerInput.RewiredKeyboardId) {
                 keyboardUsed = false;
             }
             CheckStartGame();
