@@ -65,7 +65,7 @@ public class MultiplayerRoomList : Photon.PunBehaviour
 		{
 			foreach ( RoomInfo roomInfo in roomInfos ) 
 			{
-				GameObject roomObject = Instantiate( roomListItemPrefab ) as GameObject;
+				GameObject roomObject = Instantiate( roomListItemPrefab );
 				roomObject.SetActive( true );
 				roomObject.transform.SetParent( roomList );
 
