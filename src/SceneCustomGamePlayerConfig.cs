@@ -234,8 +234,7 @@ public class SceneCustomGamePlayerConfig : MonoBehaviour {
         }
         // Needs at least one human; with zero humans this is false even though the ready count
         // matches.
-        bool isAllReady = (GetHumanPlayersCount() > 0 && readyCount == GetHumanPlayersCount());
-        return isAllReady;
+        return GetHumanPlayersCount() > 0 && readyCount == GetHumanPlayersCount();
     }
 
     public int GetHumanPlayersCount() {
