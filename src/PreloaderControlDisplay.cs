@@ -40,7 +40,7 @@ public class PreloaderControlDisplay : MonoBehaviour
 			if ( GameSession.Instance != null ) 
 			{
 				// Players 1–4 map to controlUsers 0–3, so that array needs four entries.
-				for ( int i = 0; i < 4; i++ )
+				for ( int i = 0; i < GameSession.MaxPlayers; i++ )
 				{
 					var player = i + 1;
 					var layout = GameSession.Instance.GetControlLayout( player );
@@ -88,7 +88,7 @@ public class PreloaderControlDisplay : MonoBehaviour
 
 		if ( GameSession.Instance != null ) 
 		{
-			for ( int i = 1; i <= 4; i++ )
+			for ( int i = 1; i <= GameSession.MaxPlayers; i++ )
 			{
 				var playerLayout = GameSession.Instance.GetControlLayout( i );
 				// Whether a layout shared by several players counts more than once depends on

@@ -65,7 +65,7 @@ public class SceneCustomGamePlayerConfig : MonoBehaviour {
 		playerData = new List<CustomGamePlayerData>();
 		// Player ids run 1 to 4; id 1 is treated as the master player by AddPlayer and
 		// SwitchMasterControl.
-		for (int i = 1; i <= 4; i++) {
+		for (int i = 1; i <= GameSession.MaxPlayers; i++) {
 			CustomGamePlayerData playerData = new CustomGamePlayerData();
 			playerData.Reset();
 			playerData.playerId = i;

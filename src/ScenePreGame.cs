@@ -70,7 +70,7 @@ public class ScenePreGame : MonoBehaviour {
     // slots among player ids 1 to 4.
     if (totalPlayers == 2) {
       int j = 1;
-      for (int i = 1; i <= 4; i++) {
+      for (int i = 1; i <= GameSession.MaxPlayers; i++) {
         var mechProfile = GameSession.Instance.GetMechProfile(i);
         if (mechProfile != null) {
           mechPreviews[j].LoadProfile(mechProfile);
