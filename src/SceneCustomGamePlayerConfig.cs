@@ -65,7 +65,7 @@ public class SceneCustomGamePlayerConfig : MonoBehaviour {
 		playerData = new List<CustomGamePlayerData>();
 		// Player ids run 1 to 4; id 1 is treated as the master player by AddPlayer and
 		// SwitchMasterControl.
-		for (int i = 1; i <= 4; i++) {
+		for (int i = 1; i <= GameSession.MaxPlayers; i++) {
 			CustomGamePlayerData playerData = new CustomGamePlayerData();
 			playerData.Reset();
 			playerData.playerId = i;
@@ -214,7 +214,7 @@ public class SceneCustomGamePlayerConfig : MonoBehaviour {
             }
             // That id marks the keyboard player, so removing it frees the keyboard for
             // OnAddPlayerClick.
-            if (playerData.rewiredPlayer.id == 9999999) {
+            if (playerData.rewiredPlayer.id == PlayerInput.RewiredKeyboardId) {
                 keyboardUsed = false;
             }
             CheckStartGame();
@@ -234,8 +234,7 @@ public class SceneCustomGamePlayerConfig : MonoBehaviour {
         }
         // Needs at least one human; with zero humans this is false even though the ready count
         // matches.
-        bool isAllReady = (GetHumanPlayersCount() > 0 && readyCount == GetHumanPlayersCount());
-        return isAllReady;
+        return GetHumanPlayersCount() > 0 && readyCount == GetHumanPlayersCount();
     }
 
     public int GetHumanPlayersCount() {
