@@ -152,8 +152,8 @@ public class BaseAI : MonoBehaviour
         sc.isTrigger = true;
         sc.radius = dangerColliderRadius;
 
-        AIDangerCollider bobbie = go.AddComponent<AIDangerCollider>();
-        bobbie.baseAI = this;
+        AIDangerCollider dangerCollider = go.AddComponent<AIDangerCollider>();
+        dangerCollider.baseAI = this;
     }
 
     /// <summary>
