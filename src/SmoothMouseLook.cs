@@ -145,10 +145,10 @@ public class SmoothMouseLook : MonoBehaviour
         return Mathf.Clamp(angle, min, max);
     }
 
-    public void Turn(int index)
+    public void Turn(int degrees)
     {
         // Adds raw degrees of yaw with no sensitivity scaling; the turn still eases in through the
         // averaging window.
-        rotationX += index;
+        rotationX += degrees;
     }
 }
