@@ -150,7 +150,7 @@ public class PlayerBodyParts : MonoBehaviour
 
     private BodyPart ApplyPart(GameObject partObject, Transform rootBone, ref WeaponColor color)
     {
-        GameObject emptyObj             = Instantiate(partObject) as GameObject;
+        GameObject emptyObj             = Instantiate(partObject);
         // The color is taken from the spawned prefab before its body part object is moved out, so
         // this ref points into the kept object.
         color                           = emptyObj.GetComponentInChildren<WeaponColor>();

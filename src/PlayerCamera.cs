@@ -124,7 +124,7 @@ public class PlayerCamera : MonoBehaviour
         foreach (var target in visibleTargets)
         {
             var targetCenter = (Vector2)playerGameCamera.mainCamera.WorldToScreenPoint(target.position);
-            var playerCenter = (Vector2)new Vector2(Screen.width / 2.0f, Screen.height / 2.0f);
+            var playerCenter = new Vector2(Screen.width / 2.0f, Screen.height / 2.0f);
 
             var distance = Vector2.Distance(playerCenter, targetCenter);
             if (distance < closest)

@@ -259,7 +259,7 @@ public class PlayerLoadout : MonoBehaviour {
             return null;
         }
 
-        GameObject returnObject = (GameObject)Instantiate(equippableWeapon.equippablePrefab);
+        GameObject returnObject = Instantiate(equippableWeapon.equippablePrefab);
         returnObject.transform.SetParent(root, false);
 
         // Any slot that is not the left hand, including None, uses the right-hand override values.
@@ -290,10 +290,10 @@ public class PlayerLoadout : MonoBehaviour {
         GameObject weapon = LoadDummyWeapon(equippableWeapon, root);
 
 
-        GameObject instance = (GameObject)Instantiate(equippableWeapon.shoulderObjectLeft);
+        GameObject instance = Instantiate(equippableWeapon.shoulderObjectLeft);
         instance.transform.SetParent(rootLeft, false);
 
-        GameObject instanceTwo = (GameObject)Instantiate(equippableWeapon.shoulderObjectRight);
+        GameObject instanceTwo = Instantiate(equippableWeapon.shoulderObjectRight);
         instanceTwo.transform.SetParent(rootRight, false);
 
 
@@ -323,7 +323,7 @@ public class PlayerLoadout : MonoBehaviour {
 
         if (equippableWeapon != null) {
             WeaponBase returnComponent;
-            GameObject returnObject = (GameObject)Instantiate(equippableWeapon.equippablePrefab);
+            GameObject returnObject = Instantiate(equippableWeapon.equippablePrefab);
             returnObject.transform.SetParent(root, false);
 
             if (equippableWeapon.forceOverrideRotation) {
@@ -367,10 +367,10 @@ public class PlayerLoadout : MonoBehaviour {
         if (equippableWeapon != null) {
             WeaponBase returnComponent = LoadWeapon(equippableWeapon, root);
 
-            GameObject instance = (GameObject)Instantiate(equippableWeapon.shoulderObjectLeft);
+            GameObject instance = Instantiate(equippableWeapon.shoulderObjectLeft);
             instance.transform.SetParent(rootLeft, false);
 
-            GameObject instanceTwo = (GameObject)Instantiate(equippableWeapon.shoulderObjectRight);
+            GameObject instanceTwo = Instantiate(equippableWeapon.shoulderObjectRight);
             instanceTwo.transform.SetParent(rootRight, false);
 
 
