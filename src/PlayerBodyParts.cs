@@ -144,8 +144,7 @@ public class PlayerBodyParts : MonoBehaviour
 
     private BodyPart ApplyPart(EquippableBody bodyPart, Transform rootBone, ref WeaponColor color)
     {
-        GameObject bodyObj = bodyPart.equippablePrefab;
-        return ApplyPart(bodyObj, rootBone, ref color);
+        return ApplyPart(bodyPart.equippablePrefab, rootBone, ref color);
     }
 
     private BodyPart ApplyPart(GameObject partObject, Transform rootBone, ref WeaponColor color)

@@ -566,9 +566,7 @@ public class PlayerLoadout : MonoBehaviour {
     private float GetStability() {
         // Stability is a tenth of the mean of health and strength. For example, health 4000 and
         // strength 1000 give 2500 * 0.1 = 250.
-        float returnValue = (baseHealth + baseStrength) * 0.5f * 0.1f;
-
-        return returnValue;
+        return (baseHealth + baseStrength) * 0.5f * 0.1f;
     }
 
     private float GetStabilityThreshold(float baseStability) {

@@ -235,9 +235,7 @@ public class PlayerPhysics : MonoBehaviour
             playerBoost.QuickBoostCancel();
         }
 
-        Vector3 direction = transform.forward;
-
-        rigidbody.AddForce(direction * speed);
+        rigidbody.AddForce(transform.forward * speed);
         StartCoroutine(WaitAndAllowVelocityUpdate("quickboost"));
     }
 
@@ -252,9 +250,7 @@ public class PlayerPhysics : MonoBehaviour
             playerBoost.QuickBoostCancel();
         }
 
-        Vector3 direction = transform.up;
-
-        rigidbody.AddForce(direction * quickBoostStrength);
+        rigidbody.AddForce(transform.up * quickBoostStrength);
         StartCoroutine(WaitAndAllowVelocityUpdate("quickboost"));
     }
 
@@ -267,8 +263,7 @@ public class PlayerPhysics : MonoBehaviour
 
         playerBoost.QuickBoost();
 
-        Vector3 direction = -transform.up;
-        rigidbody.AddForce(direction * quickBoostStrength);
+        rigidbody.AddForce(-transform.up * quickBoostStrength);
 
         StartCoroutine(WaitAndAllowVelocityUpdate("quickboost"));
     }

@@ -69,8 +69,7 @@ public class SmoothMouseLook : MonoBehaviour
 
         // Pitch is dropped so the base rotation stays level with the world up axis.
         Vector3 xOnlyForward = new Vector3(playerForward.x, 0.0f, playerForward.z);
-        Quaternion forwardRotation = Quaternion.LookRotation(xOnlyForward.normalized, Vector3.up);
-        originalRotation = forwardRotation;
+        originalRotation = Quaternion.LookRotation(xOnlyForward.normalized, Vector3.up);
     }
 
     /*
