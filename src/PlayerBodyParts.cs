@@ -144,13 +144,12 @@ public class PlayerBodyParts : MonoBehaviour
 
     private BodyPart ApplyPart(EquippableBody bodyPart, Transform rootBone, ref WeaponColor color)
     {
-        GameObject bodyObj = bodyPart.equippablePrefab;
-        return ApplyPart(bodyObj, rootBone, ref color);
+        return ApplyPart(bodyPart.equippablePrefab, rootBone, ref color);
     }
 
     private BodyPart ApplyPart(GameObject partObject, Transform rootBone, ref WeaponColor color)
     {
-        GameObject emptyObj             = Instantiate(partObject) as GameObject;
+        GameObject emptyObj             = Instantiate(partObject);
         // The color is taken from the spawned prefab before its body part object is moved out, so
         // this ref points into the kept object.
         color                           = emptyObj.GetComponentInChildren<WeaponColor>();
