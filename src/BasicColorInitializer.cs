@@ -15,7 +15,7 @@ public class BasicColorInitializer : MonoBehaviour {
 
 	void Awake () {
 		for (int i=0; i<colorPresetList.Count; i++) {
-			GameObject newButton = Instantiate (buttonPrefab) as GameObject;
+			GameObject newButton = Instantiate (buttonPrefab);
 			// SetParent without false keeps world position and scale; the button's Initialize
 			// resets scale to one.
 			newButton.transform.SetParent (buttonRoot);

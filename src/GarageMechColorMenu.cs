@@ -103,7 +103,7 @@ public class GarageMechColorMenu : MonoBehaviour {
         // list leaves it null.
         firstItem = null;
         foreach (ColorPreset preset in colorPresetList.data) {
-            GameObject obj = Instantiate(listItemPrefab) as GameObject;
+            GameObject obj = Instantiate(listItemPrefab);
             obj.transform.SetParent(listRoot);
             obj.SetActive(true);
 

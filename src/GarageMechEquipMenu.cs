@@ -152,7 +152,7 @@ public class GarageMechEquipMenu : MonoBehaviour {
 
 	private void LoadList<T>(List<T> items) where T:Equippable {
 		foreach(T item in items) {
-			GameObject newObj = Instantiate(itemPrefab) as GameObject;
+			GameObject newObj = Instantiate(itemPrefab);
 			newObj.transform.SetParent(listRoot);
 			listItems.Add(newObj);
 
