@@ -11,9 +11,8 @@ public class CameraTest : MonoBehaviour {
     player = ReInput.players.GetPlayer(playerId);
     // A press while boosting ends the boost. A press while not boosting logs a quickboost.
     player.AddInputEventDelegate(OnQuickboost, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, "Boost");
-    float threshold = 0.1f;
-    // Boost start fires only while the raw Boost axis is above 0.1.
-    player.AddInputEventDelegate(OnBoostStart, UpdateLoopType.Update, InputActionEventType.AxisRawPositive, "Boost", threshold);
+    // Boost start fires while the raw Boost axis is active (not zero).
+    player.AddInputEventDelegate(OnBoostStart, UpdateLoopType.Update, InputActionEventType.AxisRawActive, "Boost");
   }
 
   void OnDestroy() {

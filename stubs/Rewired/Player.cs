@@ -13,7 +13,6 @@ namespace Rewired
             public UpdateLoopType loop;
             public InputActionEventType type;
             public string action;
-            public float threshold;
         }
 
         readonly List<Listener> listeners = new List<Listener>();
@@ -77,11 +76,9 @@ namespace Rewired
         public float GetAxis(string actionName) => GetAxis(ReInput.ActionId(actionName));
 
         public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, string actionName) =>
-            AddInputEventDelegate(callback, updateLoop, InputActionEventType.Update, actionName, 0f);
+            AddInputEventDelegate(callback, updateLoop, InputActionEventType.Update, actionName);
         public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName) =>
-            AddInputEventDelegate(callback, updateLoop, eventType, actionName, 0f);
-        public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName, float threshold) =>
-            listeners.Add(new Listener { callback = callback, loop = updateLoop, type = eventType, action = actionName, threshold = threshold });
+            listeners.Add(new Listener { callback = callback, loop = updateLoop, type = eventType, action = actionName });
 
         public void RemoveInputEventDelegate(Action<InputActionEventData> callback) =>
             listeners.RemoveAll(l => l.callback == callback);
@@ -112,8 +109,8 @@ namespace Rewired
                 case InputActionEventType.NegativeButtonJustReleased: return GetNegativeButtonUp(a);
                 case InputActionEventType.AxisActive: return GetAxis(a) != 0f;
                 case InputActionEventType.AxisInactive: return GetAxis(a) == 0f;
-                case InputActionEventType.AxisRawPositive: return GetAxisRaw(a) > l.threshold;
-                case InputActionEventType.AxisRawNegative: return GetAxisRaw(a) < -l.threshold;
+                case InputActionEventType.AxisRawActive: return GetAxisRaw(a) != 0f;
+                case InputActionEventType.AxisRawInactive: return GetAxisRaw(a) == 0f;
             }
             return false;
         }

@@ -13,7 +13,7 @@ namespace Rewired
     {
         Update, ButtonPressed, ButtonJustPressed, ButtonReleased, ButtonJustReleased,
         NegativeButtonPressed, NegativeButtonJustPressed, NegativeButtonJustReleased,
-        AxisActive, AxisInactive, AxisRawPositive, AxisRawNegative
+        AxisActive, AxisInactive, AxisRawActive, AxisRawInactive
     }
 
     public sealed class InputAction
