@@ -331,8 +331,7 @@ public class UIGameCamera : MonoBehaviour {
 		// Zero when both positions match, so the point becomes the follower's own position.
 		direction.Normalize ();
 		float distFactor = Mathf.Lerp (0.5f,0.1f,Mathf.Clamp ((lockDistanceMin + followDistance) / lockDistanceMax,0,1));
-		Vector3 midPoint = followTarget.position + (direction * followDistance * distFactor);
-		return midPoint;
+		return followTarget.position + (direction * followDistance * distFactor);
 	}
 
 	void StartUnlockTimer () {
