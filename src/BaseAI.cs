@@ -1016,7 +1016,7 @@ public class BaseAI : MonoBehaviour
             }
 
             // Facing?
-            threats[i].direction = Vector3.Dot(transform.transform.forward, difVec.normalized);
+            threats[i].direction = Vector3.Dot(transform.forward, difVec.normalized);
             threats[i].value += Mathf.Lerp(-10, 10, threats[i].direction);
 
             if (threats[i].value > highestThreat.value)

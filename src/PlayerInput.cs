@@ -231,7 +231,7 @@ public class PlayerInput : MonoBehaviour
 
     protected void OnPressWeaponLeftSpecial(InputActionEventData data)
     {
-        if (playerHealth.Alive && playerHealth.Alive)
+        if (playerHealth.Alive)
         {
             DoAction(onPressWeaponLeftSpecial);
         }

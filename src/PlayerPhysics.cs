@@ -302,7 +302,7 @@ public class PlayerPhysics : MonoBehaviour
     public void ForceGravityOff()
     {
         rigidbody.useGravity = false;
-        rigidbody.velocity = UnityEngine.Vector3.zero;
+        rigidbody.velocity = Vector3.zero;
         canUpdateVelocity = false;
         velocityLock++;
     }
