@@ -35,7 +35,7 @@ public class ScenePostGameArcade : MonoBehaviour {
       imageBar.color = colorDefeat;
       textHeader.text = "DEFEAT";
       textNextMatch.text = "TRY AGAIN";
-      mechPreview.SetPose(-1);
+      mechPreview.SetPose(DummyMechPreview.LosePoseIndex);
     }
     else if (GameArcadeSession.Instance.isLastMatch) {
       imageHeader.color = colorVictory;
