@@ -152,7 +152,7 @@ public class BaseAI : MonoBehaviour
         sc.isTrigger = true;
         sc.radius = dangerColliderRadius;
 
-        AIDangerCollider dangerCollider = go.AddComponent<AIDangerCollider>();
+        dangerCollider = go.AddComponent<AIDangerCollider>();
         dangerCollider.baseAI = this;
     }
 
