@@ -157,7 +157,8 @@ namespace Host
 				Button save = UI.Button(d.panelIp.transform, "Save", d.SaveIp, "SAVE");
 				UI.Chain(false, d.inputIp, d.inputPort, save);
 				UI.Focus(d.inputIp.gameObject, d.inputIp);
-				UI.SelectsOnClick(save, null);
+				// A SAVE that closes the panel leaves nothing selected; one that leaves it open (a port that is not a number) keeps SAVE.
+				save.onClick.AddListener(() => { if (!d.panelIp.activeSelf) UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null); });
 			});
 		}
 

@@ -113,6 +113,14 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.P);
 			Assert.True(demo.panelIp.activeSelf);
 			UIInput.Type(demo.inputIp, PhotonServer.Address);
+			// a port that is not a number: SAVE by keys leaves the panel open, nothing saved, and keys still reach the fields
+			UIInput.Type(demo.inputPort, "50x5");
+			TestGame.Tap(KeyCode.DownArrow);
+			TestGame.Tap(KeyCode.Return);
+			Assert.True(demo.panelIp.activeSelf);
+			Assert.Equal("192.0.2.1", PlayerPrefs.GetString("demoIpAddress"));
+			TestGame.Tap(KeyCode.UpArrow);
+			Assert.Same(demo.inputPort.gameObject, EventSystem.current.currentSelectedGameObject);
 			UIInput.Type(demo.inputPort, PhotonServer.Port.ToString());
 			Click("Save");
 			Assert.False(demo.panelIp.activeSelf);
