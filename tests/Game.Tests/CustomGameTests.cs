@@ -59,6 +59,12 @@ namespace Game.Tests
 			TestGame.Tap(KeyCode.Space);
 			Assert.True(players.gameObject.activeSelf);
 			Assert.False(config.gameObject.activeSelf);
+			// one cancel on an empty slot goes back to the rules with a row selected, not on to the title
+			TestGame.Tap(KeyCode.Escape);
+			TestGame.Seconds(1f);
+			Assert.Equal("SceneCustomGame", SceneManager.GetActiveScene().name);
+			Assert.Same(config.buttonMode.gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+			TestGame.Tap(KeyCode.Space);
 			TestGame.Tap(KeyCode.Tab);
 			Assert.True(players.continuePanel.activeSelf);
 			UIInput.Click(players.buttonStartGame.transform.parent.Find("Cancel").gameObject);

@@ -27,6 +27,8 @@ namespace StandIn
             Time.time_ += Time.deltaTime_;
             Time.unscaledTime_ += deltaTime;
             InputState.BeginFrame();
+            // as in Unity, a behaviour enabled by the input events (Rewired's, before the Update pass) gets its first Update next frame
+            var onAtFrameStart = new HashSet<MonoBehaviour>(Snapshot<MonoBehaviour>().FindAll(m => m.engOn));
             PreUpdate?.Invoke();
 
             accumulator += Time.deltaTime_;
@@ -46,7 +48,7 @@ namespace StandIn
 
             foreach (MonoBehaviour m in Snapshot<MonoBehaviour>())
                 if (m.engOn && !m.engStarted) { m.engStarted = true; Messages.Send(m, "Start"); }
-            Each<MonoBehaviour>(true, m => Messages.Send(m, "Update"));
+            Each<MonoBehaviour>(true, m => { if (onAtFrameStart.Contains(m)) Messages.Send(m, "Update"); });
             Each<Component>(false, c => c.EngineUpdate(Time.deltaTime_));
             Coroutines.Run(false);
             PostUpdate?.Invoke();
