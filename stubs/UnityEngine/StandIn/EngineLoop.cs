@@ -28,7 +28,7 @@ namespace StandIn
             Time.unscaledTime_ += deltaTime;
             InputState.BeginFrame();
             // as in Unity, a behaviour enabled by the input events (Rewired's, before the Update pass) gets its first Update next frame
-            var onAtFrameStart = new HashSet<MonoBehaviour>(Snapshot<MonoBehaviour>().FindAll(m => m.engOn));
+            List<MonoBehaviour> onAtFrameStart = Snapshot<MonoBehaviour>().FindAll(m => m.engOn);
             PreUpdate?.Invoke();
 
             accumulator += Time.deltaTime_;
@@ -48,7 +48,8 @@ namespace StandIn
 
             foreach (MonoBehaviour m in Snapshot<MonoBehaviour>())
                 if (m.engOn && !m.engStarted) { m.engStarted = true; Messages.Send(m, "Start"); }
-            Each<MonoBehaviour>(true, m => { if (onAtFrameStart.Contains(m)) Messages.Send(m, "Update"); });
+            foreach (MonoBehaviour m in onAtFrameStart)
+                if (m.engOn && m.engStarted) Messages.Send(m, "Update");
             Each<Component>(false, c => c.EngineUpdate(Time.deltaTime_));
             Coroutines.Run(false);
             PostUpdate?.Invoke();
